@@ -1,0 +1,40 @@
+using System;
+using Game.Managers.ConnectionManager;
+using Zenject;
+
+namespace Game.Managers.GameManager
+{
+    /// <summary>
+    /// Moves the game into the Disconnected state whenever the connection reports Disconnected;
+    /// other connection states are ignored.
+    /// </summary>
+    public class DisconnectionHandler : IDisposable, IInitializable
+    {
+        private readonly GameManager _gameManager;
+        private readonly SignalBus _signalBus;
+
+        public DisconnectionHandler(SignalBus signalBus, GameManager gameManager)
+        {
+            _signalBus = signalBus;
+            _gameManager = gameManager;
+        }
+
+        public void Dispose()
+        {
+            _signalBus.Unsubscribe<ConnectionStateChangedSignal>(OnConnectionStateChanged);
+        }
+
+        public void Initialize()
+        {
+            _signalBus.Subscribe<ConnectionStateChangedSignal>(OnConnectionStateChanged);
+        }
+
+        private void OnConnectionStateChanged(ConnectionStateChangedSignal signal)
+        {
+            if (signal.State == ConnectionStateType.Disconnected)
+            {
+                _gameManager.ChangeState(GameState.Disconnected);
+            }
+        }
+    }
+}

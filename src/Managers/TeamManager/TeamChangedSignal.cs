@@ -1,0 +1,9 @@
+using ServerDefinitions;
+
+namespace Game.Managers.TeamManager
+{
+    public class TeamChangedSignal
+    {
+        
+    }
+}

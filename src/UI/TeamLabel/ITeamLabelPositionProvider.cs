@@ -1,0 +1,10 @@
+namespace Game.UI.TeamLabel
+{
+    /// <summary>
+    /// Anchor point for the team label.
+    /// </summary>
+    public interface ITeamLabelPositionProvider
+    {
+        UnityEngine.Vector3 GetTeamLabelPosition();
+    }
+}

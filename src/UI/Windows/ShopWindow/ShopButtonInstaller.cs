@@ -1,0 +1,21 @@
+using Zenject;
+
+namespace Game.UI.Windows.ShopWindow
+{
+    /// <summary>
+    /// Binds the ShopButton on this context's parent object so child parts can inject it.
+    /// </summary>
+    public class ShopButtonInstaller : MonoInstaller<ShopButtonInstaller>
+    {
+        public override void InstallBindings()
+        {
+            // AsCached gives every child the same ShopButton; NonLazy resolves it when installed.
+            Container.Bind<ShopButton>().FromMethod(x => x.Container.DefaultParent.GetComponent<ShopButton>())
+                .AsCached()
+                .NonLazy();
+            Container.Bind<ShopButtonIcon>().FromMethod(x => x.Container.DefaultParent.GetComponentInChildren<ShopButtonIcon>())
+                .AsCached()
+                .NonLazy();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Game.UI.Windows.ShopWindow.Signals {
+    /// <summary>
+    /// Payload carrying the category name chosen in the shop.
+    /// </summary>
+    public class ShopCategorySelectSignal {
+        public string Category;
+    }
+}
