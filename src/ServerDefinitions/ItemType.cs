@@ -1,0 +1,41 @@
+namespace ServerDefinitions
+{
+    public enum ItemType
+    {
+        Hand,
+        Log,
+        Coin,
+        Snowball,
+        Shield,
+        Hat,
+        PropellerHat,
+        BushHat,
+        SpeedHat,
+        LampHat,
+        NightmareHat,
+        FurHat,
+        BoneHat,
+        SpikeHat,
+        CrownHat,
+        DruidHat,
+        VampireHat,
+        BearHat,
+        TechHat,
+        TouristHat,
+        ThiefHat,
+        JasonHat,
+        PumpkinHat,
+        ShooterHat,
+        SonicHat,
+        RocketHat,
+        MedicineHat,
+        SantaHat,
+        MagicHat,
+        BaseballHat,
+        PilotHat,
+        CactusHat,
+        SpiderHat,
+        PinkShooterHat,
+        CowHat
+    }
+}

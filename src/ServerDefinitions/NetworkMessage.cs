@@ -1,0 +1,10 @@
+using Google.Protobuf;
+
+namespace ServerDefinitions
+{
+    public class NetworkMessage
+    {
+        public MessageType MessageType;
+        public IMessage Content;
+    }
+}

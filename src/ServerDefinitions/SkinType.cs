@@ -1,0 +1,10 @@
+namespace ServerDefinitions
+{
+    // The code names no skin; the SKIN configuration file names these ("ty").
+    public enum SkinType
+    {
+        Default,
+        Knight,
+        Viking
+    }
+}
