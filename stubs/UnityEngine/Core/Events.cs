@@ -1,0 +1,84 @@
+// Stand-in for Unity's events (UnityEngine.Events.UnityEvent, UnityAction): listeners invoked in order.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        [NonSerialized]
+        private List<Delegate> _listeners = new List<Delegate>();
+
+        protected void Add(Delegate listener) => _listeners.Add(listener);
+
+        protected void Remove(Delegate listener)
+        {
+            int index = _listeners.LastIndexOf(listener);
+            if (index >= 0)
+            {
+                _listeners.RemoveAt(index);
+            }
+        }
+
+        public void RemoveAllListeners() => _listeners.Clear();
+
+        public int GetPersistentEventCount() => 0;
+
+        protected void Raise(Action<Delegate> call)
+        {
+            foreach (Delegate listener in _listeners.ToArray())
+            {
+                call(listener);
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => Add(call);
+
+        public void RemoveListener(UnityAction call) => Remove(call);
+
+        public void Invoke() => Raise(d => ((UnityAction)d)());
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => Add(call);
+
+        public void RemoveListener(UnityAction<T0> call) => Remove(call);
+
+        public void Invoke(T0 arg0) => Raise(d => ((UnityAction<T0>)d)(arg0));
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) => Add(call);
+
+        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
+
+        public void Invoke(T0 arg0, T1 arg1) => Raise(d => ((UnityAction<T0, T1>)d)(arg0, arg1));
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1, T2> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1, T2> call) => Add(call);
+
+        public void RemoveListener(UnityAction<T0, T1, T2> call) => Remove(call);
+
+        public void Invoke(T0 arg0, T1 arg1, T2 arg2) => Raise(d => ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2));
+    }
+}
