@@ -22,8 +22,8 @@ namespace Game.Classes
         {
             // Kills running tweens on both targets so a quick show after hide does not get
             // deactivated by the pending hide completion.
-            DOTween.KillAll(_canvasGroup);
-            DOTween.KillAll(_rectTransform);
+            DOTween.Kill(_canvasGroup);
+            DOTween.Kill(_rectTransform);
             gameObject.SetActive(true);
             _canvasGroup.interactable = true;
             _canvasGroup.blocksRaycasts = true;
@@ -35,8 +35,8 @@ namespace Game.Classes
 
         public void Hide()
         {
-            DOTween.KillAll(_canvasGroup);
-            DOTween.KillAll(_rectTransform);
+            DOTween.Kill(_canvasGroup);
+            DOTween.Kill(_rectTransform);
             // Guards against Hide running before Awake has cached the components.
             if (_canvasGroup != null)
             {

@@ -512,7 +512,7 @@ namespace Zenject
             bool active = true;
             GameObject gameObject = Kind == ProviderKind.NewComponentOnNewGameObject
                 ? Container.NewGameObject(GameObjectName ?? Concrete.Name, parent)
-                : Container.InstantiatePrefab(Prefab, parent, GameObjectName, out active);
+                : Container.InstantiatePrefab(Prefab ?? throw new ZenjectException($"Null prefab for {Concrete}"), parent, GameObjectName, out active);
             object result;
             if (Kind == ProviderKind.SubContainerPrefab)
             {

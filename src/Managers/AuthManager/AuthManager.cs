@@ -6,7 +6,6 @@ using Game.Managers.ConnectionManager;
 using Game.Managers.GameManager;
 using Game.Managers.GameManager.Signals;
 using Game.Managers.LogManager;
-using Game.Managers.LoginOTAManager.Signal;
 using Game.Managers.ShopManager.Signals;
 using ServerDefinitions;
 using SimpleJSON;

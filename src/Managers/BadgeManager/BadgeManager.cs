@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using static ServerDefinitions;
+using ServerDefinitions;
 
 namespace Game.Managers.BadgeManager
 {

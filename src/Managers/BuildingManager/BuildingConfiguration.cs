@@ -65,7 +65,7 @@ namespace Game.Managers.BuildingManager
         {
             // The as-cast yields null for other content types, and the next line would then throw.
             ConfigurationFile file = obj.Content as ConfigurationFile;
-            if (file.ConfigType != ConfigurationType.Buildings)
+            if (file.ConfigType != ConfigurationFile.Types.ConfigType.Build)
                 return;
             // The payload is raw deflate compressed, holding UTF-8 JSON. The loaded signal fires
             // only after Reload finishes.

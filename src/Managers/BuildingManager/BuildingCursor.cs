@@ -191,7 +191,7 @@ namespace Game.Managers.BuildingManager
                     });
                     // Eats the pointer-down so other input handlers do not also act on the
                     // placement click.
-                    _inputManager.EatPointerEvent(PointerEventType.LeftPointerDown);
+                    _inputManager.EatPointerEvent();
                 }
 
                 if (_inputManager.IsCancelButtonWasPressed())

@@ -7,8 +7,8 @@ using Game.Managers.SpriteAtlasManager;
 using Game.UI.BuildingCursor;
 using UnityEngine;
 using Zenject;
-using static BuildingConfiguration;
-using static ServerDefinitions;
+using static Game.Managers.BuildingManager.BuildingConfiguration;
+using ServerDefinitions;
 using Mathf = UnityEngine.Mathf;
 
 namespace Game.Managers.BuildingManager
@@ -21,7 +21,7 @@ namespace Game.Managers.BuildingManager
     public class BuildingCursorMobile : MonoBehaviour, IBuildingCursor, IInitializable
     {
         private BuildingDef _buildingDef;
-        private ConnectionManager _connectionManager;
+        private ConnectionManager.ConnectionManager _connectionManager;
         private IInputManager _inputManager;
         private MainCamera _mainCamera;
         /// <summary>
@@ -58,7 +58,7 @@ namespace Game.Managers.BuildingManager
         }
 
         [Inject]
-        public void Construct(ConnectionManager connectionManager, MainCamera mainCamera, IInputManager inputManager,
+        public void Construct(ConnectionManager.ConnectionManager connectionManager, MainCamera mainCamera, IInputManager inputManager,
             BuildingRadius buildingRadius, SpriteLoader spriteLoader, SignalBus signalBus,
             UIBuildingCursor uiBuildingCursor)
         {

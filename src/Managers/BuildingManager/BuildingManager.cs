@@ -6,8 +6,8 @@ using Game.Managers.BuildingManager.Interfaces;
 using Game.Managers.ConnectionManager;
 using UnityEngine;
 using Zenject;
-using static BuildingConfiguration;
-using static ServerDefinitions;
+using static Game.Managers.BuildingManager.BuildingConfiguration;
+using ServerDefinitions;
 
 namespace Game.Managers.BuildingManager
 {

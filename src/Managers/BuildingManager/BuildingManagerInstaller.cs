@@ -1,6 +1,5 @@
 using UnityEngine;
 using Zenject;
-using static BuildingConfiguration;
 
 namespace Game.Managers.BuildingManager
 {

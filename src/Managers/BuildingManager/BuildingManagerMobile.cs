@@ -6,8 +6,8 @@ using Game.Managers.ConnectionManager;
 using Game.UI.BuildingCursor;
 using UnityEngine;
 using Zenject;
-using static BuildingConfiguration;
-using static ServerDefinitions;
+using static Game.Managers.BuildingManager.BuildingConfiguration;
+using ServerDefinitions;
 
 namespace Game.Managers.BuildingManager
 {

@@ -1,6 +1,4 @@
 using System;
-using Game.Effects.PostProcessing.QuickBlur;
-using Game.Entity;
 using Game.Managers.CameraManager;
 using Game.Managers.EntityManager;
 using Game.Managers.InputManager;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Zenject;
 using ServerDefinitions;
-using Game.Managers.EntityManager.AssetLoad;
-using Game.NetworkMessages;
 using System;
 using System.Collections.Generic;
 using Game.Managers.EntityManager.Entities;

@@ -31,7 +31,7 @@ namespace Game.Managers.GameManager
 
         private void OnConnectionStateChanged(ConnectionStateChangedSignal signal)
         {
-            if (signal.State == ConnectionStateType.Disconnected)
+            if (signal.State == ConnectionManager.ConnectionManager.EState.Disconnected)
             {
                 _gameManager.ChangeState(GameState.Disconnected);
             }

@@ -1,5 +1,4 @@
 using Game.Managers.ItemManager.Bus;
-using Game.Managers.ItemManager.DTO;
 using ServerDefinitions;
 using UnityEngine;
 using Zenject;

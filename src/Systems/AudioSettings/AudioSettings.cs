@@ -1,6 +1,5 @@
 using Game.Managers.ConnectionManager;
 using Game.Managers.EntityManager.Entities;
-using Game.Managers.MapManager;
 using Game.Managers.SaveManager.Interfaces;
 using Game.Systems.AudioSettings.Signals;
 using ServerDefinitions;

@@ -49,7 +49,7 @@ namespace Game.UI.Badges
         private void UpdateColor()
         {
             // White tint keeps the sprite's own colours and varies only transparency.
-            _image.color = new Color(red: 1f, green: 1f, blue: 1f, _alpha);
+            _image.color = new Color(1f, 1f, 1f, _alpha);
         }
 
         public class Pool : MonoMemoryPool<Badge, UIBadge>

@@ -26,7 +26,7 @@ namespace Game.UI.ColdTemperature
 
         public void Hide()
         {
-            gameObject.SetActive(true);
+            gameObject.SetActive(false);
         }
 
         public bool IsShowing()

@@ -24,7 +24,7 @@ namespace Game.UI.GlobalCanvas
 
         private void OnConnectionStateChanged(ConnectionStateChangedSignal signal)
         {
-            if (signal.State == ConnectionState.Disconnected)
+            if (signal.State == ConnectionManager.EState.Disconnected)
             {
                 // Clears the old ping on disconnect so a stale value is not left on screen.
                 _text.text = "";

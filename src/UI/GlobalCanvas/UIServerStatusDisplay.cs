@@ -51,7 +51,7 @@ namespace Game.UI.GlobalCanvas
 
         private void OnConnectionStateChanged(ConnectionStateChangedSignal signal)
         {
-            if (signal.State == ConnectionState.Disconnected)
+            if (signal.State == ConnectionManager.EState.Disconnected)
             {
                 Hide();
             }

@@ -11,15 +11,6 @@ using Game.Managers.DayTimeManager;
 namespace Game.UI.Health
 {
 	/// <summary>
-	/// Lets an entity choose where its health bar sits. Entities without one fall back to 0.5 units
-	/// below their transform.
-	/// </summary>
-	public interface IHealthPositionProvider
-	{
-		Vector3 GetHealthPosition();
-	}
- 
-	/// <summary>
 	/// A pooled health and stamina bar that follows an entity, with skull badges and dimmer alpha
 	/// at night.
 	/// </summary>

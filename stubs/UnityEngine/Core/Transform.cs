@@ -134,7 +134,14 @@ namespace UnityEngine
             this.rotation = rotation;
         }
 
-        public Transform GetChild(int index) => Children[index];
+        public Transform GetChild(int index)
+        {
+            while (index >= Children.Count && gameObject.IsPlaceholder && !Destroyed)
+            {
+                GameObject.CreatePlaceholder("Placeholder").transform.SetParent(this, false);
+            }
+            return Children[index];
+        }
 
         public Transform Find(string n)
         {

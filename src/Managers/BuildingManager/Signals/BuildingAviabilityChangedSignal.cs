@@ -1,4 +1,4 @@
-using static ServerDefinitions;
+using ServerDefinitions;
 
 namespace Game.Managers.BuildingManager.Signals
 {

@@ -1,4 +1,3 @@
-using Game.Managers.EntityManager.Entities.Buildings;
 using Game.Managers.EntityManager.Entities.Classes;
 using Game.Managers.EntityManager.Entities.Components;
 using Game.Managers.PingManager;

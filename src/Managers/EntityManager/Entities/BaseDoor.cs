@@ -1,5 +1,4 @@
 using Game.Managers.AudioManager;
-using Game.Managers.EntityManager.Entities.Buildings;
 using Game.Managers.EntityManager.Entities.Classes;
 using Game.Managers.EntityManager.Entities.Components;
 using Game.Managers.PingManager;

@@ -3,7 +3,6 @@ using Game.Effects.FXPlayer;
 using Game.Managers.AudioManager;
 using Game.Managers.EntityManager.Entities.Components;
 using Game.Managers.EntityManager.Entities.Classes;
-using Game.Managers.EntityManager.Entities.Components.Rope;
 using Game.Managers.EntityManager.Entities.Hats;
 using Game.Managers.EntityManager.Entities.Shield;
 using Game.Managers.InputManager;

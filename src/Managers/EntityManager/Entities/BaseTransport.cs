@@ -1,6 +1,5 @@
 using Game.Effects.FXPlayer;
 using Game.Managers.EntityManager.Entities.Components;
-using Game.Managers.EntityManager.Entities.Data;
 using Game.Managers.PingManager;
 using Game.Managers.StaminaManager;
 using Game.UI.Health;
@@ -38,11 +37,11 @@ namespace Game.Managers.EntityManager.Entities
         {
             base.Install();
 
-            var pingManager = ParentContainer.Resolve<PingManager>();
+            var pingManager = ParentContainer.Resolve<PingManager.PingManager>();
             var healthPool = ParentContainer.Resolve<UIHealth.Pool>();
             var fxPlayer = ParentContainer.Resolve<FXPlayer>();
             var signalBus = ParentContainer.Resolve<SignalBus>();
-            var staminaManager = ParentContainer.Resolve<StaminaManager>();
+            var staminaManager = ParentContainer.Resolve<StaminaManager.StaminaManager>();
             
             // Transform replication uses an identity rotation offset, so the sprite keeps the
             // rotation sent by the server.
@@ -61,7 +60,7 @@ namespace Game.Managers.EntityManager.Entities
                 RearRightWheel != null ? RearRightWheel : null,
                 Tube != null ? Tube : null,
                 TubeAdditional != null ? TubeAdditional : null));
-            // The death part gets the same health part registered above. deathTime 0.2f is its
+            // The death part gets the same health part registered above. deathTimeout 0.2f is its
             // delay before death completes.
             _componentManager.Register(new CharacterDeathComponent(
                 this,
@@ -74,7 +73,7 @@ namespace Game.Managers.EntityManager.Entities
                 null,
                 null,
                 null,
-                deathTime: 0.2f));
+                deathTimeout: 0.2f));
 
             // Audio is added only when EnableAudio is set. Otherwise no CarAudioComponent exists
             // and resolving it would find nothing.

@@ -1,7 +1,6 @@
 using Game.Effects.FXPlayer;
 using Game.Managers.EntityManager.Entities.Classes;
 using Game.Managers.EntityManager.Entities.Components;
-using Game.Managers.EntityManager.Entities.Data;
 using Game.Managers.ItemManager;
 using Game.Managers.PingManager;
 using Game.Managers.StaminaManager;
@@ -55,15 +54,15 @@ namespace Game.Managers.EntityManager.Entities
         {
             base.Install();
 
-            var pingManager = ParentContainer.Resolve<PingManager>();
+            var pingManager = ParentContainer.Resolve<PingManager.PingManager>();
             var inputManager = ParentContainer.Resolve<IInputManager>();
-            var itemManager = ParentContainer.Resolve<ItemManager>();
+            var itemManager = ParentContainer.Resolve<ItemManager.ItemManager>();
             var healthPool = ParentContainer.Resolve<UIHealth.Pool>();
             var fxPlayer = ParentContainer.Resolve<FXPlayer>();
             var localeSystem = ParentContainer.Resolve<LocalizationSystem>();
             var unitLevelFactory = ParentContainer.Resolve<UIUnitLevel.Factory>();
             var signalBus = ParentContainer.Resolve<SignalBus>();
-            var staminaManager = ParentContainer.Resolve<StaminaManager>();
+            var staminaManager = ParentContainer.Resolve<StaminaManager.StaminaManager>();
             
             _componentManager.Register(new MaterialAnimatorComponent(this));
             _componentManager.Register(new CharacterReplicationComponent(this));

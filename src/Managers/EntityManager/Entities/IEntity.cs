@@ -66,7 +66,7 @@ namespace Game.Managers.EntityManager.Entities
     /// <summary>
     /// A GUI element attached to an entity that follows the entity's visibility and alpha.
     /// </summary>
-    public interface IGUIComponent
+    public interface IGUIComponent : IComponent
     {
         void SetVisibility(bool flag);
         void SetAlpha(float alpha);

@@ -26,7 +26,7 @@ namespace Game.Managers.EntityManager.Entities
 
             var healthUIPool = ParentContainer.Resolve<UI.Health.UIHealth.Pool>();
             var spriteLoader = ParentContainer.Resolve<SpriteLoader>();
-            var itemManager = ParentContainer.Resolve<ItemManager>();
+            var itemManager = ParentContainer.Resolve<ItemManager.ItemManager>();
             
             _componentManager.Register(new RepairChestComponent(this, healthUIPool, itemManager, Icon, spriteLoader));
         }

@@ -2,7 +2,7 @@ namespace Game.UI.Windows.BuildingWindow
 {
     using System;
     using Game.UI.Windows.BuildingWindow.Signals;
-    using Game.Managers.BuildingManager.BuildingConfiguration;
+    using static Game.Managers.BuildingManager.BuildingConfiguration;
     using Game.Managers.ChildManager;
     using Game.Systems.LocalizationSystem;
     using TMPro;

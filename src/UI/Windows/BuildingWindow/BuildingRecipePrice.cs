@@ -2,7 +2,7 @@ namespace Game.UI.Windows.BuildingWindow
 {
     using System.Collections.Generic;
     using Game.UI.Windows.BuildingWindow.Signals;
-    using Game.Managers.BuildingManager.BuildingConfiguration;
+    using static Game.Managers.BuildingManager.BuildingConfiguration;
     using UnityEngine;
     using Zenject;
 

@@ -2,7 +2,7 @@ namespace Game.UI.Windows.BuildingWindow
 {
     using Game.UI.Windows.InventoryWindow;
     using Game.UI.Windows.InventoryWindow.Signals;
-    using Game.Managers.BuildingManager.BuildingConfiguration;
+    using static Game.Managers.BuildingManager.BuildingConfiguration;
     using Game.Managers.SpriteAtlasManager;
     using TMPro;
     using UnityEngine;

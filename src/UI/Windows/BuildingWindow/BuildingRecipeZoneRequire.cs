@@ -2,7 +2,7 @@ namespace Game.UI.Windows.BuildingWindow
 {
     using Game.UI.Windows.BuildingWindow.Signals;
     using Game.Managers.BuildingManager;
-    using Game.Managers.BuildingManager.BuildingConfiguration;
+    using static Game.Managers.BuildingManager.BuildingConfiguration;
     using Game.Managers.BuildingManager.Signals;
     using Game.Systems.LocalizationSystem;
     using TMPro;

@@ -1,13 +1,8 @@
 using System;
 using DG.Tweening;
 using Game.Managers.CraftManager;
-using Game.Managers.CraftManager.CraftConfiguration;
+using static Game.Managers.CraftManager.CraftConfiguration;
 using Game.Managers.CraftManager.Signals;
-using Game.Managers.SoundManager;
-using Game.Systems.TipSystem;
-using Game.UI.Icons.CraftButton.Signals;
-using Game.UI.Windows.ConstructionsWindow;
-using Game.UI.Windows.Interfaces.Foundations;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
-using Game.Managers.CraftManager.CraftConfiguration;
+using static Game.Managers.CraftManager.CraftConfiguration;
 using Game.Systems.LocalizationSystem;
-using Game.UI.Icons.CraftButton.Signals;
 using UnityEngine.UI;
 using Zenject;
 

@@ -1,7 +1,5 @@
-using Game.Managers.CraftManager.CraftConfiguration;
+using static Game.Managers.CraftManager.CraftConfiguration;
 using Game.Managers.SpriteAtlasManager;
-using Game.UI.Icons.CraftButton.Signals;
-using Game.UI.Icons.DropIcon.Signals;
 using UnityEngine.UI;
 using Zenject;
 

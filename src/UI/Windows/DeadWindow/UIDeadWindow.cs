@@ -1,5 +1,4 @@
 using Game.UI.Windows.Interfaces;
-using Game.UI.Windows.Interfaces.Foundations;
 using UnityEngine;
 using Zenject;
 

@@ -1,7 +1,6 @@
 using Game.Managers.ConnectionManager;
 using Game.Managers.GameManager;
 using Game.UI.Windows.Interfaces;
-using Game.UI.Windows.Interfaces.Foundations;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

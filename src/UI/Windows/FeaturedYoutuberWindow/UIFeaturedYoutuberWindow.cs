@@ -3,7 +3,6 @@ using System.Text.RegularExpressions;
 using Game.Managers.AsyncManager;
 using Game.Managers.CustomServerSettingsManager;
 using Game.UI.Windows.Interfaces;
-using Game.UI.Windows.Interfaces.Foundations;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Game.Managers.AsyncManager;
 using Game.UI.Windows.Interfaces;
-using Game.UI.Windows.Interfaces.Foundations;
 using Game.UI.Windows.LeaderboardWindow;
 using SimpleJSON;
 using UnityEngine;

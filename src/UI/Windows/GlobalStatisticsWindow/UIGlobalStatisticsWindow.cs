@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Game.Managers.ConnectionManager;
 using Game.UI.Windows.Interfaces;
-using Game.UI.Windows.Interfaces.Foundations;
 using ServerDefinitions;
 using SimpleJSON;
 using TMPro;

@@ -70,11 +70,11 @@ namespace Game.UI.Windows.InventoryWindow
 
         public void Tick()
         {
-            // While an item is held on the cursor, right pointer events are consumed so gameplay
+            // While an item is held on the cursor, pointer events are consumed so gameplay
             // does not act on them.
             if (_inventoryModel.IsCursorEmpty() == false)
             {
-                _inputManager.EatPointerEvent(PointerEventData.Right);
+                _inputManager.EatPointerEvent();
             }
 
             if (GetMode() == InventoryMode.Gameplay)
@@ -199,7 +199,7 @@ namespace Game.UI.Windows.InventoryWindow
             if (_inventoryModel.IsCursorEmpty() == false)
             {
                 // The left click is consumed so the drop does not also trigger a gameplay action.
-                _inputManager.EatPointerEvent(PointerEventData.Left);
+                _inputManager.EatPointerEvent();
                 _connectionManager.SendMessage(new NetworkMessage()
                 {
                     MessageType = MessageType.InputDropFromCursor,

@@ -98,7 +98,7 @@ namespace Game.UI.Windows.InventoryWindow
             // True when the craft window and building window are both closed and the building
             // cursor is inactive.
             var isDisplayed = !_windowManager.GetWindow<CraftWindow.CraftWindow>().IsShowing() &&
-                              !_windowManager.GetWindow<BuildingWindow>().IsShowing() &&
+                              !_windowManager.GetWindow<BuildingWindow.BuildingWindow>().IsShowing() &&
                               !_buildingCursor.gameObject.activeSelf;
 
             for (var i = 0; i < replicateInventory.Index.Count; i++)
@@ -112,8 +112,8 @@ namespace Game.UI.Windows.InventoryWindow
                 // the notify step has to come first.
                 if (type > -1)
                 {
-                    // Only in Inventory mode, and not for a hat or shield arriving in slots 0..9.
-                    if (_inventoryController.GetMode() == InventoryController.InventoryMode.Inventory &&
+                    // Only in Gameplay mode, and not for a hat or shield arriving in slots 0..9.
+                    if (_inventoryController.GetMode() == InventoryController.InventoryMode.Gameplay &&
                         !(index <= 9 && (type == (int) ItemType.Hat || type == (int) ItemType.Shield)))
                     {
                         var slot = _inventoryModel.GetSlot(index);

@@ -36,11 +36,11 @@ namespace Game.UI.Windows.InventoryWindow
             }
 
             _windowManager.Show<InventoryView>();
-            _windowManager.Hide<BuildingWindow>();
-            _windowManager.Hide<TeamWindow>();
-            _windowManager.Hide<CraftWindow>();
-            _windowManager.Hide<ShopWindow>();
-            _windowManager.Hide<MapWindow>();
+            _windowManager.Hide<BuildingWindow.BuildingWindow>();
+            _windowManager.Hide<TeamWindow.TeamWindow>();
+            _windowManager.Hide<CraftWindow.CraftWindow>();
+            _windowManager.Hide<ShopWindow.ShopWindow>();
+            _windowManager.Hide<MapWindow.MapWindow>();
         }
     }
 }

@@ -1,6 +1,6 @@
 using System;
 using Game.Managers.ShopManager;
-using Game.Managers.ShopManager.ShopConfiguration;
+using static Game.Managers.ShopManager.ShopConfiguration;
 using Game.Managers.ShopManager.Signals;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,4 +1,4 @@
-using Game.Managers.ShopManager.ShopConfiguration;
+using static Game.Managers.ShopManager.ShopConfiguration;
 using Game.Systems.LocalizationSystem;
 using UnityEngine;
 using Zenject;

@@ -1,4 +1,4 @@
-using Game.Managers.BuildingManager.BuildingConfiguration;
+using static Game.Managers.BuildingManager.BuildingConfiguration;
 using Game.Managers.SpriteAtlasManager;
 using Game.UI.Windows.InventoryWindow;
 using Game.UI.Windows.InventoryWindow.Signals;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Game.Managers.BuildingManager.BuildingConfiguration;
-using Game.Managers.ShopManager.ShopConfiguration;
+using static Game.Managers.BuildingManager.BuildingConfiguration;
+using static Game.Managers.ShopManager.ShopConfiguration;
 using UnityEngine;
 using Zenject;
 

@@ -1,4 +1,4 @@
-using Game.Managers.ShopManager.ShopConfiguration;
+using static Game.Managers.ShopManager.ShopConfiguration;
 using Game.Systems.LocalizationSystem;
 using TMPro;
 using UnityEngine;

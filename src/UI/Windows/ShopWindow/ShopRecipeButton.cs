@@ -19,13 +19,13 @@ namespace Game.UI.Windows.ShopWindow
         private ShopConfiguration.ShopDef _currentDef;
 
         [SerializeField] private Image _fill;
-        private ShopManager.ShopManager _ShopManager;
+        private ShopManager _ShopManager;
         private ShopRecipeSlider _ShopRecipeSlider;
 
         private SignalBus _signalBus;
 
         [Inject]
-        public void Construct(ShopManager.ShopManager ShopManager,
+        public void Construct(ShopManager ShopManager,
             ShopRecipeSlider ShopSlider, SignalBus signalBus)
         {
             _signalBus = signalBus;

@@ -9,13 +9,13 @@ namespace Game.UI.Windows.ShopWindow
 {
     public class ShopRecipeDescription : MonoBehaviour
     {
-        private LocalizationSystem.LocalizationSystem _localizationManager;
+        private LocalizationSystem _localizationManager;
         private SignalBus _signalBus;
 
         private TextMeshProUGUI _text;
 
         [Inject]
-        public void Construct(SignalBus signalBus, LocalizationSystem.LocalizationSystem localizationManager)
+        public void Construct(SignalBus signalBus, LocalizationSystem localizationManager)
         {
             _signalBus = signalBus;
             _localizationManager = localizationManager;

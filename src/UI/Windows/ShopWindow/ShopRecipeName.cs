@@ -8,12 +8,12 @@ namespace Game.UI.Windows.ShopWindow
 {
     public class ShopRecipeName : MonoBehaviour
     {
-        private LocalizationSystem.LocalizationSystem _localizationManager;
+        private LocalizationSystem _localizationManager;
         private SignalBus _signalBus;
         private TextMeshProUGUI _text;
 
         [Inject]
-        public void Construct(LocalizationSystem.LocalizationSystem localizationManager, SignalBus signalBus)
+        public void Construct(LocalizationSystem localizationManager, SignalBus signalBus)
         {
             _signalBus = signalBus;
             _localizationManager = localizationManager;

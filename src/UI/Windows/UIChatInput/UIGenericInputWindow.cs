@@ -3,7 +3,6 @@ using Game.Managers.ChatManager;
 using Game.Managers.TeamManager;
 using Game.UI.Windows.InventoryWindow.Views;
 using Game.UI.Windows.Interfaces;
-using Helpers.Extensions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -158,7 +158,7 @@ namespace Game.UI.Windows.WillUnlockedWindow
 
             if (_destroyed == false)
             {
-                var rankUpdated = (ServerDefinitions.RankUp.Types.RankUpdated)obj.Content;
+                var rankUpdated = (RankUpdated)obj.Content;
 
                 // Only a strictly higher level rebuilds the list; repeated or lower levels leave
                 // the current entries in place.

@@ -15,7 +15,7 @@ namespace Game.Managers.EntityManager.Entities.Classes
     {
         private readonly IEntity            _entity;
         private readonly ItemManager.ItemManager _itemManager;
-        private          ItemType                _latestItemType;
+        private          ItemType                _latestItemType = (ItemType)(-1);
         private readonly SpriteRenderer          _renderer;
         private readonly RotateTransform[]       _rotateComponents;
         private readonly SpriteLoader            _spriteLoader;
@@ -104,9 +104,10 @@ namespace Game.Managers.EntityManager.Entities.Classes
             {
                 hasItem = true;
             }
-            // _latestItemType is never assigned, so this compares against the default item type.
+            // The sprite is loaded only when the item type changes; -1 means none is shown yet.
             if (hasItem && currentItemType != _latestItemType)
             {
+                _latestItemType = currentItemType;
                 _renderer.sprite = _spriteLoader.GetSpriteFromAtlas("Inventory", currentItemType.ToString().ToLower());
             }
             // The bar is toggled only on a state change, so rotators are not re-enabled on every

@@ -14,7 +14,7 @@ namespace Game.Managers.EntityManager.Entities.Classes
     public class SmelterComponent : System.IDisposable, IComponent
     {
         private readonly ItemManager.ItemManager _itemManager;
-        private          ItemType          _latestItemType;
+        private          ItemType          _latestItemType = (ItemType)(-1);
         private readonly SpriteRenderer          _renderer;
         private readonly RotateTransform[]       _rotateComponents;
         private readonly SpriteLoader            _spriteLoader;
@@ -134,6 +134,7 @@ namespace Game.Managers.EntityManager.Entities.Classes
             }
             if (hasItem && currentItemType != _latestItemType)
             {
+                _latestItemType = currentItemType;
                 _renderer.sprite = _spriteLoader.GetSpriteFromAtlas("Inventory", currentItemType.ToString().ToLower());
             }
             _renderer.enabled = hasItem;

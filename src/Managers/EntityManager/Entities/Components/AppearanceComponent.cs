@@ -1,6 +1,5 @@
 using Game.Classes.EquipSystem;
 using Game.Managers.EntityManager.Entities.Classes;
-using Game.Managers.EntityManager.Entities.Replication;
 using Game.Managers.SkinManager;
 using Game.Systems.GameSettingsSystem;
 using System;

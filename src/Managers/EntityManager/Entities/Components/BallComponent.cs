@@ -1,5 +1,4 @@
 using Game.Managers.EntityManager.Entities.Classes;
-using Game.Managers.EntityManager.Entities.Replication;
 using ServerDefinitions;
 using System;
 using UnityEngine;

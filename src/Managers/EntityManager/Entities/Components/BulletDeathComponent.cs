@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Game.Managers.EntityManager.Entities.Bullet;
 using Game.Managers.EntityManager.Entities.Classes;
 using UnityEngine;
 

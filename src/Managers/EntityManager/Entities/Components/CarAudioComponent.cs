@@ -1,6 +1,5 @@
 using System;
 using Game.Managers.AudioManager;
-using Game.Managers.EntityManager.Entities.Character;
 using Game.Managers.EntityManager.Entities.Classes;
 using UnityEngine;
 using Zenject;

@@ -1,6 +1,5 @@
 using System;
 using Game.Effects.FXPlayer;
-using Game.Managers.EntityManager.Entities.Character;
 using Game.Managers.EntityManager.Entities.Classes;
 using Game.Managers.ItemManager;
 using ServerDefinitions;

@@ -1,5 +1,4 @@
 using System;
-using Game.Managers.EntityManager.Entities.Character;
 using Game.Managers.EntityManager.Entities.Classes;
 using Game.Managers.ItemManager;
 using ServerDefinitions;

@@ -11,7 +11,7 @@ namespace Game.Managers.EntityManager.Entities.Components
     /// <summary>
     /// Follows server-sent position and rotation for a character; for the local player, look input
     /// drives rotation unless it is blocked or the character's transport status is other than Free
-    /// or Grab.
+    /// or None.
     /// </summary>
     public class CharacterTransformReplicationComponent : IDisposable, ITickable, IComponent
     {
@@ -110,7 +110,7 @@ namespace Game.Managers.EntityManager.Entities.Components
                 {
                     if (_characterReplicationHandler == null ||
                         _characterReplicationHandler.GetTransportStatus() == CharacterReplicationComponent.ETransportStatus.Free ||
-                        _characterReplicationHandler.GetTransportStatus() == CharacterReplicationComponent.ETransportStatus.Grab)
+                        _characterReplicationHandler.GetTransportStatus() == CharacterReplicationComponent.ETransportStatus.None)
                     {
                         var direction = _inputManager.GetLookDirection();
                         var angle = Mathf.Atan2(direction.y, direction.x);

@@ -13,14 +13,14 @@ namespace Game.Managers.EntityManager.Entities.Components
     /// </summary>
     public class ConsumerAudioComponent : IInitializable, IDisposable, IComponent
     {
-        private readonly AudioManager _audioManager;
+        private readonly AudioManager.AudioManager _audioManager;
         private readonly BaseEntity _entity;
         private float _currentGas;
         private PlayableAudio _playable;
         private float _previousProgress;
         private float _targetGas;
 
-        public ConsumerAudioComponent(IEntity entity, AudioManager audioManager)
+        public ConsumerAudioComponent(IEntity entity, AudioManager.AudioManager audioManager)
         {
             _entity = entity as BaseEntity;
             _audioManager = audioManager;
@@ -66,7 +66,7 @@ namespace Game.Managers.EntityManager.Entities.Components
             {
                 if (obj.Progress.Value > _previousProgress)
                     if (_entity.AudioSettings.Custom2 != null)
-                        _audioManager.PlayNotImportant(_entity.AudioSettings.Custom2, AudioManager.EPlayMode.Single,
+                        _audioManager.PlayNotImportant(_entity.AudioSettings.Custom2, AudioManager.AudioManager.EPlayMode.Single,
                             -1, _entity.transform.position);
 
 
@@ -118,7 +118,7 @@ namespace Game.Managers.EntityManager.Entities.Components
         private void OnReinitialize()
         {
             if (_entity.AudioSettings.Custom1 != null)
-                _playable = _audioManager.SpawnPlayable(_entity.AudioSettings.Custom1, AudioManager.EPlayMode.Loop);
+                _playable = _audioManager.SpawnPlayable(_entity.AudioSettings.Custom1, AudioManager.AudioManager.EPlayMode.Loop);
         }
     }
 }

@@ -13,13 +13,13 @@ namespace Game.Managers.EntityManager.Entities.Components
     /// </summary>
     public class DoorAudioComponent : IInitializable, IDisposable, IComponent
     {
-        private readonly AudioManager _audioManager;
+        private readonly AudioManager.AudioManager _audioManager;
         private readonly BaseEntity _entity;
         private readonly CharacterEquipmentComponent _equipmentController;
         private bool _previousValue;
         private bool _justSpawned = true;
 
-        public DoorAudioComponent(IEntity entity, AudioManager audioManager)
+        public DoorAudioComponent(IEntity entity, AudioManager.AudioManager audioManager)
         {
             _entity = entity as BaseEntity;
             _audioManager = audioManager;
@@ -73,7 +73,7 @@ namespace Game.Managers.EntityManager.Entities.Components
                 {
                     _previousValue = obj.IsOpened.Value;
                     // Custom1 is passed without a null check, unlike other audio components.
-                    _audioManager.PlayNotImportant(_entity.AudioSettings.Custom1, AudioManager.EPlayMode.Single,
+                    _audioManager.PlayNotImportant(_entity.AudioSettings.Custom1, AudioManager.AudioManager.EPlayMode.Single,
                         -1, _entity.transform.position);
                 }
             }

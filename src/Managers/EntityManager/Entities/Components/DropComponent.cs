@@ -14,7 +14,7 @@ namespace Game.Managers.EntityManager.Entities.Components
     public class DropComponent : IDisposable, IComponent
     {
         private readonly IEntity _entity;
-        private readonly AuthManager _authManager;
+        private readonly AuthManager.AuthManager _authManager;
         private readonly SpriteRenderer _lockRenderer;
         private readonly SpriteLoader _spriteLoader;
         private readonly SpriteRenderer _spriteRenderer;
@@ -23,7 +23,7 @@ namespace Game.Managers.EntityManager.Entities.Components
             SpriteRenderer spriteRenderer, 
             SpriteLoader spriteLoader, 
             SpriteRenderer lockRenderer, 
-            AuthManager authManager)
+            AuthManager.AuthManager authManager)
         {
             _entity = entity;
             _spriteRenderer = spriteRenderer;

@@ -13,11 +13,11 @@ namespace Game.Managers.EntityManager.Entities.Components
     /// </summary>
     public class EnemyAudioComponent : IInitializable, IDisposable, IComponent
     {
-        private readonly AudioManager _audioManager;
+        private readonly AudioManager.AudioManager _audioManager;
         private readonly BaseEntity _entity;
         private readonly CharacterEquipmentComponent _equipmentController;
 
-        public EnemyAudioComponent(IEntity entity, AudioManager audioManager)
+        public EnemyAudioComponent(IEntity entity, AudioManager.AudioManager audioManager)
         {
             _entity = entity as BaseEntity;
             _audioManager = audioManager;
@@ -58,13 +58,13 @@ namespace Game.Managers.EntityManager.Entities.Components
             if (arg3 == 0)
             {
                 if (_entity.AudioSettings.Custom1 != null)
-                    _audioManager.PlayNotImportant(_entity.AudioSettings.Custom1, AudioManager.EPlayMode.Single, -1f,
+                    _audioManager.PlayNotImportant(_entity.AudioSettings.Custom1, AudioManager.AudioManager.EPlayMode.Single, -1f,
                         _entity.GetTransform().position, UnityEngine.Random.Range(0.9f, 1.1f));
             }
             else
             {
                 if (_entity.AudioSettings.Custom2 != null)
-                    _audioManager.PlayNotImportant(_entity.AudioSettings.Custom2, AudioManager.EPlayMode.Single, -1f,
+                    _audioManager.PlayNotImportant(_entity.AudioSettings.Custom2, AudioManager.AudioManager.EPlayMode.Single, -1f,
                         _entity.GetTransform().position, UnityEngine.Random.Range(0.9f, 1.1f));
             }
         }

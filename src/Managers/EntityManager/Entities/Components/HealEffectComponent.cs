@@ -1,7 +1,6 @@
 using System;
 using Game.Effects.FXPlayer;
 using Game.Managers.EntityManager.Entities.Classes;
-using Game.Managers.EntityManager.Entities.Misc;
 using UnityEngine;
 
 namespace Game.Managers.EntityManager.Entities.Components

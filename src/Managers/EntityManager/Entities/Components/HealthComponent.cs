@@ -22,13 +22,13 @@ namespace Game.Managers.EntityManager.Entities.Components
         private float _maxHealth;
         private UIHealth _uiHealth;
         private SignalBus _signalBus;
-        private StaminaManager _staminaManager;
+        private StaminaManager.StaminaManager _staminaManager;
 
         private readonly bool _skullForExp;
 
         private bool _visibility = true;
 
-        public HealthComponent(UIHealth.Pool healthPool, IEntity entity, SignalBus signalBus, StaminaManager staminaManager, bool skullForExp = false)
+        public HealthComponent(UIHealth.Pool healthPool, IEntity entity, SignalBus signalBus, StaminaManager.StaminaManager staminaManager, bool skullForExp = false)
         {
             _staminaManager = staminaManager;
             _skullForExp = skullForExp;

@@ -1,6 +1,5 @@
 using System;
 using Game.Managers.EntityManager.Entities.Classes;
-using Game.Managers.EntityManager.Entities.Misc;
 using UnityEngine;
 using Zenject;
 

@@ -14,7 +14,7 @@ namespace Game.Managers.EntityManager.Entities.Components
     /// </summary>
     public class LampComponent : IDisposable, IComponent
     {
-        private readonly DayTimeManager _dayTimeManager;
+        private readonly DayTimeManager.DayTimeManager _dayTimeManager;
 
         private readonly IEntity _entity;
         private readonly SpriteRenderer _offRenderer;
@@ -23,7 +23,7 @@ namespace Game.Managers.EntityManager.Entities.Components
 
         private EntityManager _entityManager;
 
-        public LampComponent(IEntity entity, SignalBus signalBus, DayTimeManager dayTimeManager)
+        public LampComponent(IEntity entity, SignalBus signalBus, DayTimeManager.DayTimeManager dayTimeManager)
         {
             _onRenderer = entity.GetTransform().GetChild(0).GetComponent<SpriteRenderer>();
             _offRenderer = entity.GetTransform().GetChild(1).GetComponent<SpriteRenderer>();

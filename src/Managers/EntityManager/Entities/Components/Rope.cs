@@ -1,4 +1,3 @@
-using Game.ECS.Core;
 using UnityEngine;
 
 namespace Game.Managers.EntityManager.Entities.Components

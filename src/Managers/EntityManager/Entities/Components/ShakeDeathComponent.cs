@@ -11,11 +11,11 @@ namespace Game.Managers.EntityManager.Entities.Components
     /// </summary>
     public class ShakeDeathComponent : IDisposable, IComponent
     {
-        private readonly CameraFollowManager _cameraFollowManager;
+        private readonly CameraFollowManager.CameraFollowManager _cameraFollowManager;
         private readonly DiContainer _diContainer;
         private readonly IEntity _entity;
 
-        public ShakeDeathComponent(IEntity entity, CameraFollowManager cameraFollowManager)
+        public ShakeDeathComponent(IEntity entity, CameraFollowManager.CameraFollowManager cameraFollowManager)
         {
             _entity = entity;
             _cameraFollowManager = cameraFollowManager;

@@ -1,7 +1,6 @@
 using System;
 using Game.Managers.EntityManager.Entities.Classes;
 using Game.UI.Consume;
-using Game.UI.Logo;
 using Game.UI.Name;
 using UnityEngine;
 using Zenject;

@@ -4,7 +4,6 @@ using Game.Effects.FXPlayer;
 using Game.Helpers;
 using Game.Managers.EntityManager.Entities.Classes;
 using Game.Managers.ItemManager;
-using Game.Settings;
 using Spine;
 using Spine.Unity;
 using UnityEngine;
@@ -43,7 +42,7 @@ namespace Game.Managers.EntityManager.Entities.Components
         private readonly GameObject _dodgeFX;
         private readonly IEntity _entity;
         private readonly FXPlayer _fxPlayer;
-        private readonly ItemManager _itemManager;
+        private readonly ItemManager.ItemManager _itemManager;
         private readonly float _moveCooldown;
         private readonly SkeletonAnimation _skeletonAnimation;
         private readonly CharacterTransformReplicationComponent _transformReplicationHandler;
@@ -57,7 +56,7 @@ namespace Game.Managers.EntityManager.Entities.Components
         private EMovementType _movementType;
 
         public SpineCharacterAnimatorComponent(SpineAnimationSettings spineAnimationSettings,
-            SkeletonAnimation skeletonAnimation, IEntity entity, float moveCooldown, ItemManager itemManager, CharacterTransformReplicationComponent transformReplicationHandler,
+            SkeletonAnimation skeletonAnimation, IEntity entity, float moveCooldown, ItemManager.ItemManager itemManager, CharacterTransformReplicationComponent transformReplicationHandler,
             FXPlayer fxPlayer, GameObject dodgeFX)
         {
             // Names that are empty leave the animation null, and Hit drops names not found in the
@@ -163,7 +162,7 @@ namespace Game.Managers.EntityManager.Entities.Components
                 // transported, or when there is no replication component.
                 if (_characterReplicationHandler == null ||
                     _characterReplicationHandler.GetTransportStatus() ==
-                    CharacterReplicationComponent.ETransportStatus.Nothing)
+                    CharacterReplicationComponent.ETransportStatus.None)
                 {
                     // Reads track 0 only; one-shot attack and interact animations there are never
                     // overridden because their names match none of the looping ones.

@@ -14,11 +14,11 @@ namespace Game.Managers.EntityManager.Entities.Components
     /// </summary>
     public class SprayAudioComponent : IDisposable, ITickable, IComponent
     {
-        private readonly AudioManager _audioManager;
+        private readonly AudioManager.AudioManager _audioManager;
         private readonly BaseEntity _entity;
         private PlayableAudio _sprayAudio;
 
-        public SprayAudioComponent(IEntity entity, AudioManager audioManager)
+        public SprayAudioComponent(IEntity entity, AudioManager.AudioManager audioManager)
         {
             // The entity must be a BaseEntity; any other type makes this null and the
             // subscriptions below fail.
@@ -82,7 +82,7 @@ namespace Game.Managers.EntityManager.Entities.Components
             if (_sprayAudio == null && _entity.AudioSettings.Custom2 != null)
             {
                 _sprayAudio = _audioManager.PlayNotImportant(_entity.AudioSettings.Custom2,
-                    AudioManager.EPlayMode.Loop, -1,
+                    AudioManager.AudioManager.EPlayMode.Loop, -1,
                     _entity.transform.position, 1f);
             }
         }

@@ -1,6 +1,5 @@
 using Game.Managers.DayTimeManager;
 using Game.Managers.EntityManager.Entities.Classes;
-using Game.Managers.EntityManager.Entities.Replication;
 using ServerDefinitions;
 using System;
 using UnityEngine;

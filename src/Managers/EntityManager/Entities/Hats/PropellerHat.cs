@@ -1,7 +1,6 @@
 using System;
 using Game.Classes.EquipSystem;
 using Game.Helpers;
-using Game.Managers.EntityManager.Entities.Replication;
 using ServerDefinitions;
 using UnityEngine;
 using Zenject;

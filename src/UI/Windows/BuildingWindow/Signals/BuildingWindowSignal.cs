@@ -1,6 +1,6 @@
 namespace Game.UI.Windows.BuildingWindow.Signals
 {
-    using Game.Managers.BuildingManager.BuildingConfiguration;
+    using static Game.Managers.BuildingManager.BuildingConfiguration;
 
     /// <summary>
     /// Carries no data; used only as a notification.

@@ -1,0 +1,10 @@
+namespace Game.Managers.PingManager
+{
+    /// <summary>
+    /// The last measured round trip, in milliseconds.
+    /// </summary>
+    public class PingUpdateSignal
+    {
+        public int Ping;
+    }
+}
