@@ -1,5 +1,6 @@
 // Replaces Zenject's container (Zenject.DiContainer): bindings, resolution and injection as the game's installers use them.
 using System;
+using System.Runtime.CompilerServices;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -322,8 +323,31 @@ namespace Zenject
             });
         }
 
+        // The container that injected each game object: a blank component that a placeholder adds later is injected
+        // by it, as the missing prefab's own component would have been.
+        private static readonly ConditionalWeakTable<GameObject, DiContainer> Injectors = new ConditionalWeakTable<GameObject, DiContainer>();
+
+        static DiContainer()
+        {
+            GameObject.PlaceholderComponentAdded += component =>
+            {
+                for (Transform transform = component.transform; transform != null; transform = transform.parent)
+                {
+                    if (Injectors.TryGetValue(transform.gameObject, out DiContainer container))
+                    {
+                        if (component is MonoBehaviour behaviour && !(behaviour is Context))
+                        {
+                            container.InjectMembers(behaviour, null);
+                        }
+                        return;
+                    }
+                }
+            };
+        }
+
         internal void InjectHierarchy(GameObject gameObject, Component main, object[] args, bool contextRoot, HashSet<object> done = null)
         {
+            Injectors.AddOrUpdate(gameObject, this);
             if (!contextRoot)
             {
                 var context = gameObject.GetComponents<GameObjectContext>().FirstOrDefault();

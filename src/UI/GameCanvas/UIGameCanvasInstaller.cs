@@ -185,6 +185,8 @@ namespace Game.UI.GameCanvas
                 .FromResolveGetter<UIGameCanvas, UIMinimap>(x => x.GetComponentInChildren<UIMinimap>())
                 .AsSingle().NonLazy();
 
+            Container.Bind<Plugins.AdInPlay>().AsSingle();
+
             Container.BindInterfacesAndSelfTo<UILoginWindow>()
                 .FromResolveGetter<UIGameCanvas, UILoginWindow>(x => x.GetComponentInChildren<UILoginWindow>())
                 .AsSingle().NonLazy();

@@ -83,7 +83,13 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-        public Component AddComponent(Type componentType)
+        // Fired when a placeholder answers a lookup with a new blank component, before its Awake, as if the missing
+        // content had carried it from the start.
+        public static event Action<Component> PlaceholderComponentAdded;
+
+        public Component AddComponent(Type componentType) => AddComponent(componentType, null);
+
+        private Component AddComponent(Type componentType, Action<Component> beforeAwake)
         {
             if (typeof(Transform).IsAssignableFrom(componentType))
             {
@@ -111,6 +117,7 @@ namespace UnityEngine
             component.Owner = this;
             Components.Add(component);
             SerializedFill.Fill(component);
+            beforeAwake?.Invoke(component);
             PlayerLoopDriver.Register(component);
             Lifecycle.Refresh(component);
             return component;
@@ -119,7 +126,8 @@ namespace UnityEngine
         private static bool CanCreate(Type type) =>
             typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters;
 
-        private Component Blank(Type type) => IsPlaceholder && !Destroyed && CanCreate(type) ? AddComponent(type) : null;
+        private Component Blank(Type type) =>
+            IsPlaceholder && !Destroyed && CanCreate(type) ? AddComponent(type, c => PlaceholderComponentAdded?.Invoke(c)) : null;
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 
@@ -162,7 +170,19 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
 
         public Component GetComponentInChildren(Type type, bool includeInactive = false) =>
-            Descendants(includeInactive).SelectMany(g => g.Components).FirstOrDefault(type.IsInstanceOfType) ?? Blank(type);
+            Descendants(includeInactive || IsPlaceholder).SelectMany(g => g.Components).FirstOrDefault(type.IsInstanceOfType) ?? BlankChild(type);
+
+        // A placeholder's missing child content: each blank component looked up in the children gets its own child.
+        private Component BlankChild(Type type)
+        {
+            if (!IsPlaceholder || Destroyed || !CanCreate(type))
+            {
+                return null;
+            }
+            GameObject child = CreatePlaceholder(type.Name);
+            child.transform.SetParent(transform, false);
+            return child.Blank(type);
+        }
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 

@@ -179,6 +179,7 @@ namespace UnityEngine.SceneManagement
                 }
             }
             info.Loaded = true;
+            Debug.Log($"[Scene] loaded {info.Name} ({mode})");
             sceneLoaded?.Invoke(new Scene(info.Handle), mode);
             if (mode == LoadSceneMode.Single || Find(_active) is null)
             {

@@ -49,10 +49,12 @@ namespace UnityEngine.Networking
                 var data = await response.Content.ReadAsByteArrayAsync(_cancel.Token);
                 downloadHandler?.Receive(data);
                 isHttpError = (int)response.StatusCode >= 400;
+                Debug.Log($"[Web] GET {_url} -> {(int)response.StatusCode}");
             }
-            catch (Exception)
+            catch (Exception e)
             {
                 isNetworkError = true;
+                Debug.Log($"[Web] GET {_url} -> {e.GetBaseException().Message}");
             }
             _isDone = true;
             _operation.Complete();

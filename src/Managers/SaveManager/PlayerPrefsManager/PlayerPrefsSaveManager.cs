@@ -66,6 +66,7 @@ namespace Game.Managers.SaveManager.PlayerPrefsManager
             _activeReference = _references.FirstOrDefault(x => x.FileName == fileName);
             _activeStorage = _activeReference == null ? null : new PlayerPrefsSaveStorage(_settings.Prefix + "file_" + fileName);
             PlayerPrefs.SetString(_settings.Prefix + "active", _activeReference?.FileName ?? "");
+            Debug.Log($"Active save storage: {_activeReference?.DisplayName ?? "none"} ({fileName})");
         }
 
         public SaveStorageReference[] GetAvailableStorageReferences()

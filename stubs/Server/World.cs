@@ -1,0 +1,348 @@
+// Stand-in for the game's server and web backend: the game side, speaking MessageCodec frames over the websocket; plain, no game simulation.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.WebSockets;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+using System.Threading.Channels;
+using System.Threading.Tasks;
+using Google.Protobuf;
+using Google.Protobuf.WellKnownTypes;
+using ServerDefinitions;
+
+namespace Server
+{
+    internal sealed class World
+    {
+        public const int ConnectionsLimit = 100;
+        public const int PlayerLevel = 1;
+        private const int MapTiles = 64;
+        private const int TileSize = 100;
+        private const float MapSize = MapTiles * TileSize / 100f;
+        private const float Speed = 5f;
+        private const float TickSeconds = 0.05f;
+        private const float SecondsPerHour = 25f;
+
+        private static readonly EntityType[] WorldTypes =
+        {
+            EntityType.Tree, EntityType.Stone, EntityType.Tree, EntityType.GoldStone,
+            EntityType.Tree, EntityType.Stone, EntityType.Tree, EntityType.Stone,
+        };
+
+        private readonly object _lock = new object();
+        private readonly MessageCodec _codec = new MessageCodec();
+        private readonly List<(ConfigurationFile.Types.ConfigType, ByteString)> _configurationFiles = new List<(ConfigurationFile.Types.ConfigType, ByteString)>();
+        private readonly Dictionary<int, (int[] Items, int[] Buildings)> _unlocksByLevel = new Dictionary<int, (int[], int[])>();
+        private readonly List<Entity> _entities = new List<Entity>();
+        private readonly List<Client> _clients = new List<Client>();
+        private readonly Dictionary<string, int> _bestScores = new Dictionary<string, int>();
+        private readonly DateTime _startTime = DateTime.UtcNow;
+        private ulong _nextId = 1;
+        private int _nextClient = 1;
+
+        public World(string dataDir)
+        {
+            // One file per configuration type: build.json, craft.json, items.json, unlocked.json, shop.json, skin.json.
+            foreach (var type in System.Enum.GetValues<ConfigurationFile.Types.ConfigType>())
+            {
+                var text = File.ReadAllText(Path.Combine(dataDir, type.ToString().ToLowerInvariant() + ".json"));
+                _configurationFiles.Add((type, ByteString.CopyFrom(Ionic.Zlib.DeflateStream.CompressBuffer(Encoding.UTF8.GetBytes(text)))));
+            }
+            foreach (var (_, level) in JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "unlocked.json")))["unlocked"].AsObject())
+            {
+                _unlocksByLevel[level["ty"].GetValue<int>()] = (
+                    level["craft"].AsArray().Select(x => (int)System.Enum.Parse<ItemType>(x.GetValue<string>(), true)).ToArray(),
+                    level["buildings"].AsArray().Select(x => (int)System.Enum.Parse<EntityType>(x.GetValue<string>(), true)).ToArray());
+            }
+            for (var i = 0; i < WorldTypes.Length; i++)
+            {
+                var angle = i * 2 * MathF.PI / WorldTypes.Length;
+                _entities.Add(new Entity { Id = _nextId++, Type = WorldTypes[i], X = MapSize / 2 + 7 * MathF.Cos(angle), Y = MapSize / 2 + 7 * MathF.Sin(angle), Health = 100 });
+            }
+        }
+
+        public int ClientCount
+        {
+            get { lock (_lock) return _clients.Count; }
+        }
+
+        public List<KeyValuePair<string, int>> BestScores()
+        {
+            lock (_lock)
+            {
+                var scores = new Dictionary<string, int>(_bestScores);
+                foreach (var client in _clients.Where(x => x.Player != null))
+                    scores[client.Player.Name] = Math.Max(scores.GetValueOrDefault(client.Player.Name), client.Score);
+                return scores.OrderByDescending(x => x.Value).ThenBy(x => x.Key).Take(10).ToList();
+            }
+        }
+
+        public async Task RunClient(System.Net.WebSockets.WebSocket socket, CancellationToken token)
+        {
+            var client = new Client { Socket = socket };
+            var writer = Task.Run(() => WriteLoop(client, token));
+            lock (_lock)
+            {
+                client.Number = _nextClient++;
+                _clients.Add(client);
+                var sent = new List<MessageType>(Send(client, MessageType.ClientConnected, new ClientConnected()));
+                foreach (var (type, data) in _configurationFiles)
+                    sent.AddRange(Send(client, MessageType.ConfigurationFile, new ConfigurationFile { ConfigType = type, Data = data }));
+                sent.AddRange(Send(client, MessageType.MapData, MapData()));
+                foreach (var entity in _entities)
+                    sent.AddRange(Send(client, MessageType.ReplicateAdd, Add(entity)));
+                Log(client, "connected", sent);
+            }
+            try
+            {
+                var buffer = new byte[64 * 1024];
+                var frame = new MemoryStream();
+                while (true)
+                {
+                    var result = await socket.ReceiveAsync(buffer, token);
+                    if (result.MessageType == WebSocketMessageType.Close)
+                        break;
+                    frame.Write(buffer, 0, result.Count);
+                    if (!result.EndOfMessage)
+                        continue;
+                    NetworkMessage message = null;
+                    try
+                    {
+                        message = frame.Length > 0 ? _codec.Decode(frame.ToArray()) : null;
+                    }
+                    catch (InvalidProtocolBufferException)
+                    {
+                    }
+                    frame.SetLength(0);
+                    if (message == null)
+                    {
+                        StandInServer.Log($"client {client.Number}: unreadable frame");
+                        continue;
+                    }
+                    lock (_lock)
+                        Log(client, message.MessageType.ToString(), Handle(client, message));
+                }
+            }
+            catch (Exception e) when (e is WebSocketException || e is IOException || e is OperationCanceledException || e is ObjectDisposedException)
+            {
+            }
+            finally
+            {
+                lock (_lock)
+                {
+                    _clients.Remove(client);
+                    if (client.Player != null)
+                        Despawn(client);
+                    client.Outbox.Writer.TryComplete();
+                }
+                StandInServer.Log($"client {client.Number}: disconnected");
+            }
+            await writer;
+            if (socket.State == WebSocketState.CloseReceived)
+                await socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
+        }
+
+        private IEnumerable<MessageType> Handle(Client client, NetworkMessage message)
+        {
+            switch (message.Content)
+            {
+                case Spawn spawn:
+                    return OnSpawn(client, spawn);
+                case InputMsg input:
+                    client.Move = (input.Move?.X ?? 0, input.Move?.Y ?? 0);
+                    client.Look = (input.Look?.X ?? 0, input.Look?.Y ?? 0);
+                    return Array.Empty<MessageType>();
+                case Ping ping:
+                    return Send(client, MessageType.Ping, ping);
+                case PlayerRequestDayTime:
+                    var hour = (float)((12 + (DateTime.UtcNow - _startTime).TotalSeconds / SecondsPerHour) % 24);
+                    return Send(client, MessageType.DayTimeMessage, new DayTimeMessage { Hour = hour });
+                case RequestUnlockedItems:
+                    return Send(client, MessageType.UnlockItems, new UnlockItems { Items = { Unlocks().SelectMany(x => x.Items) } });
+                case RequestUnlockedBuildings:
+                    return Send(client, MessageType.UnlockBuildings, new UnlockBuildings { Buildings = { Unlocks().SelectMany(x => x.Buildings) } });
+                case RequestUnlockedSkins:
+                    return Send(client, MessageType.UnlockSkins, new UnlockSkins { Skins = { client.UnlockedSkins } });
+                case RequestAuthenticationData:
+                case RequestKeyAuthentication:
+                    // Sign-in services are not rebuilt: every sign-in attempt fails.
+                    return Send(client, MessageType.AuthorizationFailed, new AuthorizationFailed());
+                case RequestLogout:
+                    return Send(client, MessageType.LoggedOut, new LoggedOut());
+                default:
+                    return Array.Empty<MessageType>();
+            }
+        }
+
+        private IEnumerable<(int[] Items, int[] Buildings)> Unlocks()
+        {
+            return _unlocksByLevel.Where(x => x.Key <= PlayerLevel).OrderBy(x => x.Key).Select(x => x.Value);
+        }
+
+        private IEnumerable<MessageType> OnSpawn(Client client, Spawn spawn)
+        {
+            var sent = new List<MessageType>();
+            if (client.Player != null)
+                Despawn(client);
+            var name = string.IsNullOrWhiteSpace(spawn.Nickname) ? "Player" + client.Number : spawn.Nickname.Trim();
+            client.Player = new Entity
+            {
+                Id = _nextId++, Type = EntityType.Player, Name = name, X = MapSize / 2, Y = MapSize / 2, Health = 100,
+                Appearance = new AppearanceComponentRepl
+                {
+                    SkinIdx = new Int32Value { Value = spawn.SkinIdx },
+                    PrimaryColorIdx = new Int32Value { Value = spawn.PrimaryColorIdx },
+                    SecondaryColorIdx = new Int32Value { Value = spawn.SecondaryColorIdx },
+                },
+            };
+            client.SpawnTime = DateTime.UtcNow;
+            client.Move = client.Look = (0, 0);
+            var session = string.IsNullOrEmpty(spawn.Session) ? Guid.NewGuid().ToString("N") : spawn.Session;
+            sent.AddRange(Send(client, MessageType.PlayerSpawn, new PlayerSpawn { Session = session }));
+            sent.AddRange(Send(client, MessageType.AssignId, new AssignId { Id = client.Player.Id }));
+            sent.AddRange(Send(client, MessageType.ReplicateLocalLevel, new ReplicateLocalLevel { Level = PlayerLevel }));
+            // AssignId makes the game drop every entity, so this client gets the whole world again.
+            foreach (var entity in _entities)
+                sent.AddRange(Send(client, MessageType.ReplicateAdd, Add(entity)));
+            _entities.Add(client.Player);
+            foreach (var other in _clients)
+            {
+                var added = Send(other, MessageType.ReplicateAdd, Add(client.Player));
+                if (other == client)
+                    sent.AddRange(added);
+            }
+            return sent;
+        }
+
+        private void Despawn(Client client)
+        {
+            _bestScores[client.Player.Name] = Math.Max(_bestScores.GetValueOrDefault(client.Player.Name), client.Score);
+            _entities.Remove(client.Player);
+            foreach (var other in _clients)
+                Send(other, MessageType.ReplicateRemove, new ReplicateRemove { Id = client.Player.Id });
+            client.Player = null;
+        }
+
+        public async Task TickLoop(CancellationToken token)
+        {
+            while (!token.IsCancellationRequested)
+            {
+                await Task.Delay(TimeSpan.FromSeconds(TickSeconds), token).ContinueWith(_ => { });
+                lock (_lock)
+                {
+                    foreach (var client in _clients.Where(x => x.Player != null))
+                    {
+                        var player = client.Player;
+                        var (mx, my) = client.Move;
+                        var length = MathF.Sqrt(mx * mx + my * my);
+                        var rotation = client.Look == (0, 0) ? player.Rotation : MathF.Atan2(client.Look.Y, client.Look.X);
+                        var step = Speed * TickSeconds / Math.Max(1f, length);
+                        var x = Math.Clamp(player.X + mx * step, 0, MapSize);
+                        var y = Math.Clamp(player.Y + my * step, 0, MapSize);
+                        if (x == player.X && y == player.Y && rotation == player.Rotation)
+                            continue;
+                        (player.X, player.Y, player.Rotation) = (x, y, rotation);
+                        var update = new ReplicateUpdate { Id = player.Id };
+                        update.Messages.Add(new ReplicateUpdate.Types.Message { Msg = Component(MessageType.TransformComponentRepl, Transform(player)) });
+                        foreach (var other in _clients)
+                            Send(other, MessageType.ReplicateUpdate, update);
+                    }
+                }
+            }
+        }
+
+        private MapData MapData()
+        {
+            var map = new MapData { Width = MapTiles, Height = MapTiles, TileWidth = TileSize, TileHeight = TileSize };
+            foreach (var entity in _entities.Where(x => x.Type != EntityType.Player))
+            {
+                // The game reads map y downwards from the top edge.
+                map.X.Add((int)(entity.X * 100));
+                map.Y.Add(MapTiles * TileSize - (int)(entity.Y * 100));
+                map.Ty.Add((uint)entity.Type);
+            }
+            return map;
+        }
+
+        private MessageType[] Send(Client client, MessageType type, IMessage message)
+        {
+            client.Outbox.Writer.TryWrite(Encode(type, message));
+            return new[] { type };
+        }
+
+        private byte[] Encode(MessageType type, IMessage message)
+        {
+            var stream = new MemoryStream();
+            return _codec.Encode(type, message, stream, new CodedOutputStream(stream));
+        }
+
+        private ByteString Component(MessageType type, IMessage message)
+        {
+            return ByteString.CopyFrom(Encode(type, message));
+        }
+
+        private static TransformComponentRepl Transform(Entity entity)
+        {
+            return new TransformComponentRepl { Position = { entity.X, entity.Y }, Rotation = new FloatValue { Value = entity.Rotation } };
+        }
+
+        private ReplicateAdd Add(Entity entity)
+        {
+            var add = new ReplicateAdd { Id = entity.Id, Type = (uint)entity.Type };
+            add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.TransformComponentRepl, Transform(entity)) });
+            var health = new HealthComponentRepl { Health = new FloatValue { Value = entity.Health }, MaxHealth = new FloatValue { Value = entity.Health } };
+            add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.HealthComponentRepl, health) });
+            if (entity.Name != null)
+                add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.NameComponentRepl, new NameComponentRepl { Name = new StringValue { Value = entity.Name } }) });
+            if (entity.Appearance != null)
+                add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.AppearanceComponentRepl, entity.Appearance) });
+            return add;
+        }
+
+        private static async Task WriteLoop(Client client, CancellationToken token)
+        {
+            try
+            {
+                await foreach (var frame in client.Outbox.Reader.ReadAllAsync(token))
+                    await client.Socket.SendAsync(frame, WebSocketMessageType.Binary, true, token);
+            }
+            catch (Exception)
+            {
+                client.Socket.Abort();
+            }
+        }
+
+        private static void Log(Client client, string received, IEnumerable<MessageType> answers)
+        {
+            var sent = answers.ToList();
+            var text = string.Join(", ", sent.GroupBy(x => x).Select(x => x.Count() > 1 ? $"{x.Key} x{x.Count()}" : x.Key.ToString()));
+            StandInServer.Log($"client {client.Number}: {received}" + (sent.Count > 0 ? " -> " + text : ""));
+        }
+
+        private sealed class Client
+        {
+            public int Number;
+            public System.Net.WebSockets.WebSocket Socket;
+            public readonly Channel<byte[]> Outbox = Channel.CreateUnbounded<byte[]>();
+            public readonly List<int> UnlockedSkins = new List<int>();
+            public Entity Player;
+            public DateTime SpawnTime;
+            public (float X, float Y) Move;
+            public (float X, float Y) Look;
+
+            public int Score => (int)(DateTime.UtcNow - SpawnTime).TotalSeconds;
+        }
+
+        private sealed class Entity
+        {
+            public ulong Id;
+            public EntityType Type;
+            public float X, Y, Rotation, Health;
+            public string Name;
+            public AppearanceComponentRepl Appearance;
+        }
+    }
+}
