@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace Zenject
 {
@@ -252,6 +253,21 @@ namespace Zenject
             List<MonoInstaller> monos = (monoInstallers ?? Enumerable.Empty<MonoInstaller>()).ToList();
             IEnumerable<IInstaller> installers = (scriptableObjectInstallers ?? Enumerable.Empty<ScriptableObjectInstaller>()).Cast<IInstaller>().Concat(monos);
             Launch(new DiContainer { DefaultParent = transform }, installers, monos.Select(m => m.gameObject).Distinct(), false);
+        }
+    }
+
+    // A loaded scene's context: a child of the project context, disposed when its scene unloads.
+    public class SceneContext : Context
+    {
+        public static SceneContext Create(Scene scene, DiContainer parent, IEnumerable<ScriptableObjectInstaller> scriptableObjectInstallers, IEnumerable<MonoInstaller> monoInstallers)
+        {
+            var gameObject = new GameObject("SceneContext");
+            SceneManager.MoveGameObjectToScene(gameObject, scene);
+            var context = gameObject.AddComponent<SceneContext>();
+            List<MonoInstaller> monos = monoInstallers.ToList();
+            context.Launch(new DiContainer(parent) { DefaultParent = gameObject.transform },
+                scriptableObjectInstallers.Cast<IInstaller>().Concat(monos), monos.Select(m => m.gameObject).Distinct(), false);
+            return context;
         }
     }
 

@@ -120,7 +120,16 @@ namespace Zenject
 
         public Binder<TItem> BindMemoryPool<TItem, TPool>() where TPool : MemoryPoolBase<TItem> => HolderBinding<TItem, TPool>();
 
-        internal void Declare(Type signal) => _signals.Add(signal);
+        // A signal declared where no SignalBus is bound is declared on the bus that its container resolves.
+        internal void Declare(Type signal)
+        {
+            DiContainer owner = this;
+            while (owner.Parent != null && !owner._byContract.ContainsKey(typeof(SignalBus)))
+            {
+                owner = owner.Parent;
+            }
+            owner._signals.Add(signal);
+        }
 
         public void BindLateTickableExecutionOrder<T>(int order) => LateTickOrders[typeof(T)] = order;
 

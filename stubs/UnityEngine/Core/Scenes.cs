@@ -93,6 +93,8 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => new Scene(_active);
 
+        public static void MoveGameObjectToScene(GameObject gameObject, Scene scene) => gameObject.SceneHandle = scene.handle;
+
         public static Scene GetSceneByName(string name) =>
             new Scene(_scenes.Where(s => s.Name == name).OrderBy(s => s.Loaded ? 0 : 1).FirstOrDefault()?.Handle ?? 0);
 

@@ -1,0 +1,109 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using Game.Managers.EntityManager;
+using Game.Managers.GameManager;
+using Game.UI.Windows.LoginWindow;
+using Server;
+using ServerDefinitions;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Unity")]
+    public class StartTests : IDisposable
+    {
+        // The game reaches the web hosts and the websocket through the standard proxy setting, read once per process.
+        private static readonly int Port = FreePort();
+
+        static StartTests()
+        {
+            Environment.SetEnvironmentVariable("HTTP_PROXY", $"http://127.0.0.1:{Port}");
+            Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), $"playerprefs-{Port}.json"));
+        }
+
+        private Player.Player _player;
+
+        public void Dispose()
+        {
+            _player?.Dispose();
+            PlayerLoopDriver.Reset();
+        }
+
+        [Fact]
+        public void TheGameSpectatesThenALoginEntersGameplayWithThePlayersEntity()
+        {
+            using (var server = new StandInServer(Port))
+            {
+                server.Start();
+                _player = Player.Player.Setup();
+                var gameManager = _player.Context.Container.Resolve<GameManager>();
+                RunUntil(() => gameManager.GetCurrentState() == GameState.Spectating);
+
+                RunUntil(() => _player.SceneContexts.ContainsKey("game"));
+                var login = _player.SceneContexts["game"].Container.Resolve<UILoginWindow>();
+                var button = Field<Button>(login, "_button");
+                RunUntil(() => login.IsShowing() && button.interactable);
+                Field<TMP_InputField>(login, "_inputField").text = "Tester";
+                button.onClick.Invoke();
+                RunUntil(() => gameManager.GetCurrentState() == GameState.Gameplay);
+
+                var entityManager = _player.Context.Container.Resolve<EntityManager>();
+                RunUntil(() => entityManager.PlayerEntity != null);
+                Assert.Equal(EntityType.Player, entityManager.PlayerEntity.GetEntityType());
+                Assert.True(entityManager.PlayerEntity.GetIsLocalPlayer());
+                Assert.Equal(1, server.ClientCount);
+            }
+        }
+
+        [Fact]
+        public void AServerListWithoutTheGamesVersionLeadsToDisconnected()
+        {
+            string assets = Path.Combine(Path.GetTempPath(), $"assets-{Port}");
+            Directory.CreateDirectory(assets);
+            foreach (string file in Directory.GetFiles(Player.Player.AssetsFolder))
+            {
+                File.Copy(file, Path.Combine(assets, Path.GetFileName(file)), true);
+            }
+            File.WriteAllText(Path.Combine(assets, "VersionManagerInstaller.json"), "{\"Version\": \"0.0.0-other\"}");
+            using (var server = new StandInServer(Port))
+            {
+                server.Start();
+                _player = Player.Player.Setup(assets);
+                var gameManager = _player.Context.Container.Resolve<GameManager>();
+                RunUntil(() => gameManager.GetCurrentState() == GameState.Disconnected);
+                Assert.Equal(0, server.ClientCount);
+            }
+        }
+
+        private void RunUntil(Func<bool> condition)
+        {
+            for (int frame = 0; !condition(); frame++)
+            {
+                Assert.True(frame < 3000, "the game did not get there in 3000 frames");
+                _player.Frame();
+                Thread.Sleep(5);
+            }
+        }
+
+        private static T Field<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+}
