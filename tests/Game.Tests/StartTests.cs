@@ -63,6 +63,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WhenTheServerGoesAwayTheGameShowsDisconnectedAndReconnectsWhenItIsBack()
+        {
+            GameManager gameManager;
+            using (var server = new StandInServer(Port))
+            {
+                server.Start();
+                _player = Player.Player.Setup();
+                gameManager = _player.Context.Container.Resolve<GameManager>();
+                RunUntil(() => gameManager.GetCurrentState() == GameState.Spectating);
+            }
+            RunUntil(() => gameManager.GetCurrentState() == GameState.Disconnected);
+            using (var server = new StandInServer(Port))
+            {
+                server.Start();
+                RunUntil(() => gameManager.GetCurrentState() == GameState.Spectating && server.ClientCount == 1);
+            }
+        }
+
+        [Fact]
         public void AServerListWithoutTheGamesVersionLeadsToDisconnected()
         {
             string assets = Path.Combine(Path.GetTempPath(), $"assets-{Port}");
