@@ -19,12 +19,14 @@ namespace Game.Tests
     [Collection("Unity")]
     public class StartTests : IDisposable
     {
-        // The game reaches the web hosts and the websocket through the standard proxy setting, read once per process.
+        // The game reaches the web hosts and the websocket through the standard proxy settings, read once per process.
         private static readonly int Port = FreePort();
 
         static StartTests()
         {
             Environment.SetEnvironmentVariable("HTTP_PROXY", $"http://127.0.0.1:{Port}");
+            Environment.SetEnvironmentVariable("HTTPS_PROXY", $"http://127.0.0.1:{Port}");
+            Environment.SetEnvironmentVariable("NO_PROXY", null);
             Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), $"playerprefs-{Port}.json"));
         }
 
