@@ -335,6 +335,7 @@ namespace Zenject
         // The container that injected each game object: a blank component that a placeholder adds later is injected
         // by it, as the missing prefab's own component would have been.
         private static readonly ConditionalWeakTable<GameObject, DiContainer> Injectors = new ConditionalWeakTable<GameObject, DiContainer>();
+        private static readonly ConditionalWeakTable<MonoBehaviour, object> InjectedBlanks = new ConditionalWeakTable<MonoBehaviour, object>();
 
         static DiContainer()
         {
@@ -346,6 +347,7 @@ namespace Zenject
                     {
                         if (component is MonoBehaviour behaviour && !(behaviour is Context))
                         {
+                            InjectedBlanks.AddOrUpdate(behaviour, null);
                             container.InjectMembers(behaviour, null);
                         }
                         return;
@@ -376,7 +378,7 @@ namespace Zenject
             }
             foreach (MonoBehaviour behaviour in gameObject.GetComponents<MonoBehaviour>())
             {
-                if (!(behaviour is Context) && (done == null || done.Add(behaviour)))
+                if (!(behaviour is Context) && !InjectedBlanks.TryGetValue(behaviour, out _) && (done == null || done.Add(behaviour)))
                 {
                     InjectMembers(behaviour, behaviour == main && args != null ? new List<object>(args) : null);
                 }

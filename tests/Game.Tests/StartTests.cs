@@ -1,11 +1,13 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using Game.Managers.EntityManager;
 using Game.Managers.GameManager;
+using Game.UI.Windows.BuildingWindow;
 using Game.UI.Windows.LoginWindow;
 using Server;
 using ServerDefinitions;
@@ -45,16 +47,7 @@ namespace Game.Tests
             {
                 server.Start();
                 _player = Player.Player.Setup();
-                var gameManager = _player.Context.Container.Resolve<GameManager>();
-                RunUntil(() => gameManager.GetCurrentState() == GameState.Spectating);
-
-                RunUntil(() => _player.SceneContexts.ContainsKey("game"));
-                var login = _player.SceneContexts["game"].Container.Resolve<UILoginWindow>();
-                var button = Field<Button>(login, "_button");
-                RunUntil(() => login.IsShowing() && button.interactable);
-                Field<TMP_InputField>(login, "_inputField").text = "Tester";
-                button.onClick.Invoke();
-                RunUntil(() => gameManager.GetCurrentState() == GameState.Gameplay);
+                Login("Tester");
 
                 var entityManager = _player.Context.Container.Resolve<EntityManager>();
                 RunUntil(() => entityManager.PlayerEntity != null);
@@ -62,6 +55,43 @@ namespace Game.Tests
                 Assert.True(entityManager.PlayerEntity.GetIsLocalPlayer());
                 Assert.Equal(1, server.ClientCount);
             }
+        }
+
+        [Fact]
+        public void ABuildingCategoryListsItsBuildingsFromTheServersConfiguration()
+        {
+            using (var server = new StandInServer(Port))
+            {
+                server.Start();
+                _player = Player.Player.Setup();
+                Login("Builder");
+
+                var game = _player.SceneContexts["game"].Container;
+                game.Resolve<BuildingsWindowButton>().GetComponent<Button>().onClick.Invoke();
+                Assert.True(game.Resolve<BuildingWindow>().IsShowing());
+                var walls = game.Resolve<BuildingCategoryList>().GetComponentsInChildren<BuildingCategoryButton>(true)
+                    .Single(b => Field<string>(b, "_categoryName") == "walls");
+                walls.GetComponent<Button>().onClick.Invoke();
+                _player.Frame();
+
+                var content = game.Resolve<BuildingList>().transform.Find("Scroll View/Viewport/Content");
+                // The wall and the door are listed; the door is locked and not unlocked at level 1, so it is hidden.
+                Assert.Equal(2, content.GetComponentsInChildren<BuildingButton>(true).Length);
+                Assert.Single(content.GetComponentsInChildren<BuildingButton>());
+            }
+        }
+
+        // Waits for the login window as a person would, types the nickname and presses the button.
+        private void Login(string nickname)
+        {
+            var gameManager = _player.Context.Container.Resolve<GameManager>();
+            RunUntil(() => gameManager.GetCurrentState() == GameState.Spectating && _player.SceneContexts.ContainsKey("game"));
+            var login = _player.SceneContexts["game"].Container.Resolve<UILoginWindow>();
+            var button = Field<Button>(login, "_button");
+            RunUntil(() => login.IsShowing() && button.interactable);
+            Field<TMP_InputField>(login, "_inputField").text = nickname;
+            button.onClick.Invoke();
+            RunUntil(() => gameManager.GetCurrentState() == GameState.Gameplay);
         }
 
         [Fact]
