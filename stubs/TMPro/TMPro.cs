@@ -56,7 +56,15 @@ namespace TMPro
 
         private string _text = "";
 
-        public TMP_Text textComponent { get; set; }
+        private TMP_Text _textComponent;
+
+        // An input field's text child, found in its children (a placeholder answers with a blank one).
+        public TMP_Text textComponent
+        {
+            get => _textComponent ??= GetComponentInChildren<TextMeshProUGUI>();
+            set => _textComponent = value;
+        }
+
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public int selectionAnchorPosition { get; set; }
         public int selectionFocusPosition { get; set; }
