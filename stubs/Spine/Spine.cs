@@ -66,11 +66,6 @@ namespace Spine
         {
             _color = color;
         }
-
-        public Color GetColor()
-        {
-            return _color;
-        }
     }
 
     public class Bone

@@ -88,16 +88,6 @@ namespace TMPro
                 onValueChanged.Invoke(value);
             }
         }
-
-        public void ActivateInputField()
-        {
-            isFocused = true;
-        }
-
-        public void DeactivateInputField()
-        {
-            isFocused = false;
-        }
     }
 
     public class TMP_Dropdown : Selectable

@@ -178,8 +178,6 @@ namespace Zenject
 
         public void Inject(object target) => InjectMembers(target, null);
 
-        public void InjectGameObject(GameObject gameObject) => InjectHierarchy(gameObject, null, null, false);
-
         internal object Resolve(InjectContext context)
         {
             Type type = context.MemberType;

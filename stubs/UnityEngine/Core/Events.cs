@@ -31,8 +31,6 @@ namespace UnityEngine.Events
 
         public void RemoveAllListeners() => _listeners.Clear();
 
-        public int GetPersistentEventCount() => 0;
-
         protected void Raise(Action<Delegate> call)
         {
             foreach (Delegate listener in _listeners.ToArray())

@@ -70,10 +70,6 @@ namespace UnityEngine
 
         public static int touchCount => touches.Length;
 
-        public static bool anyKey => _held.Count > 0;
-
-        public static bool anyKeyDown => _down.Count > 0;
-
         public static void SetKey(KeyCode key, bool pressed)
         {
             if (pressed && _held.Add(key))
@@ -89,8 +85,6 @@ namespace UnityEngine
         public static void SetMouseButton(int button, bool pressed) => SetKey(KeyCode.Mouse0 + button, pressed);
 
         public static void SetAxis(string axisName, float value) => _axes[axisName] = value;
-
-        public static Touch GetTouch(int index) => touches[index];
 
         public static bool GetKey(KeyCode key) => _held.Contains(key);
 

@@ -31,8 +31,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetInstanceID() => _instanceId;
-
         internal void NewInstanceId() => _instanceId = Interlocked.Increment(ref _nextId);
 
         public override string ToString() => $"{name} ({GetType().FullName})";
@@ -212,8 +210,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public bool isActiveAndEnabled => EnabledCalled && !Destroyed;
     }
 
     public class MonoBehaviour : Behaviour
@@ -241,11 +237,7 @@ namespace UnityEngine
 
         public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, null, routine);
 
-        public void StopAllCoroutines() => Coroutines.StopAll(this);
-
         public void Invoke(string methodName, float time) => StartInvoke(methodName, time, -1f);
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => StartInvoke(methodName, time, repeatRate);
 
         public void CancelInvoke() => Coroutines.StopInvokes(this, null);
 

@@ -16,8 +16,6 @@ namespace UnityEngine
         private static readonly ConcurrentQueue<Action> _mainThreadQueue = new ConcurrentQueue<Action>();
         private static int _mainThreadId = Environment.CurrentManagedThreadId;
 
-        public static int FrameCount => Time.frameCount;
-
         public static bool QuitRequested { get; set; }
 
         internal static bool IsMainThread => Environment.CurrentManagedThreadId == _mainThreadId;

@@ -31,8 +31,6 @@ namespace UnityEngine.SceneManagement
 
         public bool isLoaded => Data?.Loaded ?? false;
 
-        public bool IsValid() => Data is not null;
-
         public GameObject[] GetRootGameObjects()
         {
             int h = _handle;

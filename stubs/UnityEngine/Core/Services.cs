@@ -20,8 +20,6 @@ namespace UnityEngine
     {
         private static readonly object _lock = new object();
 
-        public static bool isDebugBuild => false;
-
         private static void Write(LogType type, string message, string stackTrace = "")
         {
             lock (_lock)
@@ -35,8 +33,6 @@ namespace UnityEngine
         public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null");
 
         public static void Log(object message, Object context) => Log(message);
-
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 
         public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null");
 
@@ -69,26 +65,6 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
-        WebGLPlayer = 17
-    }
-
-    public enum NetworkReachability
-    {
-        NotReachable,
-        ReachableViaCarrierDataNetwork,
-        ReachableViaLocalAreaNetwork
-    }
-
     public enum SystemLanguage
     {
         Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
@@ -107,23 +83,11 @@ namespace UnityEngine
 
         public static string absoluteURL => "";
 
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.WebGLPlayer;
-
-        public static bool isMobilePlatform { get; set; }
-
-        public static bool isEditor => false;
-
         public static bool isFocused => true;
-
-        public static bool runInBackground { get; set; }
 
         public static int targetFrameRate { get; set; } = -1;
 
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
-
-        public static string persistentDataPath => Path.Combine(Path.GetTempPath(), "unity-persistent");
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
 
@@ -134,16 +98,6 @@ namespace UnityEngine
             Debug.Log("Application.Quit");
             PlayerLoopDriver.QuitRequested = true;
         }
-    }
-
-    public enum ScreenOrientation
-    {
-        Portrait = 1,
-        PortraitUpsideDown = 2,
-        LandscapeLeft = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5,
-        Landscape = 3
     }
 
     public static class SleepTimeout
@@ -169,28 +123,15 @@ namespace UnityEngine
 
         public static int height { get; private set; } = 1080;
 
-        public static float dpi => 96f;
-
         public static bool fullScreen { get; set; }
 
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-
-        public static Rect safeArea => new Rect(0f, 0f, width, height);
 
         public static Resolution[] resolutions => new[]
         {
             new Resolution { width = 1280, height = 720, refreshRate = 60 },
             new Resolution { width = 1920, height = 1080, refreshRate = 60 }
         };
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-            fullScreen = fullscreen;
-        }
 
         internal static void Reset()
         {
@@ -258,12 +199,6 @@ namespace UnityEngine
         public static void DeleteKey(string key)
         {
             Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
             Save();
         }
 

@@ -83,12 +83,6 @@ namespace UnityEngine
             set => rotation = Quaternion.Euler(value);
         }
 
-        public Vector3 localEulerAngles
-        {
-            get => _localRotation.eulerAngles;
-            set => localRotation = Quaternion.Euler(value);
-        }
-
         public Vector3 lossyScale => _parent is null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 
         public Vector3 right => rotation * Vector3.right;
@@ -180,8 +174,6 @@ namespace UnityEngine
             return false;
         }
 
-        public int GetSiblingIndex() => _parent is null ? 0 : _parent.Children.IndexOf(this);
-
         public void SetSiblingIndex(int index)
         {
             if (_parent is not null)
@@ -191,17 +183,7 @@ namespace UnityEngine
             }
         }
 
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in Children.ToArray())
-            {
-                child.SetParent(null, true);
-            }
-        }
 
         public Vector3 TransformPoint(Vector3 point)
         {
@@ -300,18 +282,6 @@ namespace UnityEngine
             localPoint = rect.InverseTransformPoint(world);
             return true;
         }
-
-        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
-        {
-            worldPoint = cam is null ? (Vector3)screenPoint : cam.ScreenToWorldPoint(screenPoint);
-            return true;
-        }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam = null)
-        {
-            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 local);
-            return rect.rect.Contains(local);
-        }
     }
 
     public sealed class RectTransform : Transform
@@ -352,18 +322,6 @@ namespace UnityEngine
                 Vector2 p = AnchorReference + value;
                 localPosition = new Vector3(p.x, p.y, localPosition.z);
             }
-        }
-
-        public Vector2 anchorMin
-        {
-            get => _anchorMin;
-            set => KeepPosition(() => _anchorMin = value);
-        }
-
-        public Vector2 anchorMax
-        {
-            get => _anchorMax;
-            set => KeepPosition(() => _anchorMax = value);
         }
 
         public Vector2 pivot
@@ -433,15 +391,6 @@ namespace UnityEngine
             fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
             fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
             fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
-        }
-
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            GetLocalCorners(fourCornersArray);
-            for (int i = 0; i < 4; i++)
-            {
-                fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
-            }
         }
 
         public void ForceUpdateRectTransforms()
