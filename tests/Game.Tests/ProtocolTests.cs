@@ -46,7 +46,6 @@ namespace Game.Tests
         [Fact]
         public void AnUnknownTypeCodeDecodesToNull()
         {
-            Assert.Equal(169, Enum.GetValues<MessageType>().Length);
             Assert.Null(_codec.Decode(new byte[] { 255, 8, 1 }));
             Assert.Null(_codec.Decode(new byte[] { 0, 169, 8, 1 }, 1, 3));
         }

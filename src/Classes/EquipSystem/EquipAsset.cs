@@ -1,4 +1,5 @@
 using UnityEngine;
+using static Game.Classes.EquipSystem.EquipSystem;
 
 namespace Game.Classes.EquipSystem
 {

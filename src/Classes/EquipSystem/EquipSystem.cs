@@ -1,5 +1,3 @@
-global using EquipType = global::Game.Classes.EquipSystem.EquipSystem.EquipType;
-
 using Game.Managers.EntityManager.Entities.Shield;
 using Spine.Unity;
 using UnityEngine;
@@ -12,7 +10,6 @@ namespace Game.Classes.EquipSystem
     /// </summary>
     public class EquipSystem : MonoBehaviour
     {
-        // EquipAsset names this type without the class; the global alias above serves it.
         public enum EquipType
         {
             Weapon,

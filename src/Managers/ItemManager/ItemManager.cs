@@ -54,7 +54,7 @@ namespace Game.Managers.ItemManager
         /// Replaces all definitions; item and action names are matched case-insensitively, and an
         /// unknown action counts as None.
         /// </summary>
-        public void Reload(string data)
+        private void Reload(string data)
         {
             _definitions.Clear();
             _equipAssets.Clear();

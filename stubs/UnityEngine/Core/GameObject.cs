@@ -223,7 +223,5 @@ namespace UnityEngine
             }
             return SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) => SceneObjects().Where(g => g.activeInHierarchy && g._tag == tag).ToArray();
     }
 }

@@ -27,7 +27,6 @@ namespace UnityEngine
                 Console.Out.WriteLine($"[{type}] {message}");
                 Console.Out.Flush();
             }
-            Application.RaiseLog(message, stackTrace, type);
         }
 
         public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null");
@@ -75,21 +74,11 @@ namespace UnityEngine
 
     public static class Application
     {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-
-        public static event LogCallback logMessageReceived;
-
-        public static string version => "1.0";
-
         public static string absoluteURL => "";
-
-        public static bool isFocused => true;
 
         public static int targetFrameRate { get; set; } = -1;
 
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-
-        internal static void RaiseLog(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
 
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
 
