@@ -25,6 +25,9 @@ namespace Server
         private const float Speed = 5f;
         private const float TickSeconds = 0.05f;
         private const float SecondsPerHour = 25f;
+        private const float WolfReach = 2.5f;
+        private const float WolfDamage = 25f;
+        private static readonly TimeSpan WolfAttackInterval = TimeSpan.FromSeconds(1);
 
         private static readonly EntityType[] WorldTypes =
         {
@@ -39,7 +42,9 @@ namespace Server
         private readonly List<Entity> _entities = new List<Entity>();
         private readonly List<Client> _clients = new List<Client>();
         private readonly Dictionary<string, int> _bestScores = new Dictionary<string, int>();
-        private readonly DateTime _startTime = DateTime.UtcNow;
+        private DateTime _clockTime = DateTime.UtcNow;
+        private float _clockHour = 12;
+        private int _lastHour = 12;
         private ulong _nextId = 1;
         private int _nextClient = 1;
 
@@ -60,8 +65,10 @@ namespace Server
             for (var i = 0; i < WorldTypes.Length; i++)
             {
                 var angle = i * 2 * MathF.PI / WorldTypes.Length;
-                _entities.Add(new Entity { Id = _nextId++, Type = WorldTypes[i], X = MapSize / 2 + 7 * MathF.Cos(angle), Y = MapSize / 2 + 7 * MathF.Sin(angle), Health = 100 });
+                _entities.Add(new Entity { Id = _nextId++, Type = WorldTypes[i], X = MapSize / 2 + 7 * MathF.Cos(angle), Y = MapSize / 2 + 7 * MathF.Sin(angle), Health = 100, MaxHealth = 100 });
             }
+            // A wolf keeps its place away from the spawn and bites whoever comes within its reach.
+            _entities.Add(new Entity { Id = _nextId++, Type = EntityType.Wolf, X = MapSize / 2 + 12, Y = MapSize / 2, Health = 100, MaxHealth = 100 });
         }
 
         public int ClientCount
@@ -158,8 +165,7 @@ namespace Server
                 case Ping ping:
                     return Send(client, MessageType.Ping, ping);
                 case PlayerRequestDayTime:
-                    var hour = (float)((12 + (DateTime.UtcNow - _startTime).TotalSeconds / SecondsPerHour) % 24);
-                    return Send(client, MessageType.DayTimeMessage, new DayTimeMessage { Hour = hour });
+                    return Send(client, MessageType.DayTimeMessage, new DayTimeMessage { Hour = Hour() });
                 case RequestUnlockedItems:
                     return Send(client, MessageType.UnlockItems, new UnlockItems { Items = { Unlocks().SelectMany(x => x.Items) } });
                 case RequestUnlockedBuildings:
@@ -190,7 +196,7 @@ namespace Server
             var name = string.IsNullOrWhiteSpace(spawn.Nickname) ? "Player" + client.Number : spawn.Nickname.Trim();
             client.Player = new Entity
             {
-                Id = _nextId++, Type = EntityType.Player, Name = name, X = MapSize / 2, Y = MapSize / 2, Health = 100,
+                Id = _nextId++, Type = EntityType.Player, Name = name, X = MapSize / 2, Y = MapSize / 2, Health = 100, MaxHealth = 100,
                 Appearance = new AppearanceComponentRepl
                 {
                     SkinIdx = new Int32Value { Value = spawn.SkinIdx },
@@ -204,6 +210,7 @@ namespace Server
             sent.AddRange(Send(client, MessageType.PlayerSpawn, new PlayerSpawn { Session = session }));
             sent.AddRange(Send(client, MessageType.AssignId, new AssignId { Id = client.Player.Id }));
             sent.AddRange(Send(client, MessageType.ReplicateLocalLevel, new ReplicateLocalLevel { Level = PlayerLevel }));
+            sent.AddRange(Send(client, MessageType.DayTimeMessage, new DayTimeMessage { Hour = Hour() }));
             // AssignId makes the game drop every entity, so this client gets the whole world again.
             foreach (var entity in _entities)
                 sent.AddRange(Send(client, MessageType.ReplicateAdd, Add(entity)));
@@ -226,6 +233,22 @@ namespace Server
             client.Player = null;
         }
 
+        private float Hour()
+        {
+            return (float)((_clockHour + (DateTime.UtcNow - _clockTime).TotalSeconds / SecondsPerHour) % 24);
+        }
+
+        // An operator sets the time of day; every client hears the new hour.
+        public void SetHour(float hour)
+        {
+            lock (_lock)
+            {
+                (_clockHour, _clockTime) = (hour % 24, DateTime.UtcNow);
+                _lastHour = (int)Hour();
+                SendAll(MessageType.DayTimeMessage, new DayTimeMessage { Hour = Hour() });
+            }
+        }
+
         public async Task TickLoop(CancellationToken token)
         {
             while (!token.IsCancellationRequested)
@@ -233,6 +256,11 @@ namespace Server
                 await Task.Delay(TimeSpan.FromSeconds(TickSeconds), token).ContinueWith(_ => { });
                 lock (_lock)
                 {
+                    if ((int)Hour() != _lastHour)
+                    {
+                        _lastHour = (int)Hour();
+                        SendAll(MessageType.DayTimeMessage, new DayTimeMessage { Hour = Hour() });
+                    }
                     foreach (var client in _clients.Where(x => x.Player != null))
                     {
                         var player = client.Player;
@@ -245,19 +273,68 @@ namespace Server
                         if (x == player.X && y == player.Y && rotation == player.Rotation)
                             continue;
                         (player.X, player.Y, player.Rotation) = (x, y, rotation);
-                        var update = new ReplicateUpdate { Id = player.Id };
-                        update.Messages.Add(new ReplicateUpdate.Types.Message { Msg = Component(MessageType.TransformComponentRepl, Transform(player)) });
-                        foreach (var other in _clients)
-                            Send(other, MessageType.ReplicateUpdate, update);
+                        SendAll(MessageType.ReplicateUpdate, Update(player, MessageType.TransformComponentRepl, Transform(player)));
                     }
+                    foreach (var wolf in _entities.Where(x => x.Type == EntityType.Wolf).ToList())
+                        Bite(wolf);
                 }
             }
+        }
+
+        // The wolf's area attack on the nearest player in its reach, once a second.
+        private void Bite(Entity wolf)
+        {
+            var target = _entities.Where(x => x.Type == EntityType.Player && Distance(x, wolf) <= WolfReach).OrderBy(x => Distance(x, wolf)).FirstOrDefault();
+            if (target == null || DateTime.UtcNow < wolf.NextAttack)
+                return;
+            wolf.NextAttack = DateTime.UtcNow + WolfAttackInterval;
+            wolf.Rotation = MathF.Atan2(target.Y - wolf.Y, target.X - wolf.X);
+            SendAll(MessageType.ReplicateUpdate, Update(wolf, MessageType.TransformComponentRepl, Transform(wolf)));
+            SendAll(MessageType.RPCPlayerAttack, new RPCPlayerAttack { Id = wolf.Id, PreTimeout = 0.3f, PostTimeout = 0.3f, AttackType = 1 });
+            Damage(target, WolfDamage, wolf);
+        }
+
+        private void Damage(Entity target, float amount, Entity from)
+        {
+            target.Health = Math.Max(0, target.Health - amount);
+            SendAll(MessageType.RPCDamageReceive, new RPCDamageReceive { To = target.Id, From = from.Id });
+            SendAll(MessageType.ReplicateUpdate, Update(target, MessageType.HealthComponentRepl, new HealthComponentRepl { Health = new FloatValue { Value = target.Health } }));
+            if (target.Health > 0)
+                return;
+            SendAll(MessageType.RPCObjectDeath, new RPCObjectDeath { Id = target.Id });
+            var victim = _clients.FirstOrDefault(x => x.Player == target);
+            if (victim == null)
+            {
+                _entities.Remove(target);
+                SendAll(MessageType.ReplicateRemove, new ReplicateRemove { Id = target.Id });
+                return;
+            }
+            Send(victim, MessageType.PlayerDespawn, new PlayerDespawn { Stats = new JsonObject { ["score"] = victim.Score }.ToJsonString() });
+            Despawn(victim);
+        }
+
+        private static float Distance(Entity a, Entity b)
+        {
+            return MathF.Sqrt((a.X - b.X) * (a.X - b.X) + (a.Y - b.Y) * (a.Y - b.Y));
+        }
+
+        private ReplicateUpdate Update(Entity entity, MessageType type, IMessage component)
+        {
+            var update = new ReplicateUpdate { Id = entity.Id };
+            update.Messages.Add(new ReplicateUpdate.Types.Message { Msg = Component(type, component) });
+            return update;
+        }
+
+        private void SendAll(MessageType type, IMessage message)
+        {
+            foreach (var client in _clients)
+                Send(client, type, message);
         }
 
         private MapData MapData()
         {
             var map = new MapData { Width = MapTiles, Height = MapTiles, TileWidth = TileSize, TileHeight = TileSize };
-            foreach (var entity in _entities.Where(x => x.Type != EntityType.Player))
+            foreach (var entity in _entities.Where(x => x.Type != EntityType.Player && x.Type != EntityType.Wolf))
             {
                 // The game reads map y downwards from the top edge.
                 map.X.Add((int)(entity.X * 100));
@@ -293,12 +370,14 @@ namespace Server
         {
             var add = new ReplicateAdd { Id = entity.Id, Type = (uint)entity.Type };
             add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.TransformComponentRepl, Transform(entity)) });
-            var health = new HealthComponentRepl { Health = new FloatValue { Value = entity.Health }, MaxHealth = new FloatValue { Value = entity.Health } };
+            var health = new HealthComponentRepl { Health = new FloatValue { Value = entity.Health }, MaxHealth = new FloatValue { Value = entity.MaxHealth } };
             add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.HealthComponentRepl, health) });
             if (entity.Name != null)
                 add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.NameComponentRepl, new NameComponentRepl { Name = new StringValue { Value = entity.Name } }) });
             if (entity.Appearance != null)
                 add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.AppearanceComponentRepl, entity.Appearance) });
+            if (entity.Type == EntityType.Player)
+                add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.VisibilityComponentRepl, new VisibilityComponentRepl { Visibility = new FloatValue { Value = 1 } }) });
             return add;
         }
 
@@ -340,7 +419,8 @@ namespace Server
         {
             public ulong Id;
             public EntityType Type;
-            public float X, Y, Rotation, Health;
+            public float X, Y, Rotation, Health, MaxHealth;
+            public DateTime NextAttack;
             public string Name;
             public AppearanceComponentRepl Appearance;
         }

@@ -35,11 +35,16 @@ namespace Spine.Unity
     {
         public SkeletonDataAsset skeletonDataAsset;
         public float timeScale = 1f;
+        public bool loop;
+
+        // The starting animation, played from Awake as spine-unity's initialisation does.
+        [SerializeField]
+        private string _animationName;
 
         private Skeleton _skeleton;
         private AnimationState _state;
 
-        public SkeletonDataAsset SkeletonDataAsset => skeletonDataAsset;
+        public SkeletonDataAsset SkeletonDataAsset => skeletonDataAsset ??= ScriptableObject.CreateInstance<SkeletonDataAsset>();
 
         public Skeleton skeleton => _skeleton ??= new Skeleton();
 
@@ -52,8 +57,16 @@ namespace Spine.Unity
             {
                 if (value != AnimationName)
                 {
-                    AnimationState.SetAnimation(0, SkeletonDataAsset?.GetSkeletonData(true).FindAnimation(value), true);
+                    AnimationState.SetAnimation(0, SkeletonDataAsset.GetSkeletonData(true).FindAnimation(value), true);
                 }
+            }
+        }
+
+        private void Awake()
+        {
+            if (!string.IsNullOrEmpty(_animationName))
+            {
+                AnimationState.SetAnimation(0, SkeletonDataAsset.GetSkeletonData(true).FindAnimation(_animationName), loop);
             }
         }
 

@@ -22,7 +22,7 @@ namespace Game.Tests
                 _player = Player.Player.Setup();
                 Login("Tester");
 
-                var entityManager = _player.Context.Container.Resolve<EntityManager>();
+                var entityManager = Game.Resolve<EntityManager>();
                 RunUntil(() => entityManager.PlayerEntity != null);
                 Assert.Equal(EntityType.Player, entityManager.PlayerEntity.GetEntityType());
                 Assert.True(entityManager.PlayerEntity.GetIsLocalPlayer());
