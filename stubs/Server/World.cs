@@ -15,7 +15,7 @@ using ServerDefinitions;
 
 namespace Server
 {
-    internal sealed class World
+    internal sealed partial class World
     {
         public const int ConnectionsLimit = 100;
         public const int PlayerLevel = 1;
@@ -67,6 +67,9 @@ namespace Server
                 var angle = i * 2 * MathF.PI / WorldTypes.Length;
                 _entities.Add(new Entity { Id = _nextId++, Type = WorldTypes[i], X = MapSize / 2 + 7 * MathF.Cos(angle), Y = MapSize / 2 + 7 * MathF.Sin(angle), Health = 100, MaxHealth = 100 });
             }
+            // A door and a chest beside the spawn, out of reach from it.
+            _entities.Add(new Entity { Id = _nextId++, Type = EntityType.WoodDoor, X = MapSize / 2 - 4, Y = MapSize / 2, Health = 100, MaxHealth = 100 });
+            _entities.Add(new Entity { Id = _nextId++, Type = EntityType.Chest, X = MapSize / 2 + 4, Y = MapSize / 2, Health = 100, MaxHealth = 100 });
             // A wolf keeps its place away from the spawn and bites whoever comes within its reach.
             _entities.Add(new Entity { Id = _nextId++, Type = EntityType.Wolf, X = MapSize / 2 + 12, Y = MapSize / 2, Health = 100, MaxHealth = 100 });
         }
@@ -161,7 +164,11 @@ namespace Server
                 case InputMsg input:
                     client.Move = (input.Move?.X ?? 0, input.Move?.Y ?? 0);
                     client.Look = (input.Look?.X ?? 0, input.Look?.Y ?? 0);
-                    return Array.Empty<MessageType>();
+                    var attacks = input.PrimaryAction && !client.PrimaryAction && client.Player != null;
+                    client.PrimaryAction = input.PrimaryAction;
+                    return attacks ? Attack(client) : Array.Empty<MessageType>();
+                case InputInteract:
+                    return Interact(client);
                 case Ping ping:
                     return Send(client, MessageType.Ping, ping);
                 case PlayerRequestDayTime:
@@ -277,6 +284,8 @@ namespace Server
                     }
                     foreach (var wolf in _entities.Where(x => x.Type == EntityType.Wolf).ToList())
                         Bite(wolf);
+                    foreach (var client in _clients.Where(x => x.Player != null))
+                        SearchInteract(client);
                 }
             }
         }
@@ -376,6 +385,8 @@ namespace Server
                 add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.NameComponentRepl, new NameComponentRepl { Name = new StringValue { Value = entity.Name } }) });
             if (entity.Appearance != null)
                 add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.AppearanceComponentRepl, entity.Appearance) });
+            if (entity.Type == EntityType.WoodDoor)
+                add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.DoorComponentRepl, new DoorComponentRepl { IsOpened = new BoolValue { Value = entity.IsOpened } }) });
             if (entity.Type == EntityType.Player)
                 add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.VisibilityComponentRepl, new VisibilityComponentRepl { Visibility = new FloatValue { Value = 1 } }) });
             return add;
@@ -411,6 +422,9 @@ namespace Server
             public DateTime SpawnTime;
             public (float X, float Y) Move;
             public (float X, float Y) Look;
+            public bool PrimaryAction;
+            public Entity InteractTarget;
+            public DateTime InteractSent;
 
             public int Score => (int)(DateTime.UtcNow - SpawnTime).TotalSeconds;
         }
@@ -421,6 +435,7 @@ namespace Server
             public EntityType Type;
             public float X, Y, Rotation, Health, MaxHealth;
             public DateTime NextAttack;
+            public bool IsOpened;
             public string Name;
             public AppearanceComponentRepl Appearance;
         }

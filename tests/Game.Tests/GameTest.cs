@@ -78,6 +78,32 @@ namespace Game.Tests
             }
         }
 
+        // A finger on the touch screen: down at a point, held there past the tap time, then moved to another point and
+        // kept there until the condition holds, then lifted.
+        protected void Drag(int finger, Vector2 from, Vector2 to, Func<bool> until)
+        {
+            Touch(finger, TouchPhase.Began, from);
+            for (int frame = 0; frame < 30; frame++)
+            {
+                Touch(finger, TouchPhase.Stationary, from);
+            }
+            Touch(finger, TouchPhase.Moved, to);
+            RunUntil(() =>
+            {
+                Input.touches = new[] { new Touch { fingerId = finger, phase = TouchPhase.Stationary, position = to } };
+                return until();
+            });
+            Touch(finger, TouchPhase.Ended, to);
+            Input.touches = new Touch[0];
+        }
+
+        protected void Touch(int finger, TouchPhase phase, Vector2 position)
+        {
+            Input.touches = new[] { new Touch { fingerId = finger, phase = phase, position = position } };
+            _player.Frame();
+            Thread.Sleep(5);
+        }
+
         protected static T Field<T>(object target, string name)
         {
             for (Type type = target.GetType(); type != null; type = type.BaseType)

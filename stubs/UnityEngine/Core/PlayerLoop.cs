@@ -115,6 +115,7 @@ namespace UnityEngine
             Time.Reset();
             PlayerPrefs.ResetCache();
             Input.Reset();
+            UI.GraphicRaycaster.PointerTargets.Clear();
             SceneManager.Reset(firstScene);
             Screen.Reset();
             QuitRequested = false;

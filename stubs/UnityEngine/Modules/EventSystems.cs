@@ -1,4 +1,4 @@
-// Stand-in for Unity's event system (UnityEngine.EventSystems): pointer data and handler interfaces; no raycasts hit anything.
+// Stand-in for Unity's event system (UnityEngine.EventSystems): pointer data and handler interfaces; a raycast hits what the device state puts under the pointer (GraphicRaycaster).
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems

@@ -130,6 +130,19 @@ namespace UnityEngine.UI
 
     public class GraphicRaycaster : BaseRaycaster
     {
+        // Device state that a driver or test sets, as Input's is: the UI objects under the pointer, topmost first.
+        public static List<GameObject> PointerTargets { get; } = new List<GameObject>();
+
+        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+        {
+            foreach (GameObject target in PointerTargets)
+            {
+                if (target != null && target.activeInHierarchy && target.transform.IsChildOf(transform))
+                {
+                    resultAppendList.Add(new RaycastResult { gameObject = target });
+                }
+            }
+        }
     }
 
     public abstract class LayoutGroup : UIBehaviour

@@ -1,0 +1,87 @@
+// Stand-in for the game's server: the player's own actions, attack and interact; plain rules, one check each.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Google.Protobuf.WellKnownTypes;
+using ServerDefinitions;
+
+namespace Server
+{
+    internal sealed partial class World
+    {
+        private const float AttackReach = 2f;
+        private const float AttackDamage = 20f;
+        private const float InteractReach = 2.5f;
+        private static readonly TimeSpan InteractRepeat = TimeSpan.FromSeconds(1);
+        private static readonly EntityType[] Resources = { EntityType.Tree, EntityType.Stone, EntityType.GoldStone };
+
+        // The rising edge of the primary action: the attack is shown to all, and hits the nearest entity in reach.
+        private IEnumerable<MessageType> Attack(Client client)
+        {
+            var player = client.Player;
+            SendAll(MessageType.RPCPlayerAttack, new RPCPlayerAttack { Id = player.Id, PreTimeout = 0.2f, PostTimeout = 0.3f });
+            var target = _entities.Where(x => x != player && Distance(x, player) <= AttackReach).OrderBy(x => Distance(x, player)).FirstOrDefault();
+            if (target == null)
+                return new[] { MessageType.RPCPlayerAttack };
+            if (Resources.Contains(target.Type))
+            {
+                // A resource is not worn down: it shakes and gives its item.
+                SendAll(MessageType.RPCDamageReceive, new RPCDamageReceive { To = target.Id, From = player.Id });
+                Gather(client, target);
+            }
+            else
+            {
+                Damage(target, AttackDamage, player);
+            }
+            return new[] { MessageType.RPCPlayerAttack, MessageType.RPCDamageReceive };
+        }
+
+        // What the player gets from a resource: the items issue keeps the inventory.
+        private void Gather(Client client, Entity resource)
+        {
+        }
+
+        // The nearest door or chest in reach is offered; the offer is repeated, as the game drops a target it does not
+        // know yet, and withdrawn once, when nothing is in reach.
+        private void SearchInteract(Client client)
+        {
+            var player = client.Player;
+            var target = _entities.Where(x => (x.Type == EntityType.WoodDoor || x.Type == EntityType.Chest) && Distance(x, player) <= InteractReach)
+                .OrderBy(x => Distance(x, player)).FirstOrDefault();
+            if (target == client.InteractTarget && (target == null || DateTime.UtcNow - client.InteractSent < InteractRepeat))
+                return;
+            client.InteractTarget = target;
+            client.InteractSent = DateTime.UtcNow;
+            Send(client, MessageType.InteractSearchComponentRepl, target == null ? new InteractSearchComponentRepl() : new InteractSearchComponentRepl
+            {
+                CurrentTarget = new UInt64Value { Value = target.Id },
+                CurrentInteractLabel = new UInt32Value { Value = (uint)InteractLabel(target) },
+            });
+        }
+
+        private static InteractLabelType InteractLabel(Entity target)
+        {
+            if (target.Type == EntityType.Chest)
+                return InteractLabelType.OpenChest;
+            return target.IsOpened ? InteractLabelType.CloseDoor : InteractLabelType.OpenDoor;
+        }
+
+        private IEnumerable<MessageType> Interact(Client client)
+        {
+            var target = client.InteractTarget;
+            if (client.Player == null || target == null || !_entities.Contains(target))
+                return Array.Empty<MessageType>();
+            SendAll(MessageType.RPCPlayerInteract, new RPCPlayerInteract { Id = client.Player.Id });
+            if (target.Type == EntityType.WoodDoor)
+            {
+                target.IsOpened = !target.IsOpened;
+                SendAll(MessageType.ReplicateUpdate, Update(target, MessageType.DoorComponentRepl, new DoorComponentRepl { IsOpened = new BoolValue { Value = target.IsOpened } }));
+                // The offer now reads the other way.
+                client.InteractTarget = null;
+                SearchInteract(client);
+                return new[] { MessageType.RPCPlayerInteract, MessageType.ReplicateUpdate, MessageType.InteractSearchComponentRepl };
+            }
+            return new[] { MessageType.RPCPlayerInteract };
+        }
+    }
+}
