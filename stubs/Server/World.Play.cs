@@ -39,6 +39,13 @@ namespace Server
         // What the player gets from a resource: the items issue keeps the inventory.
         private void Gather(Client client, Entity resource)
         {
+            GainExperience(client, 1);
+        }
+
+        // The player's handled actions (gathering, crafting, building) raise its experience.
+        private void GainExperience(Client client, int amount)
+        {
+            client.Experience += amount;
         }
 
         // The nearest door or chest in reach is offered; the offer is repeated, as the game drops a target it does not

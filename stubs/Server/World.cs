@@ -423,6 +423,7 @@ namespace Server
             public (float X, float Y) Move;
             public (float X, float Y) Look;
             public bool PrimaryAction;
+            public int Experience;
             public Entity InteractTarget;
             public DateTime InteractSent;
 

@@ -149,15 +149,17 @@ namespace UnityEngine
 
         public Component[] GetComponents(Type type) => Components.Where(type.IsInstanceOfType).ToArray();
 
+        // Unity's rule for the InChildren lookups: the object itself is always searched; below it, a child that is not
+        // active (and all under it) is skipped unless includeInactive.
         private IEnumerable<GameObject> Descendants(bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy)
-            {
-                yield break;
-            }
             yield return this;
             foreach (Transform child in _transform.Children.ToArray())
             {
+                if (!includeInactive && !child.gameObject.activeSelf)
+                {
+                    continue;
+                }
                 foreach (GameObject go in child.gameObject.Descendants(includeInactive))
                 {
                     yield return go;
