@@ -170,7 +170,7 @@ namespace Server
                 ["private"] = false,
                 ["top_player_name"] = top.Key ?? "",
                 ["top_player_score"] = top.Value,
-                ["top_player_level"] = top.Key == null ? 0 : World.PlayerLevel,
+                ["top_player_level"] = top.Key == null ? 0 : _world.TopLevel(top.Key),
             };
             return new JsonObject { ["status"] = true, ["servers"] = new JsonArray(server) }.ToJsonString();
         }

@@ -18,7 +18,6 @@ namespace Server
     internal sealed partial class World
     {
         public const int ConnectionsLimit = 100;
-        public const int PlayerLevel = 1;
         private const int MapTiles = 64;
         private const int TileSize = 100;
         private const float MapSize = MapTiles * TileSize / 100f;
@@ -174,9 +173,9 @@ namespace Server
                 case PlayerRequestDayTime:
                     return Send(client, MessageType.DayTimeMessage, new DayTimeMessage { Hour = Hour() });
                 case RequestUnlockedItems:
-                    return Send(client, MessageType.UnlockItems, new UnlockItems { Items = { Unlocks().SelectMany(x => x.Items) } });
+                    return Send(client, MessageType.UnlockItems, new UnlockItems { Items = { Unlocks(client.Level).SelectMany(x => x.Items) } });
                 case RequestUnlockedBuildings:
-                    return Send(client, MessageType.UnlockBuildings, new UnlockBuildings { Buildings = { Unlocks().SelectMany(x => x.Buildings) } });
+                    return Send(client, MessageType.UnlockBuildings, new UnlockBuildings { Buildings = { Unlocks(client.Level).SelectMany(x => x.Buildings) } });
                 case RequestUnlockedSkins:
                     return Send(client, MessageType.UnlockSkins, new UnlockSkins { Skins = { client.UnlockedSkins } });
                 case RequestAuthenticationData:
@@ -190,10 +189,6 @@ namespace Server
             }
         }
 
-        private IEnumerable<(int[] Items, int[] Buildings)> Unlocks()
-        {
-            return _unlocksByLevel.Where(x => x.Key <= PlayerLevel).OrderBy(x => x.Key).Select(x => x.Value);
-        }
 
         private IEnumerable<MessageType> OnSpawn(Client client, Spawn spawn)
         {
@@ -213,10 +208,12 @@ namespace Server
             };
             client.SpawnTime = DateTime.UtcNow;
             client.Move = client.Look = (0, 0);
+            client.Condition = new Condition();
             var session = string.IsNullOrEmpty(spawn.Session) ? Guid.NewGuid().ToString("N") : spawn.Session;
             sent.AddRange(Send(client, MessageType.PlayerSpawn, new PlayerSpawn { Session = session }));
             sent.AddRange(Send(client, MessageType.AssignId, new AssignId { Id = client.Player.Id }));
-            sent.AddRange(Send(client, MessageType.ReplicateLocalLevel, new ReplicateLocalLevel { Level = PlayerLevel }));
+            sent.AddRange(StartLevel(client));
+            sent.AddRange(Send(client, MessageType.RPCSystemMessage, new RPCSystemMessage { Message = "notify.welcome" }));
             sent.AddRange(Send(client, MessageType.DayTimeMessage, new DayTimeMessage { Hour = Hour() }));
             // AssignId makes the game drop every entity, so this client gets the whole world again.
             foreach (var entity in _entities)
@@ -275,8 +272,9 @@ namespace Server
                         var length = MathF.Sqrt(mx * mx + my * my);
                         var rotation = client.Look == (0, 0) ? player.Rotation : MathF.Atan2(client.Look.Y, client.Look.X);
                         var step = Speed * TickSeconds / Math.Max(1f, length);
-                        var x = Math.Clamp(player.X + mx * step, 0, MapSize);
-                        var y = Math.Clamp(player.Y + my * step, 0, MapSize);
+                        // A player may stray a little past the map's edge, into the border zone.
+                        var x = Math.Clamp(player.X + mx * step, -BorderZone, MapSize + BorderZone);
+                        var y = Math.Clamp(player.Y + my * step, -BorderZone, MapSize + BorderZone);
                         if (x == player.X && y == player.Y && rotation == player.Rotation)
                             continue;
                         (player.X, player.Y, player.Rotation) = (x, y, rotation);
@@ -285,7 +283,10 @@ namespace Server
                     foreach (var wolf in _entities.Where(x => x.Type == EntityType.Wolf).ToList())
                         Bite(wolf);
                     foreach (var client in _clients.Where(x => x.Player != null))
+                    {
                         SearchInteract(client);
+                        UpdateCondition(client);
+                    }
                 }
             }
         }
@@ -424,6 +425,8 @@ namespace Server
             public (float X, float Y) Look;
             public bool PrimaryAction;
             public int Experience;
+            public Condition Condition = new Condition();
+            public int Level;
             public Entity InteractTarget;
             public DateTime InteractSent;
 

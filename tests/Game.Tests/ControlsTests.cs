@@ -4,6 +4,13 @@ using Game.Managers.EntityManager;
 using Game.Managers.EntityManager.Entities;
 using Game.Managers.InputManager.VirtualJoystick;
 using Game.Systems.LocalizationSystem;
+using Game.UI;
+using Game.UI.ColdTemperature;
+using Game.UI.CriticalDamage;
+using Game.UI.Notify;
+using Game.UI.UnlockedRecipe;
+using Game.UI.Windows.LevelDisplay;
+using Game.UI.Windows.WillUnlockedWindow;
 using Game.UI.InteractionLabel;
 using Server;
 using ServerDefinitions;
@@ -11,6 +18,7 @@ using Spine.Unity;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Game.Tests
@@ -57,7 +65,83 @@ namespace Game.Tests
 
                 Drag(2, RightStick, RightStick + new Vector2(-100, 0), () => _me.GetComponent<SkeletonAnimation>().AnimationName == "attack");
                 RunUntil(() => DOTween.IsTweening(_door.transform));
+                // The third blow is a critical one, labelled over the door.
+                var texts = _player.Context.Container.Resolve<LocalizationSystem>();
+                for (int blow = 2; blow <= 3; blow++)
+                {
+                    RunUntil(() => _me.GetComponent<SkeletonAnimation>().AnimationName != "attack");
+                    Drag(2, RightStick, RightStick + new Vector2(-100, 0), () => _me.GetComponent<SkeletonAnimation>().AnimationName == "attack");
+                }
+                RunUntil(() => Object.FindObjectsOfType<UITextLabelDamage>().Any(l => Field<TextMeshProUGUI>(l, "_text").text == texts._("damage.critical")));
             }
+        }
+
+        [Fact]
+        public void StaminaTemperatureTheBorderAndTheNightFollowThePlayersDay()
+        {
+            using (var server = new StandInServer(Port))
+            {
+                Start(server, "Walker");
+                var texts = _player.Context.Container.Resolve<LocalizationSystem>();
+                RunUntil(() => Notices().Contains(texts._("notify.welcome")));
+                var stamina = Field<Image>(Game.Resolve<UIStaminaDisplay>(), "_staminaBar");
+                // Midday is hot.
+                RunUntil(() => Game.Resolve<UIHotTemperature>().GetComponent<CanvasGroup>().alpha == 1 && stamina.fillAmount == 1);
+
+                // Walking up past the map's edge spends stamina and brings the border warning.
+                var warning = Game.Resolve<Game.UI.BorderWarning.BorderWarning>();
+                Assert.False(warning.gameObject.activeSelf);
+                Drag(1, LeftStick, LeftStick + new Vector2(0, 100), () => warning.gameObject.activeSelf);
+                Assert.True(stamina.fillAmount < 1);
+                float tired = stamina.fillAmount;
+                RunUntil(() => stamina.fillAmount > tired);
+
+                // The night: its notice, the dark screen, dimmer health bars, and the cold.
+                server.SetHour(23.2f);
+                RunUntil(() => Notices().Contains(texts._("notify.night")));
+                var night = _player.Context.Container.Resolve<Game.Managers.CameraManager.CameraNightRenderer>();
+                RunUntil(() => night.GetValue() > 0.5f && Game.Resolve<UIColdTemperature>().GetComponent<CanvasGroup>().alpha == 1);
+                var health = Field<Game.UI.Health.UIHealth>(_me.GetComponentManager().Resolve<Game.Managers.EntityManager.Entities.Components.HealthComponent>(), "_uiHealth");
+                Assert.Equal(0.2f, health.GetComponent<CanvasGroup>().alpha, 3);
+            }
+        }
+
+        [Fact]
+        public void GatheringRaisesTheLevelWhichAnnouncesItsUnlocks()
+        {
+            using (var server = new StandInServer(Port))
+            {
+                Start(server, "Gatherer");
+                var texts = _player.Context.Container.Resolve<LocalizationSystem>();
+                var level = Field<TextMeshProUGUI>(Game.Resolve<UILevelDisplay>(), "_levelText");
+                var rank = Field<TextMeshProUGUI>(Game.Resolve<UIRankDisplay>(), "_text");
+                var willUnlock = Game.Resolve<WillUnlockedWindow>();
+                // The will-unlock panel lists what level 1 (shown as 2) brings: the shield and the door.
+                var coming = Field<System.Collections.Generic.List<WillUnlockedRecipe>>(willUnlock, "_unlockedRecipes");
+                RunUntil(() => level.text == texts._("ui.level.display", "0") && rank.text == "1" && willUnlock.IsShowing() && coming.Count == 2);
+
+                var tree = _entities.EnumerateEntities().Where(e => e.GetEntityType() == EntityType.Tree)
+                    .OrderBy(e => Vector3.Distance(e.GetTransform().position, _me.transform.position + Vector3.up * 7)).First();
+                Drag(1, LeftStick, LeftStick + new Vector2(0, 100), () => _me.transform.position.y > tree.GetTransform().position.y - 1.5f);
+                var exp = Field<Image>(Game.Resolve<UILevelDisplay>(), "_expImage");
+                while (rank.text == "1")
+                {
+                    float before = exp.fillAmount;
+                    Drag(2, RightStick, RightStick + new Vector2(0, 100), () => exp.fillAmount != before);
+                }
+                Assert.Equal(texts._("ui.level.display", "1"), level.text);
+                Assert.Equal("2", rank.text);
+                var unlocked = Game.Resolve<UIUnlockedRecipe>();
+                RunUntil(() => unlocked.GetComponent<CanvasGroup>().alpha == 1);
+                Assert.Contains(Field<TextMeshProUGUI>(unlocked, "_recipeHeaderText").text, new[] { texts._("build.wooddoor.header"), texts._("craft.shield.header") });
+                // Nothing more is unlocked later, so the will-unlock panel moves on to nothing.
+                Assert.Empty(coming);
+            }
+        }
+
+        private static string[] Notices()
+        {
+            return Object.FindObjectsOfType<UINotifyItem>().Select(n => Field<TextMeshProUGUI>(n, "_text").text).ToArray();
         }
 
         [Fact]
