@@ -5,8 +5,8 @@ using Zenject;
 namespace Game.Managers.GameManager
 {
     /// <summary>
-    /// Moves the game into the Disconnected state whenever the connection reports Disconnected;
-    /// other connection states are ignored.
+    /// Moves the game into the Disconnected state whenever the connection reports Disconnected,
+    /// unless it is in Terminate, the final state; other connection states are ignored.
     /// </summary>
     public class DisconnectionHandler : IDisposable, IInitializable
     {
@@ -31,7 +31,7 @@ namespace Game.Managers.GameManager
 
         private void OnConnectionStateChanged(ConnectionStateChangedSignal signal)
         {
-            if (signal.State == ConnectionManager.ConnectionManager.EState.Disconnected)
+            if (signal.State == ConnectionManager.ConnectionManager.EState.Disconnected && _gameManager.GetCurrentState() != GameState.Terminate)
             {
                 _gameManager.ChangeState(GameState.Disconnected);
             }
