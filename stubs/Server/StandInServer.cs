@@ -15,7 +15,7 @@ using System.Threading.Tasks;
 
 namespace Server
 {
-    public sealed class StandInServer : IDisposable
+    public sealed partial class StandInServer : IDisposable
     {
         private const string Address = "127.0.0.1";
 
@@ -25,6 +25,7 @@ namespace Server
         private readonly string _dataDir = Path.Combine(AppContext.BaseDirectory, "Data");
         private readonly string _version;
         private readonly World _world;
+        private StandInServer[] _group;
 
         public StandInServer(int port = 0)
         {
@@ -32,9 +33,24 @@ namespace Server
             _world = new World(_dataDir);
             _listener = new TcpListener(IPAddress.Loopback, port);
             _listener.Start();
+            _group = new[] { this };
+        }
+
+        // One game server per port, each listing, tunnelling to and answering the region ping of all of them.
+        public static StandInServer[] Group(params int[] ports)
+        {
+            var group = ports.Select(port => new StandInServer(port)).ToArray();
+            foreach (var server in group)
+            {
+                server._group = group;
+                server._world.Accounts = group[0]._world.Accounts;
+            }
+            return group;
         }
 
         public int Port => ((IPEndPoint)_listener.LocalEndpoint).Port;
+
+        public string Label => "local-" + (Array.IndexOf(_group, this) + 1);
 
         public int ClientCount => _world.ClientCount;
 
@@ -88,15 +104,19 @@ namespace Server
                     var (method, target, headers) = request.Value;
                     if (method == "CONNECT")
                     {
-                        // A tunnel is opened only to this server itself (a websocket or ping sent through the proxy).
-                        if (target == $"{Address}:{Port}" || target == $"localhost:{Port}")
+                        // A tunnel is opened only to the servers of this group (a websocket or ping sent through the proxy).
+                        var to = _group.FirstOrDefault(x => target == $"{Address}:{x.Port}" || target == $"localhost:{x.Port}");
+                        if (to != null)
                         {
-                            Log($"web: CONNECT {target} -> 200 (to this server)");
+                            Log($"web: CONNECT {target} -> 200 (to {to.Label})");
                             await Write(stream, "HTTP/1.1 200 Connection established\r\n\r\n");
-                            continue;
+                            if (to == this)
+                                continue;
+                            await Tunnel(stream, to.Port);
+                            return;
                         }
                         Log($"web: CONNECT {target} -> 502");
-                        await Respond(stream, 502, "text/plain", "no tunnel to " + target);
+                        await Respond(stream, 502, "text/plain", Encoding.UTF8.GetBytes("no tunnel to " + target));
                         return;
                     }
                     if (headers.TryGetValue("upgrade", out var upgrade) && upgrade.Equals("websocket", StringComparison.OrdinalIgnoreCase))
@@ -108,9 +128,16 @@ namespace Server
                         return;
                     }
                     var uri = target.StartsWith("http://") ? new Uri(target) : new Uri("http://" + (headers.TryGetValue("host", out var h) ? h : Address) + target);
+                    if (uri.Host == "images.settings-host.example")
+                    {
+                        // The banner and video images: a blank image at any address on the image host.
+                        Log($"web: {method} {uri.Host}{uri.AbsolutePath} -> 200 (blank image)");
+                        await Respond(stream, 200, "image/png", File.ReadAllBytes(Path.Combine(_dataDir, "blank.png")));
+                        continue;
+                    }
                     var (status, body) = Answer(uri.Host, uri.Port, uri.AbsolutePath);
                     Log($"web: {method} {uri.Host}{uri.AbsolutePath} -> {status}");
-                    await Respond(stream, status, "application/json", body);
+                    await Respond(stream, status, "application/json", Encoding.UTF8.GetBytes(body));
                 }
             }
             catch (Exception e) when (e is IOException || e is SocketException || e is ObjectDisposedException || e is WebSocketException || e is OperationCanceledException)
@@ -122,6 +149,15 @@ namespace Server
                     _connections.Remove(client);
                 client.Close();
             }
+        }
+
+        // A tunnel to another server of the group: the bytes go both ways until either side closes.
+        private static async Task Tunnel(Stream stream, int port)
+        {
+            using var next = new TcpClient();
+            await next.ConnectAsync(IPAddress.Loopback, port);
+            var other = next.GetStream();
+            await Task.WhenAny(stream.CopyToAsync(other), other.CopyToAsync(stream));
         }
 
         private (int, string) Answer(string host, int port, string path)
@@ -137,20 +173,32 @@ namespace Server
                     var rows = _world.BestScores().Select(x => (JsonNode)new JsonObject { ["nickname"] = x.Key, ["score"] = x.Value });
                     return (200, new JsonObject { ["data"] = new JsonArray(new JsonArray(rows.ToArray())) }.ToJsonString());
             }
-            // The region ping: any path on this server's own address.
-            if ((host == Address || host == "localhost") && port == Port)
-                return (200, new JsonObject { ["clients"] = ClientCount }.ToJsonString());
+            // The sign-in address that a ResponseAuthenticationData named: /signin/<mode>/<key>.
+            if (host == "auth.game-backend.example" && path.StartsWith("/signin/"))
+            {
+                var name = _group.Select(x => x._world.SignIn(path.Split('/').Last())).FirstOrDefault(x => x != null);
+                return name == null ? (404, new JsonObject { ["error"] = "unknown sign-in key" }.ToJsonString()) : (200, new JsonObject { ["signed_in"] = name }.ToJsonString());
+            }
+            // The region ping: any path on the address of a server of this group.
+            var pinged = _group.FirstOrDefault(x => (host == Address || host == "localhost") && port == x.Port);
+            if (pinged != null)
+                return (200, new JsonObject { ["clients"] = pinged.ClientCount }.ToJsonString());
             return (404, new JsonObject { ["error"] = $"no {host}{path}" }.ToJsonString());
         }
 
         private string ServerList()
         {
+            return new JsonObject { ["status"] = true, ["servers"] = new JsonArray(_group.Select(x => (JsonNode)x.ServerEntry()).ToArray()) }.ToJsonString();
+        }
+
+        private JsonObject ServerEntry()
+        {
             var encoded = Convert.ToBase64String(Encoding.UTF8.GetBytes(Address));
             var top = _world.BestScores().FirstOrDefault();
-            var server = new JsonObject
+            return new JsonObject
             {
                 ["version"] = _version,
-                ["label"] = "local-1",
+                ["label"] = Label,
                 ["region"] = "local",
                 ["ip"] = encoded,
                 ["ssl_host"] = encoded,
@@ -170,7 +218,6 @@ namespace Server
                 ["top_player_score"] = top.Value,
                 ["top_player_level"] = top.Key == null ? 0 : World.PlayerLevel,
             };
-            return new JsonObject { ["status"] = true, ["servers"] = new JsonArray(server) }.ToJsonString();
         }
 
         private static async Task<(string, string, Dictionary<string, string>)?> ReadHead(Stream stream)
@@ -193,11 +240,12 @@ namespace Server
             return (first[0], first[1], headers);
         }
 
-        private static Task Respond(Stream stream, int status, string type, string body)
+        private static async Task Respond(Stream stream, int status, string type, byte[] body)
         {
-            var bytes = Encoding.UTF8.GetBytes(body);
             var reason = status == 200 ? "OK" : status == 404 ? "Not Found" : "Bad Gateway";
-            return Write(stream, $"HTTP/1.1 {status} {reason}\r\nContent-Type: {type}\r\nContent-Length: {bytes.Length}\r\n\r\n" + body);
+            await Write(stream, $"HTTP/1.1 {status} {reason}\r\nContent-Type: {type}\r\nContent-Length: {body.Length}\r\n\r\n");
+            await stream.WriteAsync(body);
+            await stream.FlushAsync();
         }
 
         private static async Task Write(Stream stream, string text)

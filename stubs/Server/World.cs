@@ -15,7 +15,7 @@ using ServerDefinitions;
 
 namespace Server
 {
-    internal sealed class World
+    internal sealed partial class World
     {
         public const int ConnectionsLimit = 100;
         public const int PlayerLevel = 1;
@@ -51,6 +51,7 @@ namespace Server
                 var text = File.ReadAllText(Path.Combine(dataDir, type.ToString().ToLowerInvariant() + ".json"));
                 _configurationFiles.Add((type, ByteString.CopyFrom(Ionic.Zlib.DeflateStream.CompressBuffer(Encoding.UTF8.GetBytes(text)))));
             }
+            _skins = LoadSkins(dataDir);
             foreach (var (_, level) in JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "unlocked.json")))["unlocked"].AsObject())
             {
                 _unlocksByLevel[level["ty"].GetValue<int>()] = (
@@ -89,6 +90,7 @@ namespace Server
                 client.Number = _nextClient++;
                 _clients.Add(client);
                 var sent = new List<MessageType>(Send(client, MessageType.ClientConnected, new ClientConnected()));
+                sent.AddRange(Send(client, MessageType.PaystationToken, new PaystationToken { Token = NewKey() }));
                 foreach (var (type, data) in _configurationFiles)
                     sent.AddRange(Send(client, MessageType.ConfigurationFile, new ConfigurationFile { ConfigType = type, Data = data }));
                 sent.AddRange(Send(client, MessageType.MapData, MapData()));
@@ -166,12 +168,12 @@ namespace Server
                     return Send(client, MessageType.UnlockBuildings, new UnlockBuildings { Buildings = { Unlocks().SelectMany(x => x.Buildings) } });
                 case RequestUnlockedSkins:
                     return Send(client, MessageType.UnlockSkins, new UnlockSkins { Skins = { client.UnlockedSkins } });
-                case RequestAuthenticationData:
-                case RequestKeyAuthentication:
-                    // Sign-in services are not rebuilt: every sign-in attempt fails.
-                    return Send(client, MessageType.AuthorizationFailed, new AuthorizationFailed());
+                case RequestAuthenticationData request:
+                    return OnRequestAuthenticationData(client, request);
+                case RequestKeyAuthentication request:
+                    return OnKeyAuthentication(client, request);
                 case RequestLogout:
-                    return Send(client, MessageType.LoggedOut, new LoggedOut());
+                    return OnLogout(client);
                 default:
                     return Array.Empty<MessageType>();
             }
@@ -188,12 +190,15 @@ namespace Server
             if (client.Player != null)
                 Despawn(client);
             var name = string.IsNullOrWhiteSpace(spawn.Nickname) ? "Player" + client.Number : spawn.Nickname.Trim();
+            var refused = Refuse(client, name);
+            if (refused != null)
+                return refused;
             client.Player = new Entity
             {
                 Id = _nextId++, Type = EntityType.Player, Name = name, X = MapSize / 2, Y = MapSize / 2, Health = 100,
                 Appearance = new AppearanceComponentRepl
                 {
-                    SkinIdx = new Int32Value { Value = spawn.SkinIdx },
+                    SkinIdx = new Int32Value { Value = SkinAt(client, spawn.SkinIdx) },
                     PrimaryColorIdx = new Int32Value { Value = spawn.PrimaryColorIdx },
                     SecondaryColorIdx = new Int32Value { Value = spawn.SecondaryColorIdx },
                 },
