@@ -147,7 +147,20 @@ namespace Xsolla.Store
         private static readonly HashSet<int> _paid = new HashSet<int>();
         private static int _lastOrderId;
 
-        public static List<StoreItem> Catalog { get; } = new List<StoreItem>();
+        // A small catalog: a consumable coin pack and a discounted non-consumable pack.
+        public static List<StoreItem> Catalog { get; } = new List<StoreItem>
+        {
+            new StoreItem
+            {
+                sku = "coins_100", name = "100 coins", image_url = "coins.png", virtual_item_type = "virtual_currency", consumable = true,
+                price = new Price { amount = "0.99", amount_without_discount = "0.99", currency = "USD" },
+            },
+            new StoreItem
+            {
+                sku = "premium_pack", name = "Premium pack", image_url = "premium.png", virtual_item_type = "non_consumables",
+                price = new Price { amount = "4.99", amount_without_discount = "9.99", currency = "USD" },
+            },
+        };
 
         public static List<InventoryItem> Inventory { get; } = new List<InventoryItem>();
 
