@@ -1,0 +1,341 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using Game.Managers.AuthManager;
+using Game.Managers.ConnectionManager;
+using Game.Managers.GameManager;
+using Game.UI;
+using Game.UI.GameCanvas;
+using Game.UI.PremiumMarket;
+using Game.UI.Windows;
+using Game.UI.Windows.AuthWindow;
+using Game.UI.Windows.BottomGameBanner;
+using Game.UI.Windows.ExitMenuWindow;
+using Game.UI.Windows.FeaturedYoutuberWindow;
+using Game.UI.Windows.LevelDisplay;
+using Game.UI.Windows.LoginWindow;
+using Game.UI.Windows.SettingsWindow;
+using Game.UI.Windows.SkinSelector;
+using Server;
+using ServerDefinitions;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xsolla.Store;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The menu, account and server jobs, each from the Player's start through the game's own windows and buttons.
+    public class MenuTests : GameTest
+    {
+        private readonly TextWriter _stdout = Console.Out;
+        private readonly StringWriter _log = new StringWriter();
+        private readonly TextWriter _logWriter;
+
+        public MenuTests()
+        {
+            // What the game logs (Application.OpenURL among it) is read back from here.
+            _logWriter = TextWriter.Synchronized(_log);
+            Console.SetOut(_logWriter);
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            Console.SetOut(_stdout);
+        }
+
+        private string Log()
+        {
+            lock (_logWriter)
+            {
+                return _log.ToString();
+            }
+        }
+
+        private GameManager GameManager => _player.Context.Container.Resolve<GameManager>();
+
+        private void StartAndSpectate()
+        {
+            _player = Player.Player.Setup();
+            Spectate();
+        }
+
+        // Waits for Spectating in a game scene loaded after this call.
+        private void Spectate()
+        {
+            Zenject.SceneContext old = _player.SceneContexts.GetValueOrDefault("game");
+            RunUntil(() => GameManager.GetCurrentState() == GameState.Spectating && _player.SceneContexts.GetValueOrDefault("game") is var game && game != null && game != old);
+        }
+
+        // Types the nickname and presses the login button, without waiting for the spawn.
+        private void PressLogin(string nickname)
+        {
+            var login = Game.Resolve<UILoginWindow>();
+            var button = Field<Button>(login, "_button");
+            RunUntil(() => login.IsShowing() && button.interactable);
+            Field<TMP_InputField>(login, "_inputField").text = nickname;
+            button.onClick.Invoke();
+        }
+
+        // The provider button of the auth window, then the sign-in address opened as the browser would.
+        private void SignInWithGoogle()
+        {
+            Game.Resolve<LoginButton>().Login();
+            Assert.True(Game.Resolve<AuthWindow>().IsShowing());
+            Game.Resolve<AuthWindow>().GoogleLogin();
+            string url = Log().Split('\n').Last(l => l.Contains("Application.OpenURL: http://auth.game-backend.example/signin/google/")).Split(": ")[1].Trim();
+            using (var http = new HttpClient())
+            {
+                Assert.True(http.GetAsync(url).Result.IsSuccessStatusCode);
+            }
+            RunUntil(() => !Game.Resolve<LoginButton>().IsShowing());
+        }
+
+        [Fact]
+        public void PickingTheOtherServerReconnectsThereAndALoginLandsThere()
+        {
+            StandInServer[] servers = StandInServer.Group(Port, 0);
+            try
+            {
+                Array.ForEach(servers, s => s.Start());
+                StartAndSpectate();
+                var connection = _player.Context.Container.Resolve<ConnectionManager>();
+                string current = connection.GetCurrentServer().Label;
+                var dropdown = Game.Resolve<UI.UIServerList.UIServerList>().GetComponentInChildren<TMP_Dropdown>();
+                RunUntil(() => dropdown.options.Count == 4);
+                Assert.Equal(new[] { "<color=#888>[local - 0 players]</color>", "local-1 (", "local-2 (", "[Total players: 0]" },
+                    dropdown.options.Select(o => o.text.StartsWith("local") ? o.text.Substring(0, 9) : o.text));
+
+                // The current server's row: the game stays where it is.
+                dropdown.onValueChanged.Invoke(dropdown.options.FindIndex(o => o.text.StartsWith(current)));
+                RunFrames(30);
+                Assert.Equal(ConnectionManager.EState.Connected, connection.GetState());
+
+                StandInServer other = servers.Single(s => s.Label != current);
+                dropdown.value = dropdown.options.FindIndex(o => o.text.StartsWith(other.Label));
+                Spectate();
+                Login("Switcher");
+                Assert.Equal(other.Label, connection.GetCurrentServer().Label);
+                Assert.Equal(1, other.ClientCount);
+                Assert.Equal(0, servers.Single(s => s.Label == current).ClientCount);
+            }
+            finally
+            {
+                Array.ForEach(servers, s => s.Dispose());
+            }
+        }
+
+        [Fact]
+        public void ALockdownAndABanAnswerTheLoginWithTheirMessages()
+        {
+            using (var server = new StandInServer(Port))
+            {
+                server.Start();
+                StartAndSpectate();
+                var message = Game.Resolve<UIMessageWindow>();
+                var text = Field<TextMeshProUGUI>(message, "_text");
+
+                server.Command("lockdown Back in five minutes");
+                PressLogin("Outlaw");
+                RunUntil(() => message.IsShowing());
+                Assert.Equal("The server is locked down: Back in five minutes", text.text);
+                Field<Button>(message, "_okButton").onClick.Invoke();
+                Assert.False(message.IsShowing());
+
+                server.Command("lockdown");
+                server.Command("ban Outlaw");
+                PressLogin("Outlaw");
+                RunUntil(() => message.IsShowing());
+                Assert.Equal("You are banned from this server.", text.text);
+                Assert.Equal(GameState.Spectating, GameManager.GetCurrentState());
+            }
+        }
+
+        [Fact]
+        public void ATerminatedConnectionStaysTerminated()
+        {
+            using (var server = new StandInServer(Port))
+            {
+                server.Start();
+                StartAndSpectate();
+                Login("Goner");
+
+                Assert.Equal("ConnectionTerminated sent to client 1", server.Command("terminate Goner"));
+                RunUntil(() => GameManager.GetCurrentState() == GameState.Terminate);
+                // Longer than the Disconnected state's wait before it connects again.
+                RunFrames(300);
+                Assert.Equal(GameState.Terminate, GameManager.GetCurrentState());
+                Assert.Equal(0, server.ClientCount);
+            }
+        }
+
+        [Fact]
+        public void TheExitMenuButtonAsksFirstThenYesReturnsToTheMenu()
+        {
+            using (var server = new StandInServer(Port))
+            {
+                server.Start();
+                StartAndSpectate();
+                Login("Leaver");
+                var exitButton = Game.Resolve<UIGameCanvas>().GetComponentInChildren<ExitMenuButton>().GetComponent<Button>();
+                var window = Game.Resolve<UIExitMenuWindow>();
+
+                exitButton.onClick.Invoke();
+                Assert.True(window.IsShowing());
+                window.NoButton.onClick.Invoke();
+                Assert.False(window.IsShowing());
+                Assert.Equal(GameState.Gameplay, GameManager.GetCurrentState());
+
+                exitButton.onClick.Invoke();
+                window.YesButton.onClick.Invoke();
+                Spectate();
+                Assert.True(Game.Resolve<UILoginWindow>().IsShowing());
+                Assert.False(PlayerPrefs.HasKey("session"));
+            }
+        }
+
+        [Fact]
+        public void TheSecondAvailableSkinIsTheOneThatOthersSee()
+        {
+            using (var server = new StandInServer(Port))
+            {
+                server.Start();
+                StartAndSpectate();
+                var selector = Game.Resolve<SkinSelectorWindow>();
+                // Default, Knight (locked) and Viking: the second available skin is the Viking.
+                RunUntil(() => selector.SkinDisplay.Skeleton.Skin != null);
+                while (selector.CurrentSkinIdx != 1)
+                {
+                    selector.ForwardButton.onClick.Invoke();
+                }
+                Assert.Equal("viking", selector.SkinDisplay.Skeleton.Skin.Name);
+
+                using (var other = new RemotePlayer(Port))
+                {
+                    Login("Viking");
+                    RunUntil(() => Appearances(other).Any());
+                    Assert.Equal((int)SkinType.Viking, Appearances(other).Last().SkinIdx.Value);
+                }
+            }
+        }
+
+        private static IEnumerable<AppearanceComponentRepl> Appearances(RemotePlayer other)
+        {
+            var codec = new MessageCodec();
+            return other.Received.Select(m => m.Content).OfType<ReplicateAdd>().Where(a => a.Type == (uint)EntityType.Player)
+                .SelectMany(a => a.Messages).Select(m => codec.Decode(m.Msg.ToByteArray()).Content).OfType<AppearanceComponentRepl>();
+        }
+
+        [Fact]
+        public void SigningInShowsTheAccountAndASavedKeySignsInAgain()
+        {
+            using (var server = new StandInServer(Port))
+            {
+                server.Start();
+                // A saved key that the server never issued: the game stays a guest.
+                PlayerPrefs.SetString("qkey", "not-issued-here");
+                StartAndSpectate();
+                RunUntil(() => Log().Contains("Authorization failed!"));
+                var widget = Game.Resolve<AuthWidget>();
+                Assert.True(Game.Resolve<LoginButton>().IsShowing());
+                Assert.True(widget.LockContent.activeSelf);
+
+                SignInWithGoogle();
+                Assert.False(widget.LockContent.activeSelf);
+                Assert.True(widget.UnlockContent.activeSelf);
+                string name = Game.Resolve<UIUserNameDisplay>().GetComponent<TextMeshProUGUI>().text;
+                Assert.Matches("^google user [0-9]+$", name);
+                Assert.Equal("ID: " + name.Split(' ').Last(), Game.Resolve<UIUserIDDisplay>().GetComponent<TextMeshProUGUI>().text);
+                Assert.Equal("0", Field<TextMeshProUGUI>(Game.Resolve<UIGameCanvas>().GetComponentInChildren<UICoinDisplay>(), "_text").text);
+
+                // The next start signs in with the saved key.
+                _player.Dispose();
+                PlayerLoopDriver.Reset();
+                StartAndSpectate();
+                RunUntil(() => !Game.Resolve<LoginButton>().IsShowing());
+                Assert.Equal(name, Game.Resolve<UIUserNameDisplay>().GetComponent<TextMeshProUGUI>().text);
+
+                Game.Resolve<LogoutButton>().Logout();
+                RunUntil(() => Game.Resolve<LoginButton>().IsShowing());
+                Assert.True(Game.Resolve<AuthWidget>().LockContent.activeSelf);
+                Assert.Equal("", Game.Resolve<UIUserNameDisplay>().GetComponent<TextMeshProUGUI>().text);
+                Assert.False(PlayerPrefs.HasKey("qkey"));
+            }
+        }
+
+        [Fact]
+        public void TheMarketListsTheCatalogAGuestsBuyAsksForSignInAndAnOrderStaysUnpaid()
+        {
+            using (var server = new StandInServer(Port))
+            {
+                server.Start();
+                PlayerPrefs.DeleteKey("qkey");
+                StartAndSpectate();
+                var page = Game.Resolve<UIGameCanvas>().GetComponentInChildren<PremiumMarketItemsPage>();
+                RunUntil(() => page.WidgetsContainer.GetComponentsInChildren<PremiumItemWidget>().Length == 2);
+                var pack = page.WidgetsContainer.GetComponentsInChildren<PremiumItemWidget>().Single(w => w.Sku == "premium_pack");
+                Assert.Equal("Premium pack", pack.NameText.text);
+                Assert.Equal("4.99 USD", pack.PriceText.text);
+                Assert.Equal("-50%", pack.DiscountText.text);
+
+                pack.BuyButton.onClick.Invoke();
+                Assert.True(Game.Resolve<AuthWindow>().IsShowing());
+
+                SignInWithGoogle();
+                pack = page.WidgetsContainer.GetComponentsInChildren<PremiumItemWidget>().Single(w => w.Sku == "premium_pack");
+                pack.BuyButton.onClick.Invoke();
+                string order = Log().Split('\n').Last(l => l.Contains("no payment page is opened for order")).Split(' ').Last().Trim();
+                // Two status checks later the order is still unpaid; only the test's own call pays it.
+                RunFrames(150);
+                Assert.DoesNotContain("Purchase successful", Log());
+                XsollaStandIn.MarkOrderPaid(int.Parse(order));
+                RunUntil(() => Log().Contains("Purchase successful"));
+                Game.Resolve<LogoutButton>().Logout();
+                RunUntil(() => Game.Resolve<LoginButton>().IsShowing());
+            }
+        }
+
+        [Fact]
+        public void TheBannersShowAndTheirClicksOpenTheirAddresses()
+        {
+            using (var server = new StandInServer(Port))
+            {
+                server.Start();
+                StartAndSpectate();
+                var bottom = Game.Resolve<BottomGameBanner>();
+                var video = Game.Resolve<UIFeaturedYoutuberWindow>();
+                var text = Game.Resolve<MOTDBanner>();
+                RunUntil(() => Field<CanvasGroup>(bottom, "_canvasGroup").alpha == 1 && Field<CanvasGroup>(video, "_canvasGroup").alpha == 1);
+                Assert.Equal("Welcome to the local server!", Field<TextMeshProUGUI>(text, "_text").text);
+
+                bottom.OnClick();
+                text.OnClick();
+                video.OnClick();
+                Game.Resolve<UIGameCanvas>().GetComponentInChildren<UIMoreGamesButton>().OnClick();
+                string[] opened = Log().Split('\n').Where(l => l.Contains("Application.OpenURL: ")).Select(l => l.Split(": ")[1].Trim()).ToArray();
+                Assert.Equal("http://bottom-banner.example/", opened[0]);
+                Assert.Equal("http://text-banner.example/", opened[1]);
+                Assert.StartsWith("http://video.example/watch?v=", opened[2]);
+                Assert.Equal("http://more-games.example/", opened[3]);
+            }
+        }
+
+        [Fact]
+        public void TheLevelAndTheSettingsReadAsText()
+        {
+            using (var server = new StandInServer(Port))
+            {
+                server.Start();
+                StartAndSpectate();
+                Login("Reader");
+                RunUntil(() => Field<TextMeshProUGUI>(Game.Resolve<UILevelDisplay>(), "_levelText").text != "");
+                Assert.Equal("Level 1", Field<TextMeshProUGUI>(Game.Resolve<UILevelDisplay>(), "_levelText").text);
+                Assert.Equal(new[] { "Low", "Normal", "High" }, Game.Resolve<UIIngameSettingsWindow>().QualityLevel.options.Select(o => o.text));
+            }
+        }
+    }
+}
