@@ -12,7 +12,6 @@ namespace Server
     internal sealed partial class World
     {
         private readonly Dictionary<string, (Client Client, string Mode)> _signInKeys = new Dictionary<string, (Client, string)>();
-        private readonly Dictionary<Client, Account> _signedIn = new Dictionary<Client, Account>();
         private readonly List<(SkinType Type, bool Locked)> _skins;
 
         // The accounts by access token; the servers of a group share one.
@@ -61,7 +60,6 @@ namespace Server
 
         private IEnumerable<MessageType> Authorize(Client client, Account account)
         {
-            _signedIn[client] = account;
             var data = new JsonObject
             {
                 ["name"] = account.Name, ["id"] = account.Id, ["access_token"] = account.AccessToken,
@@ -69,12 +67,6 @@ namespace Server
             };
             return Send(client, MessageType.Authorized, new Authorized { Data = data.ToJsonString(), Uid = account.Id })
                 .Concat(Send(client, MessageType.CoinsUpdated, new CoinsUpdated { Coins = account.Coins })).ToArray();
-        }
-
-        private IEnumerable<MessageType> OnLogout(Client client)
-        {
-            _signedIn.Remove(client);
-            return Send(client, MessageType.LoggedOut, new LoggedOut());
         }
 
         private static List<(SkinType, bool)> LoadSkins(string dataDir)

@@ -173,7 +173,7 @@ namespace Server
                 case RequestKeyAuthentication request:
                     return OnKeyAuthentication(client, request);
                 case RequestLogout:
-                    return OnLogout(client);
+                    return Send(client, MessageType.LoggedOut, new LoggedOut());
                 default:
                     return Array.Empty<MessageType>();
             }
