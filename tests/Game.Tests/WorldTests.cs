@@ -4,7 +4,6 @@ using Game.Managers.CameraManager;
 using Game.Managers.EntityManager;
 using Game.Managers.EntityManager.Entities;
 using Game.Managers.EntityManager.Entities.Components;
-using Game.Managers.SkinManager;
 using Game.Systems.GameSettingsSystem;
 using Game.UI;
 using Game.UI.GameCanvas;
@@ -33,6 +32,8 @@ namespace Game.Tests
                 RunUntil(() => _player.SceneContexts.ContainsKey("game"));
                 var selector = Game.Resolve<SkinSelectorWindow>();
                 selector.transform.Find("Content/PrimaryPalette/2").GetComponent<Button>().onClick.Invoke();
+                RunUntil(() => selector.SkinDisplay.Skeleton.Skin != null);
+                string skin = selector.SkinDisplay.Skeleton.Skin.Name;
                 Login("Tester");
 
                 var entities = Game.Resolve<EntityManager>();
@@ -47,7 +48,6 @@ namespace Game.Tests
                     Assert.Equal(new Vector3(position[0], position[1]), player.transform.position);
                     Assert.Equal("Tester", NameLabel(player).text);
                     Assert.Equal(1f, HealthFill(player));
-                    string skin = Game.Resolve<SkinManager>().GetAvailableDefinitions()[selector.CurrentSkinIdx].SpineName;
                     Assert.Equal(skin, player.GetComponent<SkeletonAnimation>().skeleton.Skin.Name);
                     Color primary = Game.Resolve<GameSettingsSystem>().SkinColors[2];
                     Assert.Equal(primary, Field<Color>(player.GetComponent<Game.Classes.EquipSystem.EquipColorComponent>(), "_currentPrimaryColor"));
