@@ -68,7 +68,8 @@ namespace TMPro
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public int selectionAnchorPosition { get; set; }
         public int selectionFocusPosition { get; set; }
-        public bool isFocused { get; private set; }
+        // Device state that a driver or test sets: whether the field has the keyboard focus.
+        public bool isFocused { get; set; }
 
         public string text
         {

@@ -79,7 +79,8 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        private RenderTexture()
+        // A new render texture asset is 256x256, as Unity makes it.
+        private RenderTexture() : this(256, 256)
         {
         }
 
