@@ -186,7 +186,7 @@ namespace Server
                 case RequestLogout:
                     return Send(client, MessageType.LoggedOut, new LoggedOut());
                 default:
-                    return Array.Empty<MessageType>();
+                    return Social(client, message.Content);
             }
         }
 
@@ -233,6 +233,7 @@ namespace Server
 
         private void Despawn(Client client)
         {
+            LeaveSocial(client);
             _bestScores[client.Player.Name] = Math.Max(_bestScores.GetValueOrDefault(client.Player.Name), client.Score);
             _entities.Remove(client.Player);
             foreach (var other in _clients)
@@ -286,6 +287,7 @@ namespace Server
                         Bite(wolf);
                     foreach (var client in _clients.Where(x => x.Player != null))
                         SearchInteract(client);
+                    SocialTick();
                 }
             }
         }
@@ -310,6 +312,7 @@ namespace Server
             SendAll(MessageType.ReplicateUpdate, Update(target, MessageType.HealthComponentRepl, new HealthComponentRepl { Health = new FloatValue { Value = target.Health } }));
             if (target.Health > 0)
                 return;
+            CountKill(target, from);
             SendAll(MessageType.RPCObjectDeath, new RPCObjectDeath { Id = target.Id });
             var victim = _clients.FirstOrDefault(x => x.Player == target);
             if (victim == null)
@@ -389,6 +392,8 @@ namespace Server
                 add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.DoorComponentRepl, new DoorComponentRepl { IsOpened = new BoolValue { Value = entity.IsOpened } }) });
             if (entity.Type == EntityType.Player)
                 add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.VisibilityComponentRepl, new VisibilityComponentRepl { Visibility = new FloatValue { Value = 1 } }) });
+            if (entity.Type == EntityType.Player)
+                add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.TeamComponentRepl, TeamComponent(entity)) });
             return add;
         }
 
@@ -426,6 +431,7 @@ namespace Server
             public int Experience;
             public Entity InteractTarget;
             public DateTime InteractSent;
+            public Team Team;
 
             public int Score => (int)(DateTime.UtcNow - SpawnTime).TotalSeconds;
         }
