@@ -41,6 +41,7 @@ namespace Game.Tests
         public override void Dispose()
         {
             _others.ForEach(other => other.Dispose());
+            GraphicRaycaster.PointerTargets.Clear();
             base.Dispose();
         }
 
