@@ -187,7 +187,7 @@ namespace Server
                 case RequestLogout:
                     return Send(client, MessageType.LoggedOut, new LoggedOut());
                 default:
-                    return Array.Empty<MessageType>();
+                    return Social(client, message.Content);
             }
         }
 
@@ -235,6 +235,7 @@ namespace Server
 
         private void Despawn(Client client)
         {
+            LeaveSocial(client);
             _bestScores[client.Player.Name] = Math.Max(_bestScores.GetValueOrDefault(client.Player.Name), client.Score);
             _entities.Remove(client.Player);
             foreach (var other in _clients)
@@ -292,6 +293,7 @@ namespace Server
                         SearchInteract(client);
                         UpdateCondition(client);
                     }
+                    SocialTick();
                 }
             }
         }
@@ -316,6 +318,7 @@ namespace Server
             SendAll(MessageType.ReplicateUpdate, Update(target, MessageType.HealthComponentRepl, new HealthComponentRepl { Health = new FloatValue { Value = target.Health } }));
             if (target.Health > 0)
                 return;
+            CountKill(target, from);
             SendAll(MessageType.RPCObjectDeath, new RPCObjectDeath { Id = target.Id });
             var victim = _clients.FirstOrDefault(x => x.Player == target);
             if (victim == null)
@@ -395,6 +398,8 @@ namespace Server
                 add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.DoorComponentRepl, new DoorComponentRepl { IsOpened = new BoolValue { Value = entity.IsOpened } }) });
             if (entity.Type == EntityType.Player)
                 add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.VisibilityComponentRepl, new VisibilityComponentRepl { Visibility = new FloatValue { Value = 1 } }) });
+            if (entity.Type == EntityType.Player)
+                add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.TeamComponentRepl, TeamComponent(entity)) });
             return add;
         }
 
@@ -434,6 +439,7 @@ namespace Server
             public int Level;
             public Entity InteractTarget;
             public DateTime InteractSent;
+            public Team Team;
 
             public int Score => (int)(DateTime.UtcNow - SpawnTime).TotalSeconds;
         }
