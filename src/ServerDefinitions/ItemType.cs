@@ -36,6 +36,8 @@ namespace ServerDefinitions
         CactusHat,
         SpiderHat,
         PinkShooterHat,
-        CowHat
+        CowHat,
+        Stone,
+        Gold
     }
 }

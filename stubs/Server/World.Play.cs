@@ -36,9 +36,10 @@ namespace Server
             return new[] { MessageType.RPCPlayerAttack, MessageType.RPCDamageReceive };
         }
 
-        // What the player gets from a resource: the items issue keeps the inventory.
+        // What the player gets from a resource.
         private void Gather(Client client, Entity resource)
         {
+            GiveGathered(client, resource);
             GainExperience(client, 1);
         }
 
@@ -88,7 +89,8 @@ namespace Server
                 SearchInteract(client);
                 return new[] { MessageType.RPCPlayerInteract, MessageType.ReplicateUpdate, MessageType.InteractSearchComponentRepl };
             }
-            return new[] { MessageType.RPCPlayerInteract };
+            // A chest opens its window for this player; the chest's slots came with the chest.
+            return new[] { MessageType.RPCPlayerInteract }.Concat(Send(client, MessageType.RPCOpenChest, new RPCOpenChest { Id = target.Id }));
         }
     }
 }

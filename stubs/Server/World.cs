@@ -72,6 +72,7 @@ namespace Server
             _entities.Add(new Entity { Id = _nextId++, Type = EntityType.Chest, X = MapSize / 2 + 4, Y = MapSize / 2, Health = 100, MaxHealth = 100 });
             // A wolf keeps its place away from the spawn and bites whoever comes within its reach.
             _entities.Add(new Entity { Id = _nextId++, Type = EntityType.Wolf, X = MapSize / 2 + 12, Y = MapSize / 2, Health = 100, MaxHealth = 100 });
+            LoadItems(dataDir);
         }
 
         public int ClientCount
@@ -186,7 +187,7 @@ namespace Server
                 case RequestLogout:
                     return Send(client, MessageType.LoggedOut, new LoggedOut());
                 default:
-                    return Array.Empty<MessageType>();
+                    return HandleItems(client, message.Content);
             }
         }
 
@@ -215,6 +216,7 @@ namespace Server
             client.Move = client.Look = (0, 0);
             var session = string.IsNullOrEmpty(spawn.Session) ? Guid.NewGuid().ToString("N") : spawn.Session;
             sent.AddRange(Send(client, MessageType.PlayerSpawn, new PlayerSpawn { Session = session }));
+            sent.AddRange(GiveStartingKit(client));
             sent.AddRange(Send(client, MessageType.AssignId, new AssignId { Id = client.Player.Id }));
             sent.AddRange(Send(client, MessageType.ReplicateLocalLevel, new ReplicateLocalLevel { Level = PlayerLevel }));
             sent.AddRange(Send(client, MessageType.DayTimeMessage, new DayTimeMessage { Hour = Hour() }));
@@ -387,6 +389,8 @@ namespace Server
                 add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.AppearanceComponentRepl, entity.Appearance) });
             if (entity.Type == EntityType.WoodDoor)
                 add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.DoorComponentRepl, new DoorComponentRepl { IsOpened = new BoolValue { Value = entity.IsOpened } }) });
+            if (entity.Chest != null)
+                add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.ChestComponentRepl, ChestGrid(entity)) });
             if (entity.Type == EntityType.Player)
                 add.Messages.Add(new ReplicateAdd.Types.Message { Msg = Component(MessageType.VisibilityComponentRepl, new VisibilityComponentRepl { Visibility = new FloatValue { Value = 1 } }) });
             return add;
@@ -426,6 +430,7 @@ namespace Server
             public int Experience;
             public Entity InteractTarget;
             public DateTime InteractSent;
+            public Inventory Items;
 
             public int Score => (int)(DateTime.UtcNow - SpawnTime).TotalSeconds;
         }
@@ -439,6 +444,7 @@ namespace Server
             public bool IsOpened;
             public string Name;
             public AppearanceComponentRepl Appearance;
+            public Slot[] Chest;
         }
     }
 }
