@@ -1,3 +1,4 @@
+using UnityEngine;
 using Zenject;
 
 namespace Game.UI.Windows.CraftWindow
@@ -7,6 +8,8 @@ namespace Game.UI.Windows.CraftWindow
     /// </summary>
     public class CraftButtonInstaller : MonoInstaller<CraftButtonInstaller>
     {
+        public GameObject PriceItemPrefab;
+
         public override void InstallBindings()
         {
             Container
@@ -17,6 +20,12 @@ namespace Game.UI.Windows.CraftWindow
                 .Bind<CraftButtonIcon>()
                 .FromMethod(x => x.Container.DefaultParent.GetComponentInChildren<CraftButtonIcon>()).AsCached()
                 .NonLazy();
+
+            // The price rows of this button, under its own price list.
+            Container
+                .BindMemoryPool<CraftButtonPriceItem, CraftButtonPriceItem.Pool>()
+                .FromComponentInNewPrefab(PriceItemPrefab)
+                .UnderTransform(x => x.Container.DefaultParent.GetComponentInChildren<CraftButtonPriceList>().transform);
         }
     }
 }

@@ -1,3 +1,4 @@
+using UnityEngine;
 using Zenject;
 
 namespace Game.UI.Windows.ShopWindow
@@ -7,6 +8,8 @@ namespace Game.UI.Windows.ShopWindow
     /// </summary>
     public class ShopButtonInstaller : MonoInstaller<ShopButtonInstaller>
     {
+        public GameObject PriceItemPrefab;
+
         public override void InstallBindings()
         {
             // AsCached gives every child the same ShopButton; NonLazy resolves it when installed.
@@ -16,6 +19,9 @@ namespace Game.UI.Windows.ShopWindow
             Container.Bind<ShopButtonIcon>().FromMethod(x => x.Container.DefaultParent.GetComponentInChildren<ShopButtonIcon>())
                 .AsCached()
                 .NonLazy();
+            // The price rows of this button, under its own price list.
+            Container.BindMemoryPool<ShopButtonPriceItem, ShopButtonPriceItem.Pool>().FromComponentInNewPrefab(PriceItemPrefab)
+                .UnderTransform(x => x.Container.DefaultParent.GetComponentInChildren<ShopButtonPriceList>().transform);
         }
     }
 }

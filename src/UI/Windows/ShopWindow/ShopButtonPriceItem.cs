@@ -1,4 +1,5 @@
 using static Game.Managers.BuildingManager.BuildingConfiguration;
+using Game.Managers.CoinsManager;
 using Game.Managers.SpriteAtlasManager;
 using Game.UI.Windows.InventoryWindow;
 using Game.UI.Windows.InventoryWindow.Signals;
@@ -14,6 +15,7 @@ namespace Game.UI.Windows.ShopWindow
     /// </summary>
     public class ShopButtonPriceItem : MonoBehaviour
     {
+        private CoinsManager _coinsManager;
         private Image _image;
         private InventoryModel _inventoryModel;
         private PriceItem _priceItem;
@@ -23,14 +25,22 @@ namespace Game.UI.Windows.ShopWindow
 
 
         [Inject]
-        public void Construct(InventoryModel inventoryModel, SignalBus signalBus, SpriteLoader spriteLoader)
+        public void Construct(InventoryModel inventoryModel, SignalBus signalBus, SpriteLoader spriteLoader,
+            CoinsManager coinsManager)
         {
+            _coinsManager = coinsManager;
             _signalBus = signalBus;
             _spriteLoader = spriteLoader;
             _inventoryModel = inventoryModel;
             _text = GetComponentInChildren<Text>();
             _image = GetComponentInChildren<Image>();
             _signalBus.Subscribe<InventorySlotChangedSignal>(OnInventorySlotChanged);
+            _signalBus.Subscribe<CoinsUpdatedSignal>(OnCoinsChanged);
+        }
+
+        private void OnCoinsChanged(CoinsUpdatedSignal signal)
+        {
+            if (_priceItem != null) UpdatePrice();
         }
 
         /// <summary>
@@ -47,6 +57,7 @@ namespace Game.UI.Windows.ShopWindow
         private void OnDestroy()
         {
             _signalBus?.TryUnsubscribe<InventorySlotChangedSignal>(OnInventorySlotChanged);
+            _signalBus?.TryUnsubscribe<CoinsUpdatedSignal>(OnCoinsChanged);
         }
 
 
@@ -63,7 +74,7 @@ namespace Game.UI.Windows.ShopWindow
         private void UpdatePrice()
         {
             // E.g. 3 coins owned for a price of 5 shows "3/5" in red.
-            int itemCount = _inventoryModel.GetItemCount(_priceItem.ItemType);
+            int itemCount = _priceItem.ItemType == ServerDefinitions.ItemType.Coin ? _coinsManager.GetCoins() : _inventoryModel.GetItemCount(_priceItem.ItemType);
             _text.text = string.Format("{0}/{1}", itemCount, _priceItem.Count);
             _text.color = itemCount >= _priceItem.Count ? Color.white : new Color(1f, 0.2f, 0.2f);
         }
