@@ -20,7 +20,7 @@ namespace Server
     internal sealed partial class World
     {
         private const string Commands = "commands: kick <player> <reason>, ban <nickname>, lockdown [message], terminate <player>, "
-            + "state [message], integrity <request> (a player is a nickname or a client number)";
+            + "state [message], integrity <request>, time <hour> (a player is a nickname or a client number)";
 
         private readonly HashSet<string> _banned = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         private string _lockdown = "";
@@ -49,6 +49,9 @@ namespace Server
                         return ToAll(MessageType.ServerState, new ServerState { Message = rest });
                     case "integrity" when rest != "":
                         return ToAll(MessageType.IntegrityCheckRequest, new IntegrityCheckRequest { Request = rest });
+                    case "time" when float.TryParse(rest, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var hour):
+                        SetHour(hour);
+                        return "time of day " + Hour().ToString("0.0", System.Globalization.CultureInfo.InvariantCulture);
                     default:
                         return Commands;
                 }

@@ -54,8 +54,6 @@ namespace Server
 
         public int ClientCount => _world.ClientCount;
 
-        public void SetHour(float hour) => _world.SetHour(hour);
-
         public void Start()
         {
             _ = AcceptLoop();

@@ -133,6 +133,25 @@ namespace Server
             return new[] { MessageType.ReplicateUpdate };
         }
 
+        // A shield in the target's shield slot takes half of a blow and wears by the whole blow; worn out, it breaks.
+        private float ShieldBlow(Entity target, float amount)
+        {
+            var client = _clients.FirstOrDefault(x => x.Player == target);
+            if (client?.Items == null || client.Items.Shield.Count == 0)
+                return amount;
+            var shield = client.Items.Shield;
+            SendAll(MessageType.RPCDamageThroughShield, new RPCDamageThroughShield { To = target.Id });
+            shield.Durability -= (int)amount;
+            if (shield.Durability <= 0)
+            {
+                Send(client, MessageType.RPCItemBroken, new RPCItemBroken { ItemType = (int)shield.Type });
+                client.Items.Shield = new Slot();
+                Equipment(client);
+            }
+            Send(client, MessageType.ReplicateInventoryShieldSlot, new ReplicateInventoryShieldSlot { Type = TypeOf(client.Items.Shield), Durability = client.Items.Shield.Durability });
+            return amount / 2;
+        }
+
         private Entity ChestSlot(ulong id, int index)
         {
             return index >= 0 && index < ChestSize ? _entities.FirstOrDefault(x => x.Id == id && x.Chest != null) : null;
@@ -186,6 +205,7 @@ namespace Server
                     .Concat(Send(client, MessageType.CraftResponse, new CraftResponse()));
             }
             var changed = price.SelectMany(x => Take(slots, x.Type, x.Count)).Concat(Give(slots, type, count)).ToList();
+            CountStatistic("craft", (int)type, count);
             GainExperience(client, count);
             return Send(client, MessageType.ReplicateInventory, Replicate(slots, changed))
                 .Concat(Send(client, MessageType.CraftResponse, new CraftResponse()));
@@ -223,6 +243,7 @@ namespace Server
             var building = new Entity { Id = _nextId++, Type = (EntityType)request.BuildType, X = request.X, Y = request.Y, Health = 100, MaxHealth = 100 };
             _entities.Add(building);
             SendAll(MessageType.ReplicateAdd, Add(building));
+            CountStatistic("build", (int)request.BuildType, 1);
             GainExperience(client, 1);
             return new[] { MessageType.ReplicateAdd }
                 .Concat(Send(client, MessageType.ReplicateChildAdded, new ReplicateChildAdded { Id = building.Id, Ty = request.BuildType }))

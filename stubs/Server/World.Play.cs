@@ -53,9 +53,9 @@ namespace Server
         private void Gather(Client client, Entity resource)
         {
             GiveGathered(client, resource);
+            CountStatistic("gather", (int)Gathered[resource.Type], 1);
             GainExperience(client, 1);
         }
-
 
         // The nearest door or chest in reach is offered; the offer is repeated, as the game drops a target it does not
         // know yet, and withdrawn once, when nothing is in reach.

@@ -172,9 +172,15 @@ namespace Server
         private void CountKill(Entity target, Entity from)
         {
             if (from.Type == EntityType.Player)
-                _statistics["kill"][(int)target.Type] = _statistics["kill"].GetValueOrDefault((int)target.Type) + 1;
+                CountStatistic("kill", (int)target.Type, 1);
             if (target.Type == EntityType.Player)
-                _statistics["death"][(int)from.Type] = _statistics["death"].GetValueOrDefault((int)from.Type) + 1;
+                CountStatistic("death", (int)from.Type, 1);
+        }
+
+        // What the players gathered, crafted and built is counted by the item or building type.
+        private void CountStatistic(string kind, int type, int amount)
+        {
+            _statistics[kind][type] = _statistics[kind].GetValueOrDefault(type) + amount;
         }
 
         // Once a second: the teams' navigation, each player's minimap, the leaderboard and the global statistics.

@@ -250,15 +250,12 @@ namespace Server
             return (float)((_clockHour + (DateTime.UtcNow - _clockTime).TotalSeconds / SecondsPerHour) % 24);
         }
 
-        // An operator sets the time of day; every client hears the new hour.
-        public void SetHour(float hour)
+        // An operator sets the time of day (the console's time command); every client hears the new hour.
+        private void SetHour(float hour)
         {
-            lock (_lock)
-            {
-                (_clockHour, _clockTime) = (hour % 24, DateTime.UtcNow);
-                _lastHour = (int)Hour();
-                SendAll(MessageType.DayTimeMessage, new DayTimeMessage { Hour = Hour() });
-            }
+            (_clockHour, _clockTime) = (hour % 24, DateTime.UtcNow);
+            _lastHour = (int)Hour();
+            SendAll(MessageType.DayTimeMessage, new DayTimeMessage { Hour = Hour() });
         }
 
         public async Task TickLoop(CancellationToken token)
@@ -315,7 +312,7 @@ namespace Server
 
         private void Damage(Entity target, float amount, Entity from)
         {
-            target.Health = Math.Max(0, target.Health - amount);
+            target.Health = Math.Max(0, target.Health - ShieldBlow(target, amount));
             SendAll(MessageType.RPCDamageReceive, new RPCDamageReceive { To = target.Id, From = from.Id });
             SendAll(MessageType.ReplicateUpdate, Update(target, MessageType.HealthComponentRepl, new HealthComponentRepl { Health = new FloatValue { Value = target.Health } }));
             if (target.Health > 0)

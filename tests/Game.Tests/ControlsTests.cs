@@ -97,7 +97,7 @@ namespace Game.Tests
                 RunUntil(() => stamina.fillAmount > tired);
 
                 // The night: its notice, the dark screen, dimmer health bars, and the cold.
-                server.SetHour(23.2f);
+                server.Command("time 23.2");
                 RunUntil(() => Notices().Contains(texts._("notify.night")));
                 var night = _player.Context.Container.Resolve<Game.Managers.CameraManager.CameraNightRenderer>();
                 RunUntil(() => night.GetValue() > 0.5f && Game.Resolve<UIColdTemperature>().GetComponent<CanvasGroup>().alpha == 1);

@@ -204,7 +204,8 @@ namespace Game.Tests
                 RemotePlayer ann = Spawn("Ann");
                 RemotePlayer ben = Spawn("Ben");
                 Spawn("Cid");
-                // Ann kills Ben, who comes back.
+                // Ann crafts two snowballs, and kills Ben, who comes back.
+                ann.Send(MessageType.InputCraftRequest, new InputCraftRequest { ItemType = (uint)ItemType.Snowball, Count = 2 });
                 for (int hit = 0; hit < 5; hit++)
                 {
                     ann.Send(MessageType.InputMsg, new InputMsg { PrimaryAction = true });
@@ -228,6 +229,7 @@ namespace Game.Tests
                 }
                 Assert.Equal(new[] { "<sprite name=\"entity_player\"> x 1" }, Tab(0));
                 Assert.Empty(Tab(1));
+                Assert.Equal(new[] { "<sprite name=\"item_snowball\"> x 2" }, Tab(2));
                 Assert.Equal(new[] { "<sprite name=\"entity_player\"> x 1" }, Tab(4));
 
                 Login("Me");
@@ -272,6 +274,9 @@ namespace Game.Tests
                 RunUntil(() => respawn.IsShowing());
                 Assert.Equal(Texts._("ui.continue.progress", "5"), respawn.ButtonText.text);
                 Assert.False(respawn.FinishButton.interactable);
+                // The settings' two featured videos show their thumbnails beside the countdown.
+                RunUntil(() => respawn.YoutubeBanners.All(banner => banner.gameObject.activeSelf && banner.GetComponent<RawImage>().enabled));
+                Assert.Equal(2, respawn.YoutubeBanners.Length);
                 RunUntil(() => respawn.FinishButton.interactable);
                 Assert.Equal(Texts._("ui.continue", false), respawn.ButtonText.text);
                 respawn.FinishButton.onClick.Invoke();

@@ -5,7 +5,9 @@ using Game.Managers.EntityManager;
 using Game.Managers.EntityManager.Entities;
 using Game.Managers.EntityManager.Entities.Components;
 using Game.Systems.GameSettingsSystem;
+using Game.Systems.LocalizationSystem;
 using Game.UI;
+using Game.UI.CriticalDamage;
 using Game.UI.GameCanvas;
 using Game.UI.Health;
 using Game.UI.Name;
@@ -17,6 +19,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
@@ -53,9 +56,14 @@ namespace Game.Tests
                     Assert.Equal(primary, Field<Color>(player.GetComponent<Game.Classes.EquipSystem.EquipColorComponent>(), "_currentPrimaryColor"));
                     Assert.Equal(1f, NameLabel(player).color.a);
 
+                    // The second player makes a shield of its starting logs and raises it.
                     other.Send(MessageType.Spawn, new Spawn { Nickname = "Other" });
                     RunUntil(() => other.Last<AssignId>() != null && entities.GetById(other.Last<AssignId>().Id) != null);
                     var view = (BasePlayer)entities.GetById(other.Last<AssignId>().Id);
+                    other.Send(MessageType.InputCraftRequest, new InputCraftRequest { ItemType = (uint)ItemType.Shield, Count = 1 });
+                    other.Send(MessageType.InputSwapItemAndCursor, new InputSwapItemAndCursor { Index = 3 });
+                    other.Send(MessageType.InputSwapShieldAndCursor, new InputSwapShieldAndCursor());
+                    RunUntil(() => other.Last<ReplicateInventoryShieldSlot>()?.Type == (int)ItemType.Shield);
                     var wolf = (BaseEnemy)entities.EnumerateEntities().Single(e => e.GetEntityType() == EntityType.Wolf);
                     other.Send(MessageType.InputMsg, new InputMsg { Move = new Vector2Msg { X = 1 } });
                     RunUntil(() => view.transform.position.x > wolf.transform.position.x - 1.5f);
@@ -64,6 +72,10 @@ namespace Game.Tests
                     var cameraFollow = Game.Resolve<CameraFollowManager>();
                     bool shaken = false;
                     RunUntil(() => (shaken |= Field<Vector3>(cameraFollow, "_shakeOffset").magnitude > 0.01f) && HealthFill(view) < 1f);
+                    // The shield takes half of each bite, labelled over its bearer, until it breaks.
+                    string throughShield = _player.Context.Container.Resolve<LocalizationSystem>()._("damage.throughshield");
+                    RunUntil(() => Object.FindObjectsOfType<UITextLabelDamage>().Any(l => Field<TextMeshProUGUI>(l, "_text").text == throughShield));
+                    RunUntil(() => other.Last<RPCItemBroken>()?.ItemType == (int)ItemType.Shield);
                     RunUntil(() => other.Last<PlayerDespawn>() != null);
                     RunUntil(() => entities.GetById(view.GetId()) == null);
                     Assert.Null(Field<UIName>(view.GetComponentManager().Resolve<NameComponent>(), "_uiName"));
@@ -101,7 +113,7 @@ namespace Game.Tests
 
                 var night = _player.Context.Container.Resolve<CameraNightRenderer>();
                 Assert.Equal(0f, night.GetValue());
-                server.SetHour(23.5f);
+                server.Command("time 23.5");
                 RunUntil(() => night.GetValue() >= 0.8f);
             }
         }
