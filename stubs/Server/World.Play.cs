@@ -19,7 +19,6 @@ namespace Server
         private const float MiddayTemperature = 60f;
         private const int CriticalEvery = 3;
         private static readonly TimeSpan InteractRepeat = TimeSpan.FromSeconds(1);
-        private static readonly EntityType[] Resources = { EntityType.Tree, EntityType.Stone, EntityType.GoldStone };
 
         // The rising edge of the primary action: the attack is shown to all, and hits the nearest entity in reach.
         private IEnumerable<MessageType> Attack(Client client)
@@ -30,7 +29,7 @@ namespace Server
             var target = _entities.Where(x => x != player && Distance(x, player) <= AttackReach).OrderBy(x => Distance(x, player)).FirstOrDefault();
             if (target == null)
                 return new[] { MessageType.RPCPlayerAttack };
-            if (Resources.Contains(target.Type))
+            if (Gathered.ContainsKey(target.Type))
             {
                 // A resource is not worn down: it shakes and gives its item.
                 SendAll(MessageType.RPCDamageReceive, new RPCDamageReceive { To = target.Id, From = player.Id });
