@@ -66,7 +66,7 @@ namespace Server
                 ["paystation_token"] = NewKey(), ["is_paying"] = false,
             };
             return Send(client, MessageType.Authorized, new Authorized { Data = data.ToJsonString(), Uid = account.Id })
-                .Concat(Send(client, MessageType.CoinsUpdated, new CoinsUpdated { Coins = account.Coins })).ToArray();
+                .Concat(Send(client, MessageType.CoinsUpdated, new CoinsUpdated { Coins = client.Items?.Coins ?? StartingCoins })).ToArray();
         }
 
         private static List<(SkinType, bool)> LoadSkins(string dataDir)
@@ -77,11 +77,12 @@ namespace Server
                 .ToList();
         }
 
-        // Spawn.skin_idx is a position in the player's available skins (free ones and the player's unlocked ones, in
-        // order); the SkinType there is what the server replicates. A position past them takes the first.
-        private int SkinAt(Client client, int index)
+        // Spawn.skin_idx is a position in the player's available skins (the free ones, in order: nothing unlocks a locked
+        // skin, as no order is ever paid); the SkinType there is what the server replicates. A position past them takes
+        // the first.
+        private int SkinAt(int index)
         {
-            var available = _skins.Where(x => !x.Locked || client.UnlockedSkins.Contains((int)x.Type)).ToList();
+            var available = _skins.Where(x => !x.Locked).ToList();
             return (int)(index >= 0 && index < available.Count ? available[index] : available[0]).Type;
         }
 
@@ -90,7 +91,6 @@ namespace Server
             public string Id;
             public string Name;
             public string AccessToken;
-            public int Coins;
         }
     }
 }

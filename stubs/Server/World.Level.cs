@@ -1,5 +1,6 @@
-// Stand-in for the game's server: each player's experience and level. One scale throughout, the client's: level 0 is
-// shown as 1, and unlocked.json's "ty" is the level that unlocks its entries.
+// Stand-in for the game's server: each player's experience and level. The level counts from 0 as RankUpdated sends it
+// (the client shows it plus one) and unlocked.json's "ty" is the level that unlocks its entries; ReplicateLocalLevel,
+// which the client shows as it is and holds against the craft and build data's levels, sends it plus one.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,7 +26,7 @@ namespace Server
         private IEnumerable<MessageType> StartLevel(Client client)
         {
             (client.Level, client.Experience) = (0, 0);
-            return Send(client, MessageType.ReplicateLocalLevel, new ReplicateLocalLevel { Level = 0 })
+            return Send(client, MessageType.ReplicateLocalLevel, new ReplicateLocalLevel { Level = 1 })
                 .Concat(SendExperience(client));
         }
 
@@ -39,7 +40,7 @@ namespace Server
                 client.Experience -= NextExperience(client.Level);
                 client.Level++;
                 _bestLevels[client.Player.Name] = Math.Max(_bestLevels.GetValueOrDefault(client.Player.Name), client.Level);
-                Send(client, MessageType.ReplicateLocalLevel, new ReplicateLocalLevel { Level = client.Level });
+                Send(client, MessageType.ReplicateLocalLevel, new ReplicateLocalLevel { Level = client.Level + 1 });
                 if (_unlocksByLevel.TryGetValue(client.Level, out var unlocks))
                 {
                     Send(client, MessageType.UnlockItems, new UnlockItems { Items = { unlocks.Items }, IsNotify = true });

@@ -135,7 +135,7 @@ namespace Server
                         continue;
                     }
                     lock (_lock)
-                        Log(client, message.MessageType.ToString(), Handle(client, message));
+                        Log(client, Describe(message), Handle(client, message));
                 }
             }
             catch (Exception e) when (e is WebSocketException || e is IOException || e is OperationCanceledException || e is ObjectDisposedException)
@@ -180,7 +180,7 @@ namespace Server
                 case RequestUnlockedBuildings:
                     return Send(client, MessageType.UnlockBuildings, new UnlockBuildings { Buildings = { Unlocks(client.Level).SelectMany(x => x.Buildings) } });
                 case RequestUnlockedSkins:
-                    return Send(client, MessageType.UnlockSkins, new UnlockSkins { Skins = { client.UnlockedSkins } });
+                    return Send(client, MessageType.UnlockSkins, new UnlockSkins());
                 case RequestAuthenticationData request:
                     return OnRequestAuthenticationData(client, request);
                 case RequestKeyAuthentication request:
@@ -207,7 +207,7 @@ namespace Server
                 Id = _nextId++, Type = EntityType.Player, Name = name, X = MapSize / 2, Y = MapSize / 2, Health = 100, MaxHealth = 100,
                 Appearance = new AppearanceComponentRepl
                 {
-                    SkinIdx = new Int32Value { Value = SkinAt(client, spawn.SkinIdx) },
+                    SkinIdx = new Int32Value { Value = SkinAt(spawn.SkinIdx) },
                     PrimaryColorIdx = new Int32Value { Value = spawn.PrimaryColorIdx },
                     SecondaryColorIdx = new Int32Value { Value = spawn.SecondaryColorIdx },
                 },
@@ -417,6 +417,21 @@ namespace Server
             }
         }
 
+        // The log names a message by its type; an integrity answer adds its request and response, an analytics event its
+        // name.
+        private static string Describe(NetworkMessage message)
+        {
+            switch (message.Content)
+            {
+                case IntegrityCheckResponse integrity:
+                    return $"{message.MessageType} {integrity.Request} = {integrity.Response}";
+                case PostAnalyticsEvent analytics:
+                    return $"{message.MessageType} {analytics.EventName}";
+                default:
+                    return message.MessageType.ToString();
+            }
+        }
+
         private static void Log(Client client, string received, IEnumerable<MessageType> answers)
         {
             var sent = answers.ToList();
@@ -429,7 +444,6 @@ namespace Server
             public int Number;
             public System.Net.WebSockets.WebSocket Socket;
             public readonly Channel<byte[]> Outbox = Channel.CreateUnbounded<byte[]>();
-            public readonly List<int> UnlockedSkins = new List<int>();
             public Entity Player;
             public DateTime SpawnTime;
             public (float X, float Y) Move;

@@ -9,6 +9,9 @@ using Game.UI.ColdTemperature;
 using Game.UI.CriticalDamage;
 using Game.UI.Notify;
 using Game.UI.UnlockedRecipe;
+using Game.UI.Windows;
+using Game.UI.Windows.CraftWindow;
+using Game.UI.Windows.InventoryWindow.Views;
 using Game.UI.Windows.LevelDisplay;
 using Game.UI.Windows.WillUnlockedWindow;
 using Game.UI.InteractionLabel;
@@ -16,6 +19,7 @@ using Server;
 using ServerDefinitions;
 using Spine.Unity;
 using TMPro;
+using UnityEngine.EventSystems;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -116,26 +120,43 @@ namespace Game.Tests
                 var level = Field<TextMeshProUGUI>(Game.Resolve<UILevelDisplay>(), "_levelText");
                 var rank = Field<TextMeshProUGUI>(Game.Resolve<UIRankDisplay>(), "_text");
                 var willUnlock = Game.Resolve<WillUnlockedWindow>();
-                // The will-unlock panel lists what level 1 (shown as 2) brings: the shield and the door.
+                // The will-unlock panel lists what comes next, the shield and the door, at the level that the shield's
+                // craft lock names.
                 var coming = Field<System.Collections.Generic.List<WillUnlockedRecipe>>(willUnlock, "_unlockedRecipes");
-                RunUntil(() => level.text == texts._("ui.level.display", "0") && rank.text == "1" && willUnlock.IsShowing() && coming.Count == 2);
+                RunUntil(() => level.text == texts._("ui.level.display", "1") && rank.text == "1" && willUnlock.IsShowing() && coming.Count == 2);
+                var atLevel2 = texts._("ui.willunblockedrecipe.header", "2");
+                Assert.All(coming, recipe => Assert.Equal(atLevel2, Field<TextMeshProUGUI>(recipe, "_recipeLevelText").text));
+                var craft = Game.Resolve<CraftWindowButton>().GetComponent<Button>();
+                var shieldLock = Game.Resolve<CraftRecipeLock>();
+                craft.onClick.Invoke();
+                Field<System.Collections.Generic.List<CraftButton>>(Game.Resolve<CraftList>(), "_currentButtons")
+                    .Single(b => b.GetCraftDef().ItemType == ItemType.Shield).OnPointerDown(new PointerEventData(EventSystem.current));
+                Assert.True(shieldLock.gameObject.activeSelf);
+                Assert.Equal(atLevel2, Field<TextMeshProUGUI>(shieldLock, "_text").text);
+                craft.onClick.Invoke();
 
-                var tree = _entities.EnumerateEntities().Where(e => e.GetEntityType() == EntityType.Tree)
-                    .OrderBy(e => Vector3.Distance(e.GetTransform().position, _me.transform.position + Vector3.up * 7)).First();
-                Drag(1, LeftStick, LeftStick + new Vector2(0, 100), () => _me.transform.position.y > tree.GetTransform().position.y - 1.5f);
+                var stone = _entities.EnumerateEntities().Where(e => e.GetEntityType() == EntityType.Stone)
+                    .OrderBy(e => Vector3.Distance(e.GetTransform().position, _me.transform.position + new Vector3(5, 5))).First();
+                Drag(1, LeftStick, LeftStick + new Vector2(70, 70), () => Vector3.Distance(_me.transform.position, stone.GetTransform().position) < 1.5f);
                 var exp = Field<Image>(Game.Resolve<UILevelDisplay>(), "_expImage");
                 while (rank.text == "1")
                 {
                     float before = exp.fillAmount;
                     Drag(2, RightStick, RightStick + new Vector2(0, 100), () => exp.fillAmount != before);
                 }
-                Assert.Equal(texts._("ui.level.display", "1"), level.text);
+                Assert.Equal(texts._("ui.level.display", "2"), level.text);
                 Assert.Equal("2", rank.text);
                 var unlocked = Game.Resolve<UIUnlockedRecipe>();
                 RunUntil(() => unlocked.GetComponent<CanvasGroup>().alpha == 1);
                 Assert.Contains(Field<TextMeshProUGUI>(unlocked, "_recipeHeaderText").text, new[] { texts._("build.wooddoor.header"), texts._("craft.shield.header") });
                 // Nothing more is unlocked later, so the will-unlock panel moves on to nothing.
                 Assert.Empty(coming);
+                // The shield's lock is gone and its 20 logs of the kit's 30 craft it.
+                Assert.False(shieldLock.gameObject.activeSelf);
+                craft.onClick.Invoke();
+                Game.Resolve<CraftRecipeButton>().GetComponent<Button>().onClick.Invoke();
+                var logs = Field<InventorySlotView[]>(Game.Resolve<WindowManager>().GetWindow<InventoryPanelView>(), "_slotViews")[0].Count;
+                RunUntil(() => logs.text == "10");
             }
         }
 

@@ -17,6 +17,7 @@ using Game.UI.Windows.FeaturedYoutuberWindow;
 using Game.UI.Windows.LevelDisplay;
 using Game.UI.Windows.LoginWindow;
 using Game.UI.Windows.SettingsWindow;
+using Game.UI.Windows.ShopWindow;
 using Game.UI.Windows.SkinSelector;
 using Server;
 using ServerDefinitions;
@@ -81,13 +82,15 @@ namespace Game.Tests
             button.onClick.Invoke();
         }
 
-        // The provider button of the auth window, then the sign-in address opened as the browser would.
-        private void SignInWithGoogle()
+        // The provider button of the auth window, then (after what the user does meanwhile) the sign-in address opened
+        // as the browser would.
+        private void SignInWithGoogle(Action meanwhile = null)
         {
             Game.Resolve<LoginButton>().Login();
             Assert.True(Game.Resolve<AuthWindow>().IsShowing());
             Game.Resolve<AuthWindow>().GoogleLogin();
             string url = Log().Split('\n').Last(l => l.Contains("Application.OpenURL: http://auth.game-backend.example/signin/google/")).Split(": ")[1].Trim();
+            meanwhile?.Invoke();
             using (var http = new HttpClient())
             {
                 Assert.True(http.GetAsync(url).Result.IsSuccessStatusCode);
@@ -247,13 +250,20 @@ namespace Game.Tests
                 Assert.True(Game.Resolve<LoginButton>().IsShowing());
                 Assert.True(widget.LockContent.activeSelf);
 
-                SignInWithGoogle();
+                // Signed in during play, the coins stay the server's count, and a log pack costs one of them.
+                SignInWithGoogle(() => Login("Signer"));
+                var coins = Field<TextMeshProUGUI>(Game.Resolve<UIGameCanvas>().GetComponentInChildren<UICoinDisplay>(), "_text");
+                Assert.Equal("30", coins.text);
+                Game.Resolve<ShopWindowButton>().GetComponent<Button>().onClick.Invoke();
+                Game.Resolve<ShopCategoryList>().GetComponentsInChildren<ShopCategoryButton>()
+                    .Single(c => Field<string>(c, "_categoryName") == "resources").GetComponent<Button>().onClick.Invoke();
+                Game.Resolve<ShopRecipeButton>().GetComponent<Button>().onClick.Invoke();
+                RunUntil(() => coins.text == "29");
                 Assert.False(widget.LockContent.activeSelf);
                 Assert.True(widget.UnlockContent.activeSelf);
                 string name = Game.Resolve<UIUserNameDisplay>().GetComponent<TextMeshProUGUI>().text;
                 Assert.Matches("^google user [0-9]+$", name);
                 Assert.Equal("ID: " + name.Split(' ').Last(), Game.Resolve<UIUserIDDisplay>().GetComponent<TextMeshProUGUI>().text);
-                Assert.Equal("0", Field<TextMeshProUGUI>(Game.Resolve<UIGameCanvas>().GetComponentInChildren<UICoinDisplay>(), "_text").text);
 
                 // The next start signs in with the saved key.
                 _player.Dispose();
@@ -336,7 +346,7 @@ namespace Game.Tests
                 StartAndSpectate();
                 Login("Reader");
                 RunUntil(() => Field<TextMeshProUGUI>(Game.Resolve<UILevelDisplay>(), "_levelText").text != "");
-                Assert.Equal("Level 0", Field<TextMeshProUGUI>(Game.Resolve<UILevelDisplay>(), "_levelText").text);
+                Assert.Equal("Level 1", Field<TextMeshProUGUI>(Game.Resolve<UILevelDisplay>(), "_levelText").text);
                 Assert.Equal(new[] { "Low", "Normal", "High" }, Game.Resolve<UIIngameSettingsWindow>().QualityLevel.options.Select(o => o.text));
             }
         }

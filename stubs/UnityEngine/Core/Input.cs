@@ -1,5 +1,5 @@
-// Stand-in for Unity's input devices (UnityEngine.Input, Touch, TouchScreenKeyboard): state set by a driver or test.
-using System.Collections.Generic;
+// Stand-in for Unity's input devices (UnityEngine.Input, Touch, TouchScreenKeyboard): the touches, the pointer and the touch
+// keyboard are state set by a driver or test.
 
 namespace UnityEngine
 {
@@ -53,87 +53,31 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
+    // The game is played by touch here: no driver presses a key or mouse button or moves an axis.
     public static class Input
     {
-        private static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> _down = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> _up = new HashSet<KeyCode>();
-        private static readonly Dictionary<string, float> _axes = new Dictionary<string, float>();
-
         public static Vector3 mousePosition { get; set; }
-
-        public static Vector2 mouseScrollDelta { get; set; }
-
-        public static string inputString { get; set; } = "";
 
         public static Touch[] touches { get; set; } = new Touch[0];
 
         public static int touchCount => touches.Length;
 
-        public static void SetKey(KeyCode key, bool pressed)
-        {
-            if (pressed && _held.Add(key))
-            {
-                _down.Add(key);
-            }
-            else if (!pressed && _held.Remove(key))
-            {
-                _up.Add(key);
-            }
-        }
+        public static bool GetKey(KeyCode key) => false;
 
-        public static void SetMouseButton(int button, bool pressed) => SetKey(KeyCode.Mouse0 + button, pressed);
+        public static bool GetKeyDown(KeyCode key) => false;
 
-        public static void SetAxis(string axisName, float value) => _axes[axisName] = value;
+        public static bool GetMouseButton(int button) => false;
 
-        public static bool GetKey(KeyCode key) => _held.Contains(key);
+        public static bool GetMouseButtonDown(int button) => false;
 
-        public static bool GetKeyDown(KeyCode key) => _down.Contains(key);
+        public static bool GetMouseButtonUp(int button) => false;
 
-        public static bool GetKeyUp(KeyCode key) => _up.Contains(key);
+        public static float GetAxis(string axisName) => 0f;
 
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-
-        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-
-        public static float GetAxis(string axisName) => GetAxisRaw(axisName);
-
-        public static float GetAxisRaw(string axisName)
-        {
-            if (_axes.TryGetValue(axisName, out float value))
-            {
-                return value;
-            }
-            switch (axisName)
-            {
-                case "Horizontal":
-                    return Pair(KeyCode.D, KeyCode.RightArrow) - Pair(KeyCode.A, KeyCode.LeftArrow);
-                case "Vertical":
-                    return Pair(KeyCode.W, KeyCode.UpArrow) - Pair(KeyCode.S, KeyCode.DownArrow);
-                case "Mouse ScrollWheel":
-                    return mouseScrollDelta.y;
-                default:
-                    return 0f;
-            }
-        }
-
-        private static float Pair(KeyCode a, KeyCode b) => GetKey(a) || GetKey(b) ? 1f : 0f;
-
-        internal static void EndFrame()
-        {
-            _down.Clear();
-            _up.Clear();
-            inputString = "";
-            mouseScrollDelta = Vector2.zero;
-        }
+        public static float GetAxisRaw(string axisName) => 0f;
 
         internal static void Reset()
         {
-            EndFrame();
-            _held.Clear();
-            _axes.Clear();
             mousePosition = Vector3.zero;
             touches = new Touch[0];
         }

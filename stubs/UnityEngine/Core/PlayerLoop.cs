@@ -89,7 +89,6 @@ namespace UnityEngine
             }
             _live.RemoveAll(c => c.Destroyed);
             GameObject.All.RemoveAll(g => g.Destroyed);
-            Input.EndFrame();
         }
 
         public static void Reset(string firstScene = "Main")
