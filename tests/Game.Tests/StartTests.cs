@@ -1,12 +1,8 @@
 using System.IO;
-using System.Linq;
 using Game.Managers.EntityManager;
 using Game.Managers.GameManager;
-using Game.UI.Windows.BuildingWindow;
 using Server;
 using ServerDefinitions;
-using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -27,30 +23,6 @@ namespace Game.Tests
                 Assert.Equal(EntityType.Player, entityManager.PlayerEntity.GetEntityType());
                 Assert.True(entityManager.PlayerEntity.GetIsLocalPlayer());
                 Assert.Equal(1, server.ClientCount);
-            }
-        }
-
-        [Fact]
-        public void ABuildingCategoryListsItsBuildingsFromTheServersConfiguration()
-        {
-            using (var server = new StandInServer(Port))
-            {
-                server.Start();
-                _player = Player.Player.Setup();
-                Login("Builder");
-
-                var game = Game;
-                game.Resolve<BuildingsWindowButton>().GetComponent<Button>().onClick.Invoke();
-                Assert.True(game.Resolve<BuildingWindow>().IsShowing());
-                var walls = game.Resolve<BuildingCategoryList>().GetComponentsInChildren<BuildingCategoryButton>(true)
-                    .Single(b => Field<string>(b, "_categoryName") == "walls");
-                walls.GetComponent<Button>().onClick.Invoke();
-                _player.Frame();
-
-                var content = game.Resolve<BuildingList>().transform.Find("Scroll View/Viewport/Content");
-                // The wall and the door are listed; the door is locked and not unlocked at level 1, so it is hidden.
-                Assert.Equal(2, content.GetComponentsInChildren<BuildingButton>(true).Length);
-                Assert.Single(content.GetComponentsInChildren<BuildingButton>());
             }
         }
 

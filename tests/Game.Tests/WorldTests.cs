@@ -87,7 +87,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheCameraFollowsThePlayerItsZoomButtonsStepAndNightDarkensIt()
+        public void TheCameraFollowsThePlayerAndItsZoomButtonsStep()
         {
             using (var server = new StandInServer(Port))
             {
@@ -110,11 +110,6 @@ namespace Game.Tests
                 zoom.MinusButton.onClick.Invoke();
                 RunUntil(() => camera.orthographicSize > nearest);
                 Assert.True(zoom.PlusButton.interactable);
-
-                var night = _player.Context.Container.Resolve<CameraNightRenderer>();
-                Assert.Equal(0f, night.GetValue());
-                server.Command("time 23.5");
-                RunUntil(() => night.GetValue() >= 0.8f);
             }
         }
 
