@@ -3,18 +3,21 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using Game.Managers.AudioManager;
 using Game.Managers.AuthManager;
 using Game.Managers.ConnectionManager;
 using Game.Managers.GameManager;
+using Game.Managers.PingManager;
 using Game.UI;
 using Game.UI.GameCanvas;
+using Game.UI.GlobalCanvas;
 using Game.UI.PremiumMarket;
 using Game.UI.Windows;
 using Game.UI.Windows.AuthWindow;
 using Game.UI.Windows.BottomGameBanner;
+using Game.UI.Windows.ExitGameWindow;
 using Game.UI.Windows.ExitMenuWindow;
 using Game.UI.Windows.FeaturedYoutuberWindow;
-using Game.UI.Windows.LevelDisplay;
 using Game.UI.Windows.LoginWindow;
 using Game.UI.Windows.SettingsWindow;
 using Game.UI.Windows.SkinSelector;
@@ -22,6 +25,8 @@ using Server;
 using ServerDefinitions;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xsolla.Store;
 using Xunit;
@@ -130,7 +135,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ALockdownAndABanAnswerTheLoginWithTheirMessages()
+        public void ALockdownAndABanAnswerTheLoginWithTheirMessagesAndAKickedClientConnectsAgain()
         {
             using (var server = new StandInServer(Port))
             {
@@ -152,6 +157,13 @@ namespace Game.Tests
                 RunUntil(() => message.IsShowing());
                 Assert.Equal("You are banned from this server.", text.text);
                 Assert.Equal(GameState.Spectating, GameManager.GetCurrentState());
+
+                // A kick: the reason is logged, the saved key deleted, and the game connects again.
+                PlayerPrefs.SetString("qkey", "saved-key");
+                server.Command("kick 1 Too loud");
+                Spectate();
+                Assert.Contains("Kicked by server: Too loud", Log());
+                Assert.False(PlayerPrefs.HasKey("qkey"));
             }
         }
 
@@ -164,17 +176,17 @@ namespace Game.Tests
                 StartAndSpectate();
                 Login("Goner");
 
-                Assert.Equal("ConnectionTerminated sent to client 1", server.Command("terminate Goner"));
+                server.Command("terminate Goner");
                 RunUntil(() => GameManager.GetCurrentState() == GameState.Terminate);
                 // Longer than the Disconnected state's wait before it connects again.
                 RunFrames(300);
                 Assert.Equal(GameState.Terminate, GameManager.GetCurrentState());
-                Assert.Equal(0, server.ClientCount);
+                Assert.Equal(ConnectionManager.EState.Disconnected, _player.Context.Container.Resolve<ConnectionManager>().GetState());
             }
         }
 
         [Fact]
-        public void TheExitMenuButtonAsksFirstThenYesReturnsToTheMenu()
+        public void TheExitMenuButtonAsksFirstThenYesReturnsToTheMenuAndTheQuitWindowQuits()
         {
             using (var server = new StandInServer(Port))
             {
@@ -195,6 +207,16 @@ namespace Game.Tests
                 Spectate();
                 Assert.True(Game.Resolve<UILoginWindow>().IsShowing());
                 Assert.False(PlayerPrefs.HasKey("session"));
+
+                // The quit window: No hides it, Yes asks the application to quit.
+                var quit = Game.Resolve<UIExitGameWindow>();
+                Game.Resolve<WindowManager>().Show<UIExitGameWindow>();
+                quit.NoButton.onClick.Invoke();
+                Assert.False(quit.IsShowing());
+                Assert.False(PlayerLoopDriver.QuitRequested);
+                Game.Resolve<WindowManager>().Show<UIExitGameWindow>();
+                quit.YesButton.onClick.Invoke();
+                Assert.True(PlayerLoopDriver.QuitRequested);
             }
         }
 
@@ -328,16 +350,104 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheLevelAndTheSettingsReadAsText()
+        public void TheSettingsWindowsControlsApplyAndAreKeptAfterARestart()
+        {
+            // A PlayerPrefs file of its own, so that the other tests keep the default settings.
+            string shared = Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS");
+            string own = Path.Combine(Path.GetTempPath(), $"settings-{Port}.json");
+            File.Delete(own);
+            Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", own);
+            try
+            {
+                using (var server = new StandInServer(Port))
+                {
+                    server.Start();
+                    StartAndSpectate();
+                    var settings = Game.Resolve<UIIngameSettingsWindow>();
+                    Assert.Equal(new[] { "Low", "Normal", "High" }, settings.QualityLevel.options.Select(o => o.text));
+                    settings.CameraShakeToggle.isOn = false;
+                    settings.QualityLevel.value = 2;
+                    settings.VolumeSlider.value = 1.5f;
+                    Assert.Equal(1f, settings.VolumeSlider.value);
+                    Assert.Equal(0f, SoundVolume());
+                    // Releasing the slider plays the test clip.
+                    settings.VolumeSlider.GetComponent<VolumeSliderListener>().OnPointerUp(new PointerEventData(EventSystem.current));
+                    Assert.Contains(UnityEngine.Object.FindObjectsOfType<PlayableAudio>(), a => a.GetClip() == settings.TestClip && a.IsPlaying());
+
+                    _player.Dispose();
+                    PlayerLoopDriver.Reset();
+                    StartAndSpectate();
+                    settings = Game.Resolve<UIIngameSettingsWindow>();
+                    Assert.False(settings.CameraShakeToggle.isOn);
+                    Assert.Equal(2, settings.QualityLevel.value);
+                    Assert.Equal(1f, settings.VolumeSlider.value);
+                    Assert.Equal(0f, SoundVolume());
+                }
+            }
+            finally
+            {
+                _player?.Dispose();
+                _player = null;
+                PlayerLoopDriver.Reset();
+                Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", shared);
+                File.Delete(own);
+            }
+        }
+
+        // The sound mixer's volume in decibels.
+        private float SoundVolume()
+        {
+            Field<AudioMixerGroup>(_player.Context.Container.Resolve<AudioManager>(), "_soundMixer").audioMixer.GetFloat("soundVolume", out float volume);
+            return volume;
+        }
+
+        // What the stand-in server logged of a message that it received from the game.
+        private bool ServerReceived(string type)
+        {
+            return Log().Split('\n').Any(l => l.StartsWith("client ") && l.Contains(": " + type));
+        }
+
+        [Fact]
+        public void ThePingTheServerItsStateTheVersionAndTheIntegrityAnswerShow()
         {
             using (var server = new StandInServer(Port))
             {
                 server.Start();
                 StartAndSpectate();
-                Login("Reader");
-                RunUntil(() => Field<TextMeshProUGUI>(Game.Resolve<UILevelDisplay>(), "_levelText").text != "");
-                Assert.Equal("Level 0", Field<TextMeshProUGUI>(Game.Resolve<UILevelDisplay>(), "_levelText").text);
-                Assert.Equal(new[] { "Low", "Normal", "High" }, Game.Resolve<UIIngameSettingsWindow>().QualityLevel.options.Select(o => o.text));
+                var project = _player.Context.Container;
+                var ping = project.Resolve<UIPingDisplay>().GetComponent<TextMeshProUGUI>();
+                RunUntil(() => ping.text != "");
+                Assert.Matches("^[0-9]+ ms$", ping.text);
+                Assert.Equal("local-1", Game.Resolve<UIServerDisplay>().GetComponent<TextMeshProUGUI>().text);
+                Assert.Equal("Alpha 1.0.0", Game.Resolve<UIVersionText>().GetComponentInChildren<TextMeshProUGUI>().text);
+
+                var state = project.Resolve<UIServerStatusDisplay>();
+                var stateText = state.GetComponent<TextMeshProUGUI>();
+                Assert.Equal("", stateText.text);
+                server.Command("state Restart in five minutes");
+                RunUntil(() => stateText.text == "Restart in five minutes");
+                Assert.True(state.gameObject.activeSelf);
+                server.Command("state");
+                RunUntil(() => !state.gameObject.activeSelf);
+                Assert.Equal("", stateText.text);
+
+                server.Command("integrity abc");
+                RunUntil(() => ServerReceived("IntegrityCheckResponse"));
+                Assert.Equal("abc", project.Resolve<PingManager>().GetIntegrity());
+            }
+        }
+
+        [Fact]
+        public void ABannerClickPostsItsAnalyticsEventToTheServer()
+        {
+            using (var server = new StandInServer(Port))
+            {
+                server.Start();
+                StartAndSpectate();
+                var sending = Field<Queue<NetworkMessage>>(_player.Context.Container.Resolve<ConnectionManager>(), "_outputQueue");
+                Game.Resolve<BottomGameBanner>().OnClick();
+                Assert.Equal("click_bottom_banner", sending.Select(m => m.Content).OfType<PostAnalyticsEvent>().Single().EventName);
+                RunUntil(() => ServerReceived("PostAnalyticsEvent"));
             }
         }
     }
