@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
+using Game.Classes.EquipSystem;
 using Game.Managers.BuildingManager;
 using Game.Managers.CameraManager;
 using Game.Managers.ConnectionManager;
 using Game.Managers.EntityManager;
+using Game.Managers.EntityManager.Entities;
 using Game.Managers.InputManager.VirtualJoystick;
 using Game.Systems.LocalizationSystem;
 using Game.UI;
@@ -19,6 +21,7 @@ using Game.UI.Windows.InventoryWindow.Views;
 using Game.UI.Windows.ShopWindow;
 using Server;
 using ServerDefinitions;
+using Spine.Unity;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -93,9 +96,11 @@ namespace Game.Tests
                 RunUntil(() => Text(grid[0]) == "30" && Text(_hotbar[0]) == "");
                 Move(_hotbar[2], hat);
                 RunUntil(() => Text(hat) == "1" && Text(_hotbar[2]) == "");
-                // The snowballs take the logs' place and the logs go on the cursor.
+                // The snowballs take the logs' place and the logs go on the cursor, shown under the finger.
                 Move(_hotbar[1], grid[0]);
                 RunUntil(() => Text(grid[0]) == "5" && !model.IsCursorEmpty());
+                var cursor = Game.Resolve<UIGameCanvas>().GetComponentInChildren<InventoryCursorView>(true);
+                Assert.Equal((true, "30"), (cursor.gameObject.activeSelf, Text(cursor.SlotView)));
 
                 // Logs are no hat: the hat slot keeps its hat, and the close button drops the logs.
                 Move(hat, hat);
@@ -104,9 +109,51 @@ namespace Game.Tests
                 Assert.False(model.IsCursorEmpty());
                 view.CloseButton.onClick.Invoke();
                 RunUntil(() => model.IsCursorEmpty());
+                Assert.False(cursor.gameObject.activeSelf);
                 Assert.False(view.IsShowing());
                 Assert.Equal(0, model.GetItemCount(ItemType.Log));
                 Assert.Equal(new[] { "", "", "", "", "", "" }, _hotbar.Select(Text));
+            }
+        }
+
+        [Fact]
+        public void TheCharacterShowsItsWornHatAndShieldAndTheHatGoesWhenTakenOff()
+        {
+            using (var server = new StandInServer(Port))
+            {
+                Start(server, "Wearer");
+                var visuals = ((BaseEntity)Game.Resolve<EntityManager>().PlayerEntity).GetComponent<EquipGameObjectVisualsComponent>();
+                var skeleton = visuals.GetComponent<SkeletonAnimation>().skeleton;
+                // Five snowballs of ten logs bring level 1, which unlocks the shield; the other twenty logs make it.
+                Game.Resolve<CraftWindowButton>().GetComponent<Button>().onClick.Invoke();
+                var recipeButton = Game.Resolve<CraftRecipeButton>().GetComponent<Button>();
+                void ShowCategory(string category) => Game.Resolve<CraftCategoryList>().GetComponentsInChildren<CraftCategoryButton>()
+                    .Single(c => Field<string>(c, "_categoryName") == category).GetComponent<Button>().onClick.Invoke();
+                ShowCategory("weapons");
+                Field<Slider>(Game.Resolve<CraftRecipeSlider>(), "_slider").value = 5;
+                recipeButton.onClick.Invoke();
+                RunUntil(() => Text(_hotbar[1]) == "10");
+                ShowCategory("armor");
+                RunUntil(() => recipeButton.interactable);
+                recipeButton.onClick.Invoke();
+                RunUntil(() => Text(_hotbar[3]) == "1");
+
+                Game.Resolve<InventoryWindowButton>().GetComponent<Button>().onClick.Invoke();
+                var view = _windows.GetWindow<InventoryView>();
+                var hat = Field<InventorySlotView>(_windows.GetWindow<InventoryHatView>(), "_slotView");
+                Move(_hotbar[2], hat);
+                Move(_hotbar[3], Field<InventorySlotView>(_windows.GetWindow<InventoryShieldView>(), "_slotView"));
+                // Each change of what the character holds sends the hat again.
+                view.CloseButton.onClick.Invoke();
+                Move(_hotbar[1], _hotbar[1]);
+                RunUntil(() => _hotbar[1].SelectableRectangle.enabled && skeleton.FindSlot("shield").Attachment?.Name == "shield");
+                Assert.Equal(ItemType.CrownHat, visuals.Attachment.GetItemType());
+                Assert.True(visuals.Attachment.gameObject.activeSelf);
+
+                Game.Resolve<InventoryWindowButton>().GetComponent<Button>().onClick.Invoke();
+                Move(hat, Field<InventorySlotView[]>(view, "_slotViews")[0]);
+                RunUntil(() => visuals.Attachment == null);
+                Assert.Equal("shield", skeleton.FindSlot("shield").Attachment?.Name);
             }
         }
 
@@ -210,6 +257,18 @@ namespace Game.Tests
                 build.onClick.Invoke();
                 RunUntil(() => !cursor.IsShowing() && Walls() == 1);
                 Assert.Equal(_texts._("build.woodwall.header") + " [1/50]", title.text);
+
+                // Blows leave the wall at 80 and 60 (damaged), then a critical one at 20 (broken).
+                var built = (SimpleUserBuilding)entities.EnumerateEntities().Single(e => e.GetEntityType() == EntityType.WoodWall);
+                var me = entities.PlayerEntity.GetTransform().GetComponent<SkeletonAnimation>();
+                GraphicRaycaster.PointerTargets.Add(Game.Resolve<JoysticksDisplay>().gameObject);
+                foreach (string state in new[] { "woodwall_damaged", "woodwall_damaged", "woodwall_broken" })
+                {
+                    RunUntil(() => me.AnimationName != "attack");
+                    Drag(2, new Vector2(1500, 500), new Vector2(1500, 600), () => me.AnimationName == "attack");
+                    RunUntil(() => built.StateSpriteRenderer.sprite?.name == state);
+                }
+                GraphicRaycaster.PointerTargets.Clear();
 
                 // The second wall goes one tile to the right of the first.
                 PlaceAgainAt(first + new Vector3(1.28f, 0));
