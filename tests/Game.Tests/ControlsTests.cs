@@ -1,14 +1,19 @@
 using System.Linq;
 using DG.Tweening;
+using Game.Managers.CameraFollowManager;
 using Game.Managers.EntityManager;
 using Game.Managers.EntityManager.Entities;
+using Game.Managers.EntityManager.Entities.Components;
 using Game.Managers.InputManager.VirtualJoystick;
 using Game.Systems.LocalizationSystem;
 using Game.UI;
 using Game.UI.ColdTemperature;
 using Game.UI.CriticalDamage;
+using Game.UI.GameCanvas;
+using Game.UI.Health;
 using Game.UI.Notify;
 using Game.UI.UnlockedRecipe;
+using Game.UI.Windows.SettingsWindow;
 using Game.UI.Windows.LevelDisplay;
 using Game.UI.Windows.WillUnlockedWindow;
 using Game.UI.InteractionLabel;
@@ -136,6 +141,32 @@ namespace Game.Tests
                 Assert.Contains(Field<TextMeshProUGUI>(unlocked, "_recipeHeaderText").text, new[] { texts._("build.wooddoor.header"), texts._("craft.shield.header") });
                 // Nothing more is unlocked later, so the will-unlock panel moves on to nothing.
                 Assert.Empty(coming);
+            }
+        }
+
+        [Fact]
+        public void TheSettingsButtonOpensTheSettingsWhereTurningTheShakeOffKeepsTheNextBiteFromShaking()
+        {
+            using (var server = new StandInServer(Port))
+            {
+                Start(server, "Settler");
+                var button = Game.Resolve<UIGameCanvas>().GetComponentsInChildren<IngameSettingsButton>(true).Single().GetComponent<Button>();
+                var settings = Game.Resolve<UIIngameSettingsWindow>();
+                button.onClick.Invoke();
+                Assert.True(settings.IsShowing());
+                settings.CameraShakeToggle.isOn = false;
+                button.onClick.Invoke();
+                Assert.False(settings.IsShowing());
+
+                // The wolf's bite, which shakes the camera when the shake is on, shakes it no more.
+                var wolf = _entities.EnumerateEntities().Single(e => e.GetEntityType() == EntityType.Wolf).GetTransform();
+                Drag(1, LeftStick, LeftStick + new Vector2(100, 0), () => _me.transform.position.x > wolf.position.x - 2f);
+                var health = Field<Image>(Field<UIHealth>(_me.GetComponentManager().Resolve<HealthComponent>(), "_uiHealth"), "_fill");
+                RunUntil(() => health.fillAmount < 1);
+                RunFrames(60);
+                Assert.Equal(Vector3.zero, Field<Vector3>(Game.Resolve<CameraFollowManager>(), "_shakeOffset"));
+                // On again: the setting is kept in the PlayerPrefs that the other tests share.
+                settings.CameraShakeToggle.isOn = true;
             }
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using Game.Managers.AsyncManager;
 using Game.Managers.AuthManager;
 using Game.Managers.ConnectionManager;
 using Game.Managers.GameManager;
@@ -25,6 +26,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xsolla.Store;
 using Xunit;
+using Zenject;
 
 namespace Game.Tests
 {
@@ -279,7 +281,9 @@ namespace Game.Tests
                 PlayerPrefs.DeleteKey("qkey");
                 StartAndSpectate();
                 var page = Game.Resolve<UIGameCanvas>().GetComponentInChildren<PremiumMarketItemsPage>();
-                RunUntil(() => page.WidgetsContainer.GetComponentsInChildren<PremiumItemWidget>().Length == 2);
+                // The page's own container holds one widget per catalog item.
+                RunUntil(() => page.GetComponentsInChildren<PremiumItemWidget>().Length == 2);
+                Assert.Equal(page.transform, page.WidgetsContainer.parent);
                 var pack = page.WidgetsContainer.GetComponentsInChildren<PremiumItemWidget>().Single(w => w.Sku == "premium_pack");
                 Assert.Equal("Premium pack", pack.NameText.text);
                 Assert.Equal("4.99 USD", pack.PriceText.text);
@@ -295,8 +299,13 @@ namespace Game.Tests
                 // Two status checks later the order is still unpaid; only the test's own call pays it.
                 RunFrames(150);
                 Assert.DoesNotContain("Purchase successful", Log());
+                string price = null;
+                Game.Resolve<SignalBus>().Subscribe<PostServerAnalyticsSignal>(s => price = s.EventName == "purchase" ? s.Parameters["price"] : price);
                 XsollaStandIn.MarkOrderPaid(int.Parse(order));
                 RunUntil(() => Log().Contains("Purchase successful"));
+                // The purchase reports its price in the pair's rate, and the bought pack can't be bought again.
+                Assert.Equal("4.99", price);
+                Assert.False(pack.BuyButton.interactable);
                 Game.Resolve<LogoutButton>().Logout();
                 RunUntil(() => Game.Resolve<LoginButton>().IsShowing());
             }
@@ -318,12 +327,25 @@ namespace Game.Tests
                 bottom.OnClick();
                 text.OnClick();
                 video.OnClick();
-                Game.Resolve<UIGameCanvas>().GetComponentInChildren<UIMoreGamesButton>().OnClick();
+                var canvas = Game.Resolve<UIGameCanvas>();
+                canvas.GetComponentInChildren<UIMoreGamesButton>().OnClick();
+                // The menu's link buttons beside it, each with its analytics event.
+                var events = new List<string>();
+                Game.Resolve<SignalBus>().Subscribe<SimpleAnalyticsSignal>(s => events.Add(s.Action));
+                T Placed<T>() => canvas.GetComponentsInChildren<T>(true).Single();
+                Placed<UIDiscordButton>().OnClick();
+                Placed<UIPrivacyButton>().OnClick();
+                Placed<UIChangelogButton>().OnClick();
+                Placed<UIMailtoButton>().OnClick();
+                Placed<UILinkButton>().OnClick();
                 string[] opened = Log().Split('\n').Where(l => l.Contains("Application.OpenURL: ")).Select(l => l.Split(": ")[1].Trim()).ToArray();
                 Assert.Equal("http://bottom-banner.example/", opened[0]);
                 Assert.Equal("http://text-banner.example/", opened[1]);
                 Assert.StartsWith("http://video.example/watch?v=", opened[2]);
                 Assert.Equal("http://more-games.example/", opened[3]);
+                Assert.Equal(new[] { "https://discord.gg/invite-code", "http://studio.example/privacy.txt", "http://studio.example/changelog.txt",
+                    "mailto:contact@studio.example", "http://studio.example/" }, opened.Skip(4));
+                Assert.Equal(new[] { "discord", "privacy", "changelog", "mailto", "link:studio" }, events);
             }
         }
 
