@@ -60,11 +60,11 @@ namespace Game.Managers.CameraManager
 
         /// <summary>
         /// Skipped while the screen is 10 pixels or smaller in either direction, which also keeps
-        /// the half-size texture dimensions at least 5, and without a night effect to take the mask.
+        /// the half-size texture dimensions at least 5.
         /// </summary>
         public void OnRenderImageLate()
         {
-            if (Screen.width > 10 && Screen.height > 10 && _lightCamera != null && _mainCamera != null && _nightEffect != null)
+            if (Screen.width > 10 && Screen.height > 10 && _lightCamera != null && _mainCamera != null)
             {
                 if (_renderTexture == null)
                 {
@@ -74,6 +74,7 @@ namespace Game.Managers.CameraManager
                     _lightCamera.targetTexture = _renderTexture;
                     _previousWidth = Screen.width;
                     _previousHeight = Screen.height;
+                    // Assumes _nightEffect is set; without a night volume this throws.
                     _nightEffect.MaskTexture.value = _renderTexture;
                 }
 
