@@ -142,7 +142,9 @@ namespace Game.Tests
                 var view = _windows.GetWindow<InventoryView>();
                 var hat = Field<InventorySlotView>(_windows.GetWindow<InventoryHatView>(), "_slotView");
                 Move(_hotbar[2], hat);
+                RunUntil(() => Text(_hotbar[2]) == "");
                 Move(_hotbar[3], Field<InventorySlotView>(_windows.GetWindow<InventoryShieldView>(), "_slotView"));
+                RunUntil(() => Text(_hotbar[3]) == "");
                 // Each change of what the character holds sends the hat again.
                 view.CloseButton.onClick.Invoke();
                 Move(_hotbar[1], _hotbar[1]);
