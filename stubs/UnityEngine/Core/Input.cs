@@ -1,12 +1,10 @@
-// Stand-in for Unity's input devices (UnityEngine.Input, Touch, TouchScreenKeyboard): the touches, the pointer and the touch
-// keyboard are state set by a driver or test.
+// Stand-in for Unity's input devices (UnityEngine.Input, Touch, TouchScreenKeyboard): the touches, the pointer and the
+// touch keyboard are state set by a driver or test.
 
 namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
         Tab = 9,
         Return = 13,
         Escape = 27,
@@ -16,23 +14,12 @@ namespace UnityEngine
         Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         Equals = 61,
         A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
         KeypadMinus = 269,
         KeypadPlus = 270,
-        KeypadEnter = 271,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
         RightShift = 303,
         LeftShift = 304,
         RightControl = 305,
-        LeftControl = 306,
-        RightAlt = 307,
-        LeftAlt = 308,
-        Mouse0 = 323,
-        Mouse1 = 324,
-        Mouse2 = 325
+        LeftControl = 306
     }
 
     public enum TouchPhase
