@@ -94,8 +94,8 @@ namespace Game.Managers.AnticheatManager
 
             if (_keyDownTimerDecrease.Tick())
             {
-                // This can go negative, which leaves room for later bursts of presses.
-                _keyDownCount -= NormalKeyDownRate;
+                // This never goes below zero, so idle time leaves no room for later bursts.
+                _keyDownCount = Math.Max(0, _keyDownCount - NormalKeyDownRate);
             }
 
             if (_keyDownCount > KickKeyDownThreshold)
