@@ -112,7 +112,7 @@ namespace Game.Managers.AuthManager
             // Replaces any store token held by the Xsolla login instance with the one pushed by
             // the server.
             XsollaLogin.Instance.Token = new Token(stationToken.Token, true);
-            Debug.Log("Receive paystation token: " + stationToken.Token);
+            Debug.Log("Receive paystation token");
         }
 
         void OnAuthorizeFailed(NetworkMessage obj)
