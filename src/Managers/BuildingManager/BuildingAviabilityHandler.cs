@@ -108,14 +108,14 @@ namespace Game.Managers.BuildingManager
         }
 
         /// <summary>
-        /// Skips types that are already available, so a logout never flips an available auth-only
-        /// building back to unavailable here. Only unavailable ones get rechecked.
+        /// Skips types that are already unavailable, since a logout can only flip an available
+        /// auth-only building to unavailable. Only available ones get rechecked.
         /// </summary>
         private void OnUserLoggedOut()
         {
             foreach (BuildingConfiguration.BuildingDef buildingDef in _allDefinitions)
             {
-                if (_aviability[buildingDef.EntityType])
+                if (!_aviability[buildingDef.EntityType])
                     continue;
                 if (!buildingDef.RequireAuth)
                     continue;
