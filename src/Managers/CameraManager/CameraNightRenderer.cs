@@ -74,8 +74,8 @@ namespace Game.Managers.CameraManager
                     _lightCamera.targetTexture = _renderTexture;
                     _previousWidth = Screen.width;
                     _previousHeight = Screen.height;
-                    // Assumes _nightEffect is set; without a night volume this throws.
-                    _nightEffect.MaskTexture.value = _renderTexture;
+                    // Without a night volume there is no mask to set.
+                    if (_nightEffect != null) _nightEffect.MaskTexture.value = _renderTexture;
                 }
 
                 // A resize frees the old temporary texture before allocating a new size.
@@ -87,7 +87,7 @@ namespace Game.Managers.CameraManager
                     _lightCamera.targetTexture = _renderTexture;
                     _previousWidth = Screen.width;
                     _previousHeight = Screen.height;
-                    _nightEffect.MaskTexture.value = _renderTexture;
+                    if (_nightEffect != null) _nightEffect.MaskTexture.value = _renderTexture;
                 }
 
                 // Keeps the light camera aligned with the main view so mask and scene match.
