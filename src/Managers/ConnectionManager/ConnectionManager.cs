@@ -110,8 +110,9 @@ namespace Game.Managers.ConnectionManager
 
         private void ProcessInputQueue()
         {
-            // Drains the whole queue in one tick, including messages that arrive during dispatch.
-            while (_inputQueue.Count > 0)
+            // Drains the whole queue in one tick, including messages that arrive during dispatch,
+            // unless processing is paused meanwhile.
+            while (_inputQueue.Count > 0 && !_isInputQueuePaused)
                 HandleMessage(_inputQueue.Dequeue());
         }
 
