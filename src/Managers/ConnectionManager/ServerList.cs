@@ -206,7 +206,7 @@ namespace Game.Managers.ConnectionManager
                     TopPlayerScore = jsonServer["top_player_score"],
                     Region = jsonServer["region"],
                     Label = jsonServer["label"],
-                    Ping = int.MaxValue,
+                    Ping = long.MaxValue,
                     CustomMode = jsonServer["custom_mode"].AsBool,
                     Private = jsonServer["private"].AsBool
                 });
