@@ -72,7 +72,10 @@ namespace Game.Managers.CraftManager
             _allDefinitions = _configuration.GetAllDefinitions();
 
             foreach (var craftDef in _allDefinitions)
+            {
                 _aviability.Add(craftDef.ItemType, false);
+                UpdateAviability(craftDef);
+            }
         }
 
         /// <summary>
