@@ -61,9 +61,8 @@ namespace Game.Managers.EntityManager.Entities.Components
         {
             if (_uiBadgeContainer != null)
             {
-                // This destroys the UIBadgeContainer component only; its GameObject is not passed
-                // to Destroy.
-                UnityEngine.Object.Destroy(_uiBadgeContainer);
+                // This destroys the UIBadgeContainer's GameObject along with the component.
+                UnityEngine.Object.Destroy(_uiBadgeContainer.gameObject);
                 _uiBadgeContainer = null;
             }
 
