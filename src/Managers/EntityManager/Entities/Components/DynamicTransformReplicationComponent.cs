@@ -77,7 +77,7 @@ namespace Game.Managers.EntityManager.Entities.Components
                     // offset scaled by ping.
                     if (_currentVelocity == Vector3.zero)
                     {
-                        _currentVelocity = (Vector3) ((Vector2) _entity.GetTransform().position - _latestServerPosition);
+                        _currentVelocity = (Vector3) (_latestServerPosition - (Vector2) _entity.GetTransform().position);
                         _currentVelocity *= _pingManager.Ping;
                     }
 
