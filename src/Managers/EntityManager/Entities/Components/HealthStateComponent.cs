@@ -75,9 +75,9 @@ namespace Game.Managers.EntityManager.Entities.Components
                 }
                 else if (r < 0.9)
                 {
-                    // Index 1 needs at least two sprites. With exactly two, the damaged and
+                    // With one sprite every state shows it. With exactly two, the damaged and
                     // critical states share sprite 1.
-                    i = 1;
+                    i = Math.Min(1, _sprites.Length - 1);
                 }
 
                 _spriteRenderer.sprite = _sprites[i];
