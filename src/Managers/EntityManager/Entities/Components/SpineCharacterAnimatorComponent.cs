@@ -166,10 +166,10 @@ namespace Game.Managers.EntityManager.Entities.Components
                 {
                     // Reads track 0 only; one-shot attack and interact animations there are never
                     // overridden because their names match none of the looping ones.
-                    var currentAnimationName = _skeletonAnimation.AnimationState.GetCurrent(0).Animation?.Name ?? "";
+                    var currentAnimationName = _skeletonAnimation.AnimationState.GetCurrent(0)?.Animation?.Name ?? "";
                     var isEmpty = string.IsNullOrEmpty(currentAnimationName);
-                    var isIdle = currentAnimationName == _animationSettings.Idle.Name;
-                    var isMoving = currentAnimationName == _animationSettings.Walk.Name;
+                    var isIdle = currentAnimationName == _animationSettings.Idle?.Name;
+                    var isMoving = currentAnimationName == _animationSettings.Walk?.Name;
                     // With no run animation configured, a clip literally named "Run" is still
                     // treated as running.
                     var isRunning = currentAnimationName == (_animationSettings.Run?.Name ?? "Run");
@@ -181,15 +181,19 @@ namespace Game.Managers.EntityManager.Entities.Components
                         {
                             if (!isMoving && !isRunning)
                             {
-                                var anim = _skeletonAnimation.AnimationState.SetAnimation(0, _movementType == EMovementType.Walk ? _animationSettings.Walk : _animationSettings.Run, true);
-                                // Run uses the walk time scale as well; no separate run scale
-                                // exists.
-                                anim.timeScale = _animationSettings.WalkTimeScale;
+                                var moveAnimation = _movementType == EMovementType.Walk ? _animationSettings.Walk : _animationSettings.Run ?? _animationSettings.Walk;
+                                if (moveAnimation != null)
+                                {
+                                    var anim = _skeletonAnimation.AnimationState.SetAnimation(0, moveAnimation, true);
+                                    // Run uses the walk time scale as well; no separate run scale
+                                    // exists.
+                                    anim.timeScale = _animationSettings.WalkTimeScale;
+                                }
                             }
                         }
                         else
                         {
-                            if (!isIdle)
+                            if (!isIdle && _animationSettings.Idle != null)
                             {
                                 var anim = _skeletonAnimation.AnimationState.SetAnimation(0, _animationSettings.Idle,
                                     true);
