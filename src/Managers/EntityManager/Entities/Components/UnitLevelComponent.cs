@@ -67,8 +67,8 @@ namespace Game.Managers.EntityManager.Entities.Components
     {
       if (_uiText != null)
       {
-        // This destroys the UIUnitLevel component, not its GameObject.
-        UnityEngine.Object.Destroy(_uiText);
+        // This destroys the label GameObject together with its UIUnitLevel component.
+        UnityEngine.Object.Destroy(_uiText.gameObject);
         _uiText = null;
       }
 
@@ -89,7 +89,10 @@ namespace Game.Managers.EntityManager.Entities.Components
     public void SetAlpha(float alpha)
     {
       _currentColor.a = alpha;
-      SetColor(_currentColor);
+      if (_uiText != null)
+      {
+        _uiText.SetColor(_currentColor);
+      }
     }
 
     private void OnFriendStatusChanged()
