@@ -25,6 +25,7 @@ namespace Game.Managers.GameManager.States
         private readonly SignalBus _signalBus;
         private readonly Settings _settings;
         private bool _respawnButtonWasPressed;
+        private bool _disposed;
 
         public GameOverState(AsyncManager.AsyncManager asyncProcessor, Settings settings,
             GameManager gameManager, PostProcessingManager postProcessingManager, ServerList serverList,
@@ -47,7 +48,15 @@ namespace Game.Managers.GameManager.States
         }
 
         public override void Start() {
-            _asyncProcessor.StartCoroutine(ProceedToMenu());
+            _asyncProcessor.StartCoroutine(RunUntilDisposed(ProceedToMenu()));
+        }
+
+        private IEnumerator RunUntilDisposed(IEnumerator routine)
+        {
+            while (!_disposed && routine.MoveNext())
+            {
+                yield return routine.Current;
+            }
         }
 
         private IEnumerator ProceedToMenu()
@@ -133,6 +142,8 @@ namespace Game.Managers.GameManager.States
 
         public override void Dispose()
         {
+            _disposed = true;
+            _postProcessingManager.Disable(Animator.StringToHash("death"));
             _signalBus.Unsubscribe<RespawnButtonWasPressed>(OnRespawnButtonWasPressed);
         }
 
