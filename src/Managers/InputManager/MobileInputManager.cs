@@ -103,8 +103,8 @@ namespace Game.Managers.InputManager
 
         public void Tick()
         {
-            // While the building cursor shows, touches are not tracked at all, so a hold never
-            // becomes a joystick.
+            // While the building cursor shows, touches are not tracked except for releasing
+            // joysticks, so a hold never becomes a joystick.
             if (!_buildingCursor.IsShowing())
             {
                 foreach (var touch in Input.touches)
@@ -116,6 +116,13 @@ namespace Game.Managers.InputManager
                     _lastTimeTap -= Time.deltaTime;
                     if (_lastTimeTap < 0) _touchPositions.Clear();
                 }
+            }
+            else
+            {
+                foreach (var touch in Input.touches)
+                    if ((touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
+                        && _touchJoystick.ContainsKey(touch.fingerId))
+                        HandleJoysticks(touch.fingerId, touch.phase, touch.position);
             }
         }
 
