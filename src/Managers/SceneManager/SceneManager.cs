@@ -38,6 +38,7 @@ namespace Game.Managers.SceneManager {
         public void Dispose() {
             UnitySceneManager.sceneLoaded -= OnSceneLoaded;
             foreach ( string subSceneName in _currentSubSceneList ) {
+                if ( subSceneName == null ) continue;
                 UnitySceneManager.UnloadSceneAsync(subSceneName);
             }
 
@@ -150,7 +151,12 @@ namespace Game.Managers.SceneManager {
             }
 
             UnitySceneManager.LoadScene(sceneName, LoadSceneMode.Additive);
-            _currentSubSceneList.Add(sceneName);
+            int freeIndex = _currentSubSceneList.IndexOf(null);
+            if ( freeIndex > -1 ) {
+                _currentSubSceneList[freeIndex] = sceneName;
+            } else {
+                _currentSubSceneList.Add(sceneName);
+            }
         }
 
         public void RemoveSubScene(string sceneName) {
@@ -159,7 +165,7 @@ namespace Game.Managers.SceneManager {
             }
 
             UnitySceneManager.UnloadSceneAsync(sceneName);
-            _currentSubSceneList.Remove(sceneName);
+            _currentSubSceneList[_currentSubSceneList.IndexOf(sceneName)] = null;
         }
 
         public bool IsReady() {
