@@ -96,6 +96,8 @@ namespace Game.Managers.SettingsManager
 
                 if (_resolution > -1)
                 {
+                    var resolution = Screen.resolutions[_resolution];
+                    Screen.SetResolution(resolution.width, resolution.height, _fullscreen);
                     PlayerPrefs.SetInt("_resolution", _resolution);
                     SettingsUpdated();
                 }
