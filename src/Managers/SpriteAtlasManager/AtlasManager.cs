@@ -42,7 +42,7 @@ namespace Game.Managers.SpriteAtlasManager
 
         /// <summary>
         /// A path that is already being loaded is not yet in _atlases, so calling again before
-        /// completion starts a second load, and that load's Add then throws on the duplicate key.
+        /// completion starts a second load, and that load then overwrites the cached entry.
         /// </summary>
         public void PreloadAtlases(string[] paths) 
         {
@@ -57,7 +57,7 @@ namespace Game.Managers.SpriteAtlasManager
                     {
                         // A failed load stores null under the path, and the counter still drops,
                         // so IsLoaded can be true with a null atlas.
-                        _atlases.Add(path, operation.asset as SpriteAtlas);
+                        _atlases[path] = operation.asset as SpriteAtlas;
                         _currentLoadingCount--;
                     };
                 }
