@@ -31,9 +31,12 @@ namespace Game.Managers.SpriteAtlasManager
             
             sp = _atlasManager.GetAtlasFromCache(atlas)?.GetSprite(sprite);
             
-            // A miss caches null for good, so a sprite requested before its atlas loads stays null
-            // even after the atlas arrives.
-            _cache.Add(hash, sp);
+            // A miss is not cached, so a sprite requested before its atlas loads is looked up again
+            // once the atlas arrives.
+            if (sp != null)
+            {
+                _cache.Add(hash, sp);
+            }
             return sp;
         }
     }
