@@ -16,11 +16,13 @@ namespace Game.UI.GlobalCanvas
         }
 
         /// <summary>
-        /// Showing again during the fade-out restores the "show" flag but leaves any pending hide
-        /// or deactivation timer running.
+        /// Showing again during the fade-out restores the "show" flag and clears any pending hide
+        /// or deactivation timer.
         /// </summary>
         public void Show()
         {
+            _hideBuffer = 0;
+            _deactivationTimeout = 0;
             gameObject.SetActive(true);
             transform.SetAsLastSibling();
             _animator.SetBool("show", true);
