@@ -60,6 +60,7 @@ namespace Game.UI.UnlockedRecipe
 			// before injection; later enables resume any queued unlocks.
 			if (_canvasGroup != null)
 			{
+				_unlocking = false;
 				StartUnlocking();
 			}
 		}
