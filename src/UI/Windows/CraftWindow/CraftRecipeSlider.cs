@@ -39,6 +39,7 @@ namespace Game.UI.Windows.CraftWindow
         private void OnInventorySlotChanged(InventorySlotChangedSignal signal)
         {
             // Any inventory change rescales the range and resets the value to 1.
+            if (_craftDef == null) return;
             OnCraftDefChangedExt(_craftDef);
         }
 
@@ -110,6 +111,7 @@ namespace Game.UI.Windows.CraftWindow
 
         public void UpdateData()
         {
+            if (_craftDef == null) return;
             OnCraftDefChangedExt(_craftDef);
         }
     }
