@@ -14,6 +14,7 @@ namespace Game.UI.Windows.RespawnWindowStandalone {
     public class UIRespawnYoutubeBanner : MonoBehaviour, IPointerDownHandler {
         private string _link;
         private RawImage _rawImage;
+        private Texture2D _downloadedTexture;
         private SignalBus _signalBus;
 
         [Inject]
@@ -80,6 +81,10 @@ namespace Game.UI.Windows.RespawnWindowStandalone {
                 // Any HTTP or network error hides the whole banner.
                 if (textureRequest.isHttpError == false && textureRequest.isNetworkError == false) {
                     Texture2D image = DownloadHandlerTexture.GetContent(textureRequest);
+                    if (_downloadedTexture != null) {
+                        Destroy(_downloadedTexture);
+                    }
+                    _downloadedTexture = image;
                     _rawImage.texture = image;
                     _rawImage.enabled = true;
                 } else {
