@@ -124,8 +124,8 @@ namespace Game.Managers.BuildingManager
         }
 
         /// <summary>
-        /// Resets every type to unavailable without firing signals. Listeners keep their old state
-        /// until a later check flips the flag.
+        /// Resets every type to unavailable, then checks each one, so a building the player can
+        /// already afford is signalled available at once.
         /// </summary>
         private void OnConfigurationLoaded()
         {
@@ -136,6 +136,7 @@ namespace Game.Managers.BuildingManager
                 // Add throws on a duplicate EntityType. The configuration dictionary already
                 // rejects duplicates, so that cannot happen here.
                 _aviability.Add(buildingDef.EntityType, false);
+                UpdateAviability(buildingDef);
             }
         }
 
