@@ -19,6 +19,7 @@ namespace Game.UI.Windows.BottomGameBanner
 	{
 		private string _link;
 		[SerializeField] private RawImage _image;
+		private Texture2D _downloadedTexture;
 		[SerializeField] private CanvasGroup _canvasGroup;
 		private CustomServerSettingsManager _customServerSettingsManager;
 		private SignalBus _signalBus;
@@ -113,6 +114,11 @@ namespace Game.UI.Windows.BottomGameBanner
 				if (!textureRequest.isHttpError && !textureRequest.isNetworkError)
 				{
 					var thumbnailImage = DownloadHandlerTexture.GetContent(textureRequest);
+					if (_downloadedTexture != null)
+					{
+						Destroy(_downloadedTexture);
+					}
+					_downloadedTexture = thumbnailImage;
 					_image.texture = thumbnailImage;
 
 					_canvasGroup.alpha = 1;
