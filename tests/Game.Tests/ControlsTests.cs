@@ -1,5 +1,6 @@
 using System.Linq;
 using DG.Tweening;
+using Game.Managers.BuildingManager;
 using Game.Managers.CameraFollowManager;
 using Game.Managers.EntityManager;
 using Game.Managers.EntityManager.Entities;
@@ -14,6 +15,7 @@ using Game.UI.Health;
 using Game.UI.Notify;
 using Game.UI.UnlockedRecipe;
 using Game.UI.Windows;
+using Game.UI.Windows.BuildingWindow;
 using Game.UI.Windows.CraftWindow;
 using Game.UI.Windows.InventoryWindow.Views;
 using Game.UI.Windows.LevelDisplay;
@@ -82,6 +84,29 @@ namespace Game.Tests
                     Drag(2, RightStick, RightStick + new Vector2(-100, 0), () => _me.GetComponent<SkeletonAnimation>().AnimationName == "attack");
                 }
                 RunUntil(() => Object.FindObjectsOfType<UITextLabelDamage>().Any(l => Field<TextMeshProUGUI>(l, "_text").text == texts._("damage.critical")));
+
+                // A finger walking the player lets go while the building cursor shows: the player stops.
+                Vector2 right = LeftStick + new Vector2(100, 0);
+                Touch(1, TouchPhase.Began, LeftStick);
+                for (int frame = 0; frame < 30; frame++)
+                {
+                    Touch(1, TouchPhase.Stationary, LeftStick);
+                }
+                float from = _me.transform.position.x;
+                Touch(1, TouchPhase.Moved, right);
+                Input.touches = new[] { new Touch { fingerId = 1, phase = TouchPhase.Stationary, position = right } };
+                RunUntil(() => _me.transform.position.x > from + 0.5f);
+                Game.Resolve<BuildingsWindowButton>().GetComponent<Button>().onClick.Invoke();
+                Game.Resolve<BuildingCategoryList>().GetComponentsInChildren<BuildingCategoryButton>()
+                    .Single(c => Field<string>(c, "_categoryName") == "walls").GetComponent<Button>().onClick.Invoke();
+                Game.Resolve<BuildingRecipeButton>().GetComponent<Button>().onClick.Invoke();
+                RunUntil(() => Game.Resolve<BuildingCursorMobile>().IsShowing());
+                Touch(1, TouchPhase.Ended, right);
+                Input.touches = new Touch[0];
+                RunFrames(30);
+                Vector3 stopped = _me.transform.position;
+                RunFrames(30);
+                Assert.Equal(stopped, _me.transform.position);
             }
         }
 

@@ -287,6 +287,36 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void APlayerKilledJustBeforeTheServerGoesAwayPlaysOnOnceItIsBack()
+        {
+            GameManager gameManager;
+            Zenject.SceneContext lost;
+            using (var server = Start())
+            {
+                Login("Alice");
+                RemotePlayer bob = Spawn("Bob");
+                for (int hit = 0; hit < 5; hit++)
+                {
+                    bob.Send(MessageType.InputMsg, new InputMsg { PrimaryAction = true });
+                    bob.Send(MessageType.InputMsg, new InputMsg());
+                }
+                gameManager = _player.Context.Container.Resolve<GameManager>();
+                RunUntil(() => gameManager.GetCurrentState() == GameState.GameOver);
+                lost = _player.SceneContexts["game"];
+            }
+            RunUntil(() => gameManager.GetCurrentState() == GameState.Disconnected);
+            using (var server = new StandInServer(Port))
+            {
+                server.Start();
+                RunUntil(() => _player.SceneContexts["game"] != lost);
+                Login("Alice");
+                // Longer than the death's countdown and wait: the game stays in play.
+                RunFrames(20 * 60);
+                Assert.Equal(GameState.Gameplay, gameManager.GetCurrentState());
+            }
+        }
+
         private StandInServer Start()
         {
             var server = new StandInServer(Port);
