@@ -108,14 +108,14 @@ namespace Game.Managers.BuildingManager
         }
 
         /// <summary>
-        /// Skips types that are already available, so a logout never flips an available auth-only
-        /// building back to unavailable here. Only unavailable ones get rechecked.
+        /// Skips types that are already unavailable, since a logout can only flip an available
+        /// auth-only building to unavailable. Only available ones get rechecked.
         /// </summary>
         private void OnUserLoggedOut()
         {
             foreach (BuildingConfiguration.BuildingDef buildingDef in _allDefinitions)
             {
-                if (_aviability[buildingDef.EntityType])
+                if (!_aviability[buildingDef.EntityType])
                     continue;
                 if (!buildingDef.RequireAuth)
                     continue;
@@ -124,8 +124,8 @@ namespace Game.Managers.BuildingManager
         }
 
         /// <summary>
-        /// Resets every type to unavailable without firing signals. Listeners keep their old state
-        /// until a later check flips the flag.
+        /// Resets every type to unavailable, then checks each one, so a building the player can
+        /// already afford is signalled available at once.
         /// </summary>
         private void OnConfigurationLoaded()
         {
@@ -136,6 +136,7 @@ namespace Game.Managers.BuildingManager
                 // Add throws on a duplicate EntityType. The configuration dictionary already
                 // rejects duplicates, so that cannot happen here.
                 _aviability.Add(buildingDef.EntityType, false);
+                UpdateAviability(buildingDef);
             }
         }
 
