@@ -28,8 +28,7 @@ namespace Game.Managers.CurrencyManager
         /// </summary>
         public float GetValue(CurrencyType currencyType, float count)
         {
-            var flag = _index.TryGetValue(currencyType, out var result);
-            if (flag) return result * count;
+            if (_index.TryGetValue(currencyType, out var result)) return result * count;
             return 0;
         }
 

@@ -45,8 +45,7 @@ namespace Game.Managers.EntityManager
 
 				for (var i = removed.Count - 1; i >= 0; i--)
 				{
-					var index = removed[i];
-					_loadingEntities.RemoveAt(index);
+					_loadingEntities.RemoveAt(removed[i]);
 				}
 			}
 

@@ -30,8 +30,7 @@ namespace Game.Managers.EntityManager.Entities
             var pool = ParentContainer.Resolve<UIHealth.Pool>();
             var spriteLoader = ParentContainer.Resolve<SpriteLoader>();
             var itemManager = ParentContainer.Resolve<ItemManager.ItemManager>();
-            var component = new SmelterComponent(this, pool, itemManager, Icon, spriteLoader);
-            _componentManager.Register(component);
+            _componentManager.Register(new SmelterComponent(this, pool, itemManager, Icon, spriteLoader));
         }
     }
 }

@@ -12,8 +12,7 @@ namespace Game.Managers.EntityManager.Entities
         {
             base.Install();
 
-            var component = new TrapComponent(this);
-            _componentManager.Register(component);
+            _componentManager.Register(new TrapComponent(this));
         }
     }
 }

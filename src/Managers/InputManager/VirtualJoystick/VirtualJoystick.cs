@@ -87,8 +87,7 @@ namespace Game.Managers.InputManager.VirtualJoystick
             
             _joystickImage.rectTransform.localPosition = direction.normalized * distance;
             // Scaled into 0..1 by Radius; a finger 25 units right with Radius 50 gives (0.5, 0).
-            var normalized = direction.normalized * (distance / _settings.Radius);
-            _direction = new Vector2(normalized.x, normalized.y);
+            _direction = direction.normalized * (distance / _settings.Radius);
 
             // Each axis is zeroed on its own below DeadZone, so (0.15, 0.9) with DeadZone 0.2
             // becomes (0, 0.9).

@@ -32,8 +32,7 @@ namespace Game.UI.Windows.BuildingWindow
 			_buildingCategoryButtons.Clear();
 			for (var i = 0; i < categories.Length; i++)
 			{
-				var c = categories[i];
-				var button = _buildingCategoryButtonFactory.Create(c);
+				var button = _buildingCategoryButtonFactory.Create(categories[i]);
 				// Only index 0 is marked selected. This matches BuildingList, which shows the
 				// first category on load.
 				button.SetSelected(i==0);

@@ -61,8 +61,7 @@ namespace Game.UI.Windows.ShopWindow
             {
                 _currentCategory = category;
                 Clear();
-                var arr = _configuration.GetByCategory(category);
-                foreach (var recipeDef in arr)
+                foreach (var recipeDef in _configuration.GetByCategory(category))
                 {
                     var inst = _buttonFactory.Spawn(recipeDef);
                     // Pooled buttons are reused, so each one is moved to the end to keep

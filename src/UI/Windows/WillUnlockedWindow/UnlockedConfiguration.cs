@@ -42,8 +42,7 @@ namespace Game.UI.Windows.WillUnlockedWindow
             {
                 // uncompress config.Data
                 byte[] decompressedData = Ionic.Zlib.DeflateStream.UncompressBuffer(config.Data.ToByteArray());
-                string str = Encoding.UTF8.GetString(decompressedData);
-                Reload(str);
+                Reload(Encoding.UTF8.GetString(decompressedData));
                 // The signal is fired only after Reload has finished, so listeners see the full
                 // table.
                 _signalBus.Fire<UnlockedConfigurationLoadedSignal>();

@@ -88,10 +88,9 @@ namespace Game.Managers.EntityManager.Entities.Components
 
                 _currentItemType = (ItemType) obj.ActiveItemType.Value;
                 
-                Game.Classes.EquipSystem.EquipAsset curEquipAsset = _itemManager.GetEquipmentAssetForItem((ItemType)obj.ActiveItemType.Value);
                 // Items without an equipment asset fall back to the Hand visuals. Only the visuals
                 // fall back: _currentItemType keeps the real item.
-                equipAsset = curEquipAsset ?? _itemManager.GetEquipmentAssetForItem(ItemType.Hand);
+                equipAsset = _itemManager.GetEquipmentAssetForItem((ItemType)obj.ActiveItemType.Value) ?? _itemManager.GetEquipmentAssetForItem(ItemType.Hand);
                 _animatorComponent.SetAttackType(equipAsset.AttackAnimation);
                 SetEquipment(equipAsset);
             }
