@@ -94,7 +94,7 @@ namespace Game.Managers.EntityManager.Entities.Hats
                 // The pool starts with 1 instance and holds at most 10. The prefab must carry a
                 // BaseHat component, or GetComponent returns null and the pool hands out null.
                 Container.BindMemoryPool<BaseHat, HatMemoryPool>().WithId(prefab.Item2).
-                    WithInitialSize(1).
+                    WithInitialSize(_initialSize).
                     WithMaxSize(10).
                     FromMethod(
                     di => UnityEngine.Object.Instantiate(prefab.Item1, go.transform).GetComponent<BaseHat>());
