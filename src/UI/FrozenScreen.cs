@@ -13,7 +13,7 @@ namespace Game.UI
 {
     public class FrozenScreen : ITickable, IDisposable
     {
-        private float _currentTemperature = 0;
+        private float _coldIntensity = 0;
         private PostProcessVolume _frostEffect;
         private Frost.Frost _frostSettings;
         private SignalBus _signalBus;
@@ -30,10 +30,10 @@ namespace Game.UI
         {
             if (_frostSettings != null)
             {
-                if (_currentTemperature > 0.01f && !_frostEffect.enabled) _frostEffect.enabled = true;
-                if (_currentTemperature < 0.01f && _frostEffect.enabled) _frostEffect.enabled = false;
+                if (_coldIntensity > 0.01f && !_frostEffect.enabled) _frostEffect.enabled = true;
+                if (_coldIntensity < 0.01f && _frostEffect.enabled) _frostEffect.enabled = false;
                 _frostSettings.FrostAmount.value =
-                    Mathf.MoveTowards(_frostSettings.FrostAmount.value, _currentTemperature / 2.5f, Time.deltaTime * 0.05f);
+                    Mathf.MoveTowards(_frostSettings.FrostAmount.value, _coldIntensity / 2.5f, Time.deltaTime * 0.05f);
             }
         }
         
@@ -52,7 +52,7 @@ namespace Game.UI
         private void OnGameStateChanged(GameStateChangedSignal signal)
         {
             if (signal.CurrentGameState == GameState.GameOver)
-                _currentTemperature = 0;
+                _coldIntensity = 0;
         }
 
         private void OnTemperatureChangedSignal(TemperatureChangedSignal signal)
@@ -62,8 +62,7 @@ namespace Game.UI
 
         private void OnTemperatureChanged(float obj)
         {
-            float intensity = -Mathf.Clamp(obj / 100f, -1, 0);
-            _currentTemperature = intensity;
+            _coldIntensity = -Mathf.Clamp(obj / 100f, -1, 0);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace Game.UI
 {
     public class HeatScreen : ITickable, IDisposable
     {
-        private float _currentTemperature = 0;
+        private float _heatIntensity = 0;
         private PostProcessVolume _heatEffect;
         private SignalBus _signalBus;
         private TemperatureManager _temperatureManager;
@@ -27,7 +27,7 @@ namespace Game.UI
         {
             if (_heatEffect != null)
             {
-                float desiredIntensity = Mathf.Clamp01(_currentTemperature - 0.5f) * 2;
+                float desiredIntensity = Mathf.Clamp01(_heatIntensity - 0.5f) * 2;
                 if (desiredIntensity > 0.01f && !_heatEffect.enabled) _heatEffect.enabled = true;
                 if (desiredIntensity < 0.01f && _heatEffect.enabled) _heatEffect.enabled = false;
                 if (desiredIntensity > 0.85)
@@ -52,7 +52,7 @@ namespace Game.UI
         private void OnGameStateChanged(GameStateChangedSignal signal)
         {
             if (signal.CurrentGameState == GameState.GameOver)
-                _currentTemperature = 0;
+                _heatIntensity = 0;
         }
 
         private void OnTemperatureChangedSignal(TemperatureChangedSignal signal)
@@ -62,8 +62,7 @@ namespace Game.UI
 
         private void OnTemperatureChanged(float obj)
         {
-            float intensity = Mathf.Clamp(obj / 100f, 0, 1);
-            _currentTemperature = intensity;
+            _heatIntensity = Mathf.Clamp(obj / 100f, 0, 1);
         }
     }
 }

@@ -63,9 +63,9 @@ namespace Game.Managers.ChildManager
         public int GetChildCount(EntityType ty, bool includeScaffold = true)
         {
             var result = 0;
-            if (_childs.TryGetValue(ty, out var count))
+            if (_childs.TryGetValue(ty, out var children))
             {
-                result = count.Count;
+                result = children.Count;
             }
 
             if (includeScaffold)
@@ -182,32 +182,32 @@ namespace Game.Managers.ChildManager
         /// Only ids already replicated as children are registered; others are silently ignored.
         /// Duplicate registration logs an error and the latest type wins in the reverse map.
         /// </summary>
-        public void RegisterScaffold(ulong getId, EntityType entityType)
+        public void RegisterScaffold(ulong scaffoldId, EntityType entityType)
         {
-            if (_childsIds.ContainsKey(getId))
+            if (_childsIds.ContainsKey(scaffoldId))
             {
                 if (!_scaffolds.ContainsKey(entityType))
                 {
                     _scaffolds.Add(entityType, new List<ulong>());
                 }
 
-                if (_scaffolds[entityType].IndexOf(getId) < 0)
+                if (_scaffolds[entityType].IndexOf(scaffoldId) < 0)
                 {
-                    _scaffolds[entityType].Add(getId);
+                    _scaffolds[entityType].Add(scaffoldId);
                 }
                 else
                 {
                     Debug.LogError("Duplicate entity id in scaffold list.");
                 }
 
-                if (!_scaffoldToEntityTypes.ContainsKey(getId))
+                if (!_scaffoldToEntityTypes.ContainsKey(scaffoldId))
                 {
-                    _scaffoldToEntityTypes.Add(getId, entityType);
+                    _scaffoldToEntityTypes.Add(scaffoldId, entityType);
                 }
                 else
                 {
                     Debug.LogError("Duplicate entity id in scaffold dict.");
-                    _scaffoldToEntityTypes[getId] = entityType;
+                    _scaffoldToEntityTypes[scaffoldId] = entityType;
                 }
 
                 // RealEntityType is Scaffold so listeners can tell a planned building from a

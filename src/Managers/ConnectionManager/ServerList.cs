@@ -242,13 +242,13 @@ namespace Game.Managers.ConnectionManager
                 stopwatches.Add(Stopwatch.StartNew());
             }
 
-            var fetching = false;
+            var allDone = false;
             var fails = new List<int>();
 
             // Polls once per frame until every probe has finished or passed the timeout.
-            while (!fetching)
+            while (!allDone)
             {
-                fetching = true;
+                allDone = true;
 
                 for (var i = 0; i < regions.Count; i++)
                 {
@@ -272,7 +272,7 @@ namespace Game.Managers.ConnectionManager
                         if (!requests[i].isDone && stopwatches[i].IsRunning && stopwatches[i].ElapsedMilliseconds > 3000)
                             fails.Add(i);
 
-                        fetching = false;
+                        allDone = false;
                     }
                 }
 

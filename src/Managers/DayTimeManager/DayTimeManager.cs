@@ -91,12 +91,12 @@ namespace Game.Managers.DayTimeManager
                 });
             }
 
-            var level = _currentHour;
+            var previousHour = _currentHour;
             _currentHour = dayTimeMessage.Hour;
 
             // Hours are compared truncated, so fractional changes within an hour do not restart
             // the tween.
-            if ((int)level != (int)_currentHour)
+            if ((int)previousHour != (int)_currentHour)
             {
                 UpdateWeight();
             }

@@ -42,8 +42,8 @@ namespace Game.Managers.ShopManager
             if (response.ConfigType == ConfigurationFile.Types.ConfigType.Shop)
             {
                 // The payload is deflate-compressed UTF-8 JSON.
-                byte[] compressed = DeflateStream.UncompressBuffer(response.Data.ToByteArray());
-                string json = System.Text.Encoding.UTF8.GetString(compressed);
+                byte[] decompressed = DeflateStream.UncompressBuffer(response.Data.ToByteArray());
+                string json = System.Text.Encoding.UTF8.GetString(decompressed);
                 Reload(json);
                 _signalBus.Fire<ShopConfigurationLoadedSignal>();
             }

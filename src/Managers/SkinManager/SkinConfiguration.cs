@@ -44,8 +44,8 @@ namespace Game.Managers.SkinManager
             {
                 // The payload is deflate-compressed UTF-8 JSON; it must be inflated before
                 // decoding.
-                byte[] compressed = DeflateStream.UncompressBuffer(response.Data.ToByteArray());
-                string json = System.Text.Encoding.UTF8.GetString(compressed);
+                byte[] decompressed = DeflateStream.UncompressBuffer(response.Data.ToByteArray());
+                string json = System.Text.Encoding.UTF8.GetString(decompressed);
                 Reload(json);
                 // Fired only after Reload finishes, so listeners see the full new set.
                 _signalBus.Fire<SkinConfigurationLoadedSignal>();

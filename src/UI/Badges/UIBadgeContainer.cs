@@ -74,9 +74,9 @@ namespace Game.UI.Badges
             _currentBadges.Clear();
         }
 
-        public void AddBadge(ServerDefinitions.Badge badgeEntity)
+        public void AddBadge(ServerDefinitions.Badge badgeType)
         {
-            UIBadge badge = _badgeMemoryPool.Spawn(badgeEntity);
+            UIBadge badge = _badgeMemoryPool.Spawn(badgeType);
             // Badges are created under the shared badge root, so each spawned one is reparented
             // here to follow this container.
             badge.transform.SetParent(transform);

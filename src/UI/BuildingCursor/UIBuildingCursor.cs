@@ -11,7 +11,7 @@ namespace Game.UI.BuildingCursor
     /// </summary>
     public class UIBuildingCursor : MonoBehaviour, IInitializable
     {
-        private MainCamera _interfaceCamera;
+        private MainCamera _mainCamera;
         private RectTransform _rectTransform;
         private RectTransform _canvas;
 
@@ -20,9 +20,9 @@ namespace Game.UI.BuildingCursor
         public Button ButtonBuildAndEnable;
         
         [Inject]
-        public void Construct(MainCamera interfaceCamera)
+        public void Construct(MainCamera mainCamera)
         {
-            _interfaceCamera = interfaceCamera;
+            _mainCamera = mainCamera;
             // The direct parent is used as the reference canvas, so the cursor must sit directly
             // under a RectTransform the size of the screen.
             _canvas = transform.parent.GetComponent<RectTransform>();
@@ -35,7 +35,7 @@ namespace Game.UI.BuildingCursor
         /// </summary>
         public void UpdatePosition(Vector2 position)
         {
-            Vector2 viewportPosition = _interfaceCamera.GetView().WorldToViewportPoint(position);
+            Vector2 viewportPosition = _mainCamera.GetView().WorldToViewportPoint(position);
             Vector2 proportionalPosition = new(viewportPosition.x * _canvas.sizeDelta.x - _canvas.sizeDelta.x * 0.5f, viewportPosition.y * _canvas.sizeDelta.y - _canvas.sizeDelta.y * 0.5f);
             _rectTransform.anchoredPosition = proportionalPosition;
         }

@@ -25,12 +25,12 @@ namespace Game.UI.TeamChat
             _connectionManager = connectionManager;
             _gameSettingsSystem = gameSettingsSystem;
             // Subscribed at construction; Dispose removes the same handler.
-            _connectionManager.ListenMessage(ServerDefinitions.MessageType.TeamChatMessage, OnSystemMessage);
+            _connectionManager.ListenMessage(ServerDefinitions.MessageType.TeamChatMessage, OnTeamChatMessage);
         }
 
         public void Dispose()
         {
-            _connectionManager.UnlistenMessage(ServerDefinitions.MessageType.TeamChatMessage, OnSystemMessage);
+            _connectionManager.UnlistenMessage(ServerDefinitions.MessageType.TeamChatMessage, OnTeamChatMessage);
         }
 
         public void Tick()
@@ -51,15 +51,15 @@ namespace Game.UI.TeamChat
             // per tick.
             if (_currentItems.Count > 15)
             {
-                var check = _currentItems[_currentItems.Count - 1];
+                var oldest = _currentItems[_currentItems.Count - 1];
 
-                _itemPool.Despawn(check);
-                _currentItems.Remove(check);
+                _itemPool.Despawn(oldest);
+                _currentItems.Remove(oldest);
             }
             
         }
 
-        private void OnSystemMessage(ServerDefinitions.NetworkMessage obj)
+        private void OnTeamChatMessage(ServerDefinitions.NetworkMessage obj)
         {
             var message = (TeamChatMessage) obj.Content;
             // An out-of-range colour index falls back to white.
@@ -69,13 +69,13 @@ namespace Game.UI.TeamChat
             PushNotify(message.Nickname, message.Message, color);
         }
 
-        public void PushNotify(string p1, string p2, Color p3)
+        public void PushNotify(string nickname, string message, Color color)
         {
-            var check = _itemPool.Spawn(p1, p2, p3);
-            _currentItems.Insert(0, check);
+            var item = _itemPool.Spawn(nickname, message, color);
+            _currentItems.Insert(0, item);
             
             // Starts 100 units to the right so the tween slides it into place.
-            check.GetRectTransform().anchoredPosition = new Vector2(100, 0);
+            item.GetRectTransform().anchoredPosition = new Vector2(100, 0);
             SoftRealign();
         }
 
@@ -98,9 +98,9 @@ namespace Game.UI.TeamChat
         {
             for (var i = 0; i < _currentItems.Count; i++)
             {
-                var entity = _currentItems[i];
-                entity.GetRectTransform().DOAnchorPosY(-40 * i, 0.3f);
-                entity.GetRectTransform().DOAnchorPosX(0, 0.3f);
+                var item = _currentItems[i];
+                item.GetRectTransform().DOAnchorPosY(-40 * i, 0.3f);
+                item.GetRectTransform().DOAnchorPosX(0, 0.3f);
 
             }
         }

@@ -38,11 +38,11 @@ namespace Game.UI.TeamCrown
             // Providers supply their own crown anchor; any other entity uses half a unit above its
             // transform.
             var targetPosition = (_target as ITeamCrownPositionProvider)?.GetTeamCrownPosition() ?? _target.GetTransform().position + Vector3.up * 0.5f;
-            var healthPositionInViewport = (Vector2)(_mainCamera.GetView().WorldToViewportPoint(targetPosition));
+            var viewportPosition = (Vector2)(_mainCamera.GetView().WorldToViewportPoint(targetPosition));
             // Maps viewport 0..1 to canvas space centred on zero. With a canvas height of 1080, y
             // 0.5 gives 0.
-            var healthPositionInCanvas = new Vector2(healthPositionInViewport.x * _canvas.sizeDelta.x - (_canvas.sizeDelta.x * 0.5f), healthPositionInViewport.y * _canvas.sizeDelta.y - (_canvas.sizeDelta.y * 0.5f));
-            _rectTransform.anchoredPosition = healthPositionInCanvas;
+            var canvasPosition = new Vector2(viewportPosition.x * _canvas.sizeDelta.x - (_canvas.sizeDelta.x * 0.5f), viewportPosition.y * _canvas.sizeDelta.y - (_canvas.sizeDelta.y * 0.5f));
+            _rectTransform.anchoredPosition = canvasPosition;
         }
 
         private void Reinitialize(IEntity p1)

@@ -44,11 +44,11 @@ namespace Game.UI.TeamLabel
             // Entities that provide their own label anchor take precedence; others get half a unit
             // above their transform.
             var targetPosition = (_target as ITeamLabelPositionProvider)?.GetTeamLabelPosition() ?? _target.GetTransform().position + Vector3.up * 0.5f;
-            var healthPositionInViewport = (Vector2)(_mainCamera.GetView().WorldToViewportPoint(targetPosition));
+            var viewportPosition = (Vector2)(_mainCamera.GetView().WorldToViewportPoint(targetPosition));
             // Viewport runs 0..1 from the bottom-left corner, while anchoredPosition is measured
             // from the canvas centre. With a 1920 wide canvas, x 0.75 gives 0.75*1920 - 960 = 480.
-            var healthPositionInCanvas = new Vector2(healthPositionInViewport.x * _canvas.sizeDelta.x - (_canvas.sizeDelta.x * 0.5f), healthPositionInViewport.y * _canvas.sizeDelta.y - (_canvas.sizeDelta.y * 0.5f));
-            _rectTransform.anchoredPosition = healthPositionInCanvas;
+            var canvasPosition = new Vector2(viewportPosition.x * _canvas.sizeDelta.x - (_canvas.sizeDelta.x * 0.5f), viewportPosition.y * _canvas.sizeDelta.y - (_canvas.sizeDelta.y * 0.5f));
+            _rectTransform.anchoredPosition = canvasPosition;
         }
 
         public void SetLabel(string label)

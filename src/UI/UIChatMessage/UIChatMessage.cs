@@ -28,10 +28,10 @@ namespace Game.UI.UIChatMessage
 
 		public void SetRelativePosition(Vector3 worldPosition)
 		{
-			var screenPoint = (Vector2) _mainCamera.GetView().WorldToViewportPoint(worldPosition);
+			var viewportPosition = (Vector2) _mainCamera.GetView().WorldToViewportPoint(worldPosition);
 			// Same viewport-to-centred-canvas mapping as UIUnitLevel: x 0.5 on any canvas width
 			// gives 0.
-			var newPos = new Vector2(screenPoint.x*_canvas.sizeDelta.x - _canvas.sizeDelta.x*0.5f, screenPoint.y*_canvas.sizeDelta.y - _canvas.sizeDelta.y*0.5f);
+			var newPos = new Vector2(viewportPosition.x*_canvas.sizeDelta.x - _canvas.sizeDelta.x*0.5f, viewportPosition.y*_canvas.sizeDelta.y - _canvas.sizeDelta.y*0.5f);
 			_rectTransform.anchoredPosition = newPos;
 		}
 

@@ -24,7 +24,7 @@ namespace Game.UI.UIServerList
 		/// <summary>
 		/// Maps dropdown index to server; header and total rows have no entry.
 		/// </summary>
-		private readonly Dictionary<int, ServerInfo> _serverToIndex = new Dictionary<int, ServerInfo>();
+		private readonly Dictionary<int, ServerInfo> _indexToServer = new Dictionary<int, ServerInfo>();
 
 		[Inject]
 		public void Construct(ServerList serverList, ConnectionManager connectionManager)
@@ -53,7 +53,7 @@ namespace Game.UI.UIServerList
 
 			_dropdown = GetComponentInChildren<TMP_Dropdown>();
 			_dropdown.ClearOptions();
-			_serverToIndex.Clear();
+			_indexToServer.Clear();
 
 			_servers = _serverList.GetServers();
 			var i = 0;
@@ -71,14 +71,14 @@ namespace Game.UI.UIServerList
 				{
 					_dropdown.AddOptions(new List<string>
 						{$"{server.GetLabel()} ({server.ClientCount}/{server.ConnectionsLimit})"});
-					_serverToIndex.Add(i, server);
+					_indexToServer.Add(i, server);
 					i++;
 				}
 			}
 
 			_dropdown.AddOptions(new List<string> {$"[Total players: {_servers.Sum(x => x.ClientCount)}]"});
 
-			foreach (var serverInfo in _serverToIndex)
+			foreach (var serverInfo in _indexToServer)
 			{
 				if (serverInfo.Value.Label == _connectionManager.GetCurrentServer().Label)
 				{
@@ -96,23 +96,23 @@ namespace Game.UI.UIServerList
 		{
 			// Picking a header row moves to the nearby server: first the next index, otherwise the
 			// previous one.
-			if (!_serverToIndex.ContainsKey(idx))
+			if (!_indexToServer.ContainsKey(idx))
 			{
-				if (_serverToIndex.ContainsKey(idx + 1))
+				if (_indexToServer.ContainsKey(idx + 1))
 				{
 					idx++;
 				}
-				else if (_serverToIndex.ContainsKey(idx - 1))
+				else if (_indexToServer.ContainsKey(idx - 1))
 				{
 					idx--;
 				}
 			}
 
-			if (_serverToIndex.ContainsKey(idx) && _serverToIndex[idx].Label != _connectionManager.GetCurrentServer().Label)
+			if (_indexToServer.ContainsKey(idx) && _indexToServer[idx].Label != _connectionManager.GetCurrentServer().Label)
 			{
 				// The chosen label is stored before disconnecting, and the reconnect is left to
 				// code that reads this key.
-				PlayerPrefs.SetString("_selected_server", _serverToIndex[idx].Label);
+				PlayerPrefs.SetString("_selected_server", _indexToServer[idx].Label);
 				PlayerPrefs.Save();
 
 				_connectionManager.Disconnect("switch_server");

@@ -44,10 +44,10 @@ namespace Game.UI.UnitLevel
 				var namePositionProvider = _target as INamePositionProvider;
 				// Entities without a name position fall back to half a unit above their transform.
 				Vector3 position = namePositionProvider?.GetNamePosition() ?? _target.GetTransform().position + Vector3.up * 0.5f;
-				var screenPoint = (Vector2)_mainCamera.GetView().WorldToViewportPoint(position);
+				var viewportPosition = (Vector2)_mainCamera.GetView().WorldToViewportPoint(position);
 				// Converts viewport 0..1 to canvas coordinates centred on the middle; with width
 				// 1920, x 0.75 gives 0.75*1920-960 = 480.
-				var newPos = new Vector2(screenPoint.x*_canvas.sizeDelta.x - _canvas.sizeDelta.x*0.5f, screenPoint.y*_canvas.sizeDelta.y - _canvas.sizeDelta.y*0.5f);
+				var newPos = new Vector2(viewportPosition.x*_canvas.sizeDelta.x - _canvas.sizeDelta.x*0.5f, viewportPosition.y*_canvas.sizeDelta.y - _canvas.sizeDelta.y*0.5f);
 				_rectTransform.anchoredPosition = newPos;
 			}
 		}

@@ -156,10 +156,8 @@ namespace Game.Managers.EntityManager.Entities
                 case ServerDefinitions.MessageType.ExperienceComponentRepl:
                     OnExperienceReplicationHandler((ExperienceComponentRepl) msg.Content);
                     break;
-                // Badge updates go through OnAttachmentReplicationHandler, yet they still raise
-                // BadgeReplicationHandler.
                 case ServerDefinitions.MessageType.BadgeComponentRepl:
-                    OnAttachmentReplicationHandler((BadgeComponentRepl) msg.Content);
+                    OnBadgeReplicationHandler((BadgeComponentRepl) msg.Content);
                     break;
                 case ServerDefinitions.MessageType.ChildComponentRepl:
                     OnChildComponentReplicationHandler((ChildComponentRepl)msg.Content);
@@ -300,7 +298,7 @@ namespace Game.Managers.EntityManager.Entities
             AppearanceReplicationHandler?.Invoke(obj);
         }
 
-        protected virtual void OnAttachmentReplicationHandler(BadgeComponentRepl obj)
+        protected virtual void OnBadgeReplicationHandler(BadgeComponentRepl obj)
         {
             BadgeReplicationHandler?.Invoke(obj);
         }

@@ -33,11 +33,11 @@ namespace Game.Managers.InputManager.VirtualJoystick
                 position + new Vector2(Screen.width * 0.5f, Screen.height * 0.5f),
                 _interfaceCamera.GetView().GetUnityView(), out var localPos);
 
-            var tmpDist = Vector2.Distance(_interfaceCamera.GetView().GetUnityView().ScreenToWorldPoint(Vector2.zero),
+            var worldHeight = Vector2.Distance(_interfaceCamera.GetView().GetUnityView().ScreenToWorldPoint(Vector2.zero),
                 _interfaceCamera.GetView().GetUnityView().ScreenToWorldPoint(new Vector2(0, Screen.height)));
 
             // Scales from world units to pixels: the view's world height maps to Screen.height.
-            localPos *= Screen.height / tmpDist;
+            localPos *= Screen.height / worldHeight;
 
             return localPos;
         }

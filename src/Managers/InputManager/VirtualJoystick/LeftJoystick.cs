@@ -26,13 +26,13 @@ namespace Game.Managers.InputManager.VirtualJoystick
 
             var localPosition = _display.ScreenToCanvas(position) - (Vector2)_rectTransform.localPosition;
             
-            var relativeDir = localPosition.magnitude;
+            var distance = localPosition.magnitude;
             // The knob is clamped to Radius, but the direction is normalised so it ignores
             // distance.
-            if (relativeDir > _settings.Radius)
-                relativeDir = _settings.Radius;
+            if (distance > _settings.Radius)
+                distance = _settings.Radius;
 
-            _joystickImage.rectTransform.localPosition = localPosition.normalized * relativeDir;
+            _joystickImage.rectTransform.localPosition = localPosition.normalized * distance;
 
             _direction = localPosition.normalized;
         }

@@ -17,7 +17,7 @@ namespace Game.UI.Windows.InventoryWindow
     /// </summary>
     internal class InventoryReplicateHandler : IDisposable, IInitializable
     {
-        private readonly BuildingRadius _buildingCursor;
+        private readonly BuildingRadius _buildingRadius;
         private readonly BulletDisplay.BulletDisplay _bulletDisplay;
         private readonly ConnectionManager _connectionManager;
         private readonly InventoryController _inventoryController;
@@ -29,14 +29,14 @@ namespace Game.UI.Windows.InventoryWindow
 
         public InventoryReplicateHandler(ConnectionManager connectionManager, InventoryModel inventoryModel,
             InventoryController inventoryController, UIInventoryNotifyManager uiInventoryNotifyManager,
-            WindowManager windowManager, BuildingRadius buildingCursor, BulletDisplay.BulletDisplay bulletDisplay)
+            WindowManager windowManager, BuildingRadius buildingRadius, BulletDisplay.BulletDisplay bulletDisplay)
         {
             _connectionManager = connectionManager;
             _inventoryModel = inventoryModel;
             _inventoryController = inventoryController;
             _uiInventoryNotifyManager = uiInventoryNotifyManager;
             _windowManager = windowManager;
-            _buildingCursor = buildingCursor;
+            _buildingRadius = buildingRadius;
             _bulletDisplay = bulletDisplay;
         }
 
@@ -97,9 +97,9 @@ namespace Game.UI.Windows.InventoryWindow
 
             // True when the craft window and building window are both closed and the building
             // cursor is inactive.
-            var isDisplayed = !_windowManager.GetWindow<CraftWindow.CraftWindow>().IsShowing() &&
+            var noBuildUiShown = !_windowManager.GetWindow<CraftWindow.CraftWindow>().IsShowing() &&
                               !_windowManager.GetWindow<BuildingWindow.BuildingWindow>().IsShowing() &&
-                              !_buildingCursor.gameObject.activeSelf;
+                              !_buildingRadius.gameObject.activeSelf;
 
             for (var i = 0; i < replicateInventory.Index.Count; i++)
             {
@@ -125,7 +125,7 @@ namespace Game.UI.Windows.InventoryWindow
                             // Gains add a positive amount; for example, going from 2 to 5 adds 3.
                             _notifyCollection[(ItemType) type] += count - slot.Count;
                         }
-                        else if (slot.Count > count && isDisplayed &&
+                        else if (slot.Count > count && noBuildUiShown &&
                                  _bulletDisplay.IsShowing() &&
                                  type != (int) _bulletDisplay.GetCurrentItemType())
                         {

@@ -41,10 +41,10 @@ namespace Game.UI.Windows.WillUnlockedWindow
             /// <summary>
             /// The third string argument is shown as the level text.
             /// </summary>
-            protected override void Reinitialize(Sprite image, string header, string descr, WillUnlockedRecipe item)
+            protected override void Reinitialize(Sprite image, string header, string level, WillUnlockedRecipe item)
             {
-                base.Reinitialize(image, header, descr, item);
-                item.Reinitialize(image, header, descr);
+                base.Reinitialize(image, header, level, item);
+                item.Reinitialize(image, header, level);
             }
 
             protected override void OnDespawned(WillUnlockedRecipe item)

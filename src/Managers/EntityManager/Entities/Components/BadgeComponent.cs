@@ -22,7 +22,7 @@ namespace Game.Managers.EntityManager.Entities.Components
         {
             _entity = entity;
 
-            _entity.GetReplicationHandler().BadgeReplicationHandler += OnAttachmentReplicated;
+            _entity.GetReplicationHandler().BadgeReplicationHandler += OnBadgeReplicated;
             _entity.ReinitializeHandler += Reset;
             _entity.DespawnedHandler += OnDespawned;
             _entity.UpdateGUIVisibility += SetVisibility;
@@ -66,7 +66,7 @@ namespace Game.Managers.EntityManager.Entities.Components
                 _uiBadgeContainer = null;
             }
 
-            _entity.GetReplicationHandler().BadgeReplicationHandler -= OnAttachmentReplicated;
+            _entity.GetReplicationHandler().BadgeReplicationHandler -= OnBadgeReplicated;
             _entity.ReinitializeHandler -= Reset;
             _entity.DespawnedHandler -= OnDespawned;
             _entity.UpdateGUIVisibility -= SetVisibility;
@@ -114,7 +114,7 @@ namespace Game.Managers.EntityManager.Entities.Components
             OnDespawned();
         }
 
-        private void OnAttachmentReplicated(BadgeComponentRepl obj)
+        private void OnBadgeReplicated(BadgeComponentRepl obj)
         {
             if (_uiBadgeContainer != null)
             {

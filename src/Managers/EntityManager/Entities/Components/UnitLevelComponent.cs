@@ -23,7 +23,7 @@ namespace Game.Managers.EntityManager.Entities.Components
     private Color _currentColor = new Color(1, 1, 1, 0.6f);
     private bool _visibility = true;
 
-    public UnitLevelComponent(UIUnitLevel.Factory nameFactory, IEntity entity,
+    public UnitLevelComponent(UIUnitLevel.Factory unitLevelFactory, IEntity entity,
       LocalizationSystem localizationSystem)
     {
       _entity = entity;
@@ -36,7 +36,7 @@ namespace Game.Managers.EntityManager.Entities.Components
       _entity.UpdateGUIAlpha += SetAlpha;
 
       // The label is created once here and reused across respawns, not pooled.
-      _uiText = nameFactory.Create(_entity);
+      _uiText = unitLevelFactory.Create(_entity);
       _uiText.gameObject.SetActive(false);
       _uiText.SetColor(_currentColor);
     }
@@ -156,10 +156,10 @@ namespace Game.Managers.EntityManager.Entities.Components
       _currentColor = color;
       // Every colour is brightened by 60/255 per channel and clamped; for example red 0.9 becomes
       // 1.0.
-      const float sum = 60f / 255f;
-      _currentColor.r = Mathf.Clamp01(_currentColor.r + sum);
-      _currentColor.g = Mathf.Clamp01(_currentColor.g + sum);
-      _currentColor.b = Mathf.Clamp01(_currentColor.b + sum);
+      const float lightenAmount = 60f / 255f;
+      _currentColor.r = Mathf.Clamp01(_currentColor.r + lightenAmount);
+      _currentColor.g = Mathf.Clamp01(_currentColor.g + lightenAmount);
+      _currentColor.b = Mathf.Clamp01(_currentColor.b + lightenAmount);
 
       if (_uiText != null)
       {
