@@ -27,9 +27,9 @@ namespace Game.UI
             SetCoins(obj.Coins);
         }
 
-        private void SetCoins(int objCoins)
+        private void SetCoins(int coins)
         {
-            _text.text = objCoins.ToString();
+            _text.text = coins.ToString();
         }
 
         private void OnDestroy()

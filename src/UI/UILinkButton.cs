@@ -12,7 +12,7 @@ namespace Game.UI
         private SignalBus _signalBus;
 
         [Inject]
-        public void Cosntruct(SignalBus signalBus)
+        public void Construct(SignalBus signalBus)
         {
             _signalBus = signalBus;
         }

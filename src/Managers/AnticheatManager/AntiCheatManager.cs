@@ -67,10 +67,10 @@ namespace Game.Managers.AnticheatManager
                     // skipped.
                     try
                     {
-                        var p_name = process.ProcessName.ToLower();
-                        var e_name = process.StartInfo.FileName;
+                        var processName = process.ProcessName.ToLower();
+                        var fileName = process.StartInfo.FileName;
 
-                        if (IsCheatEngine(p_name) || IsCheatEngine(e_name))
+                        if (IsCheatEngine(processName) || IsCheatEngine(fileName))
                             return true;
                     }
                     catch (Exception)

@@ -8,10 +8,6 @@ using Google.Protobuf.WellKnownTypes;
 using ServerDefinitions;
 using UnityEngine;
 using Zenject;
-using ChildManager_ChildCountUpdatedSignal = Game.Managers.ChildManager.ChildCountUpdatedSignal;
-using EntityManager_EntityWillBeRemovedSignal = Game.Managers.EntityManager.EntityWillBeRemovedSignal;
-using TeamManager_TeamChangedSignal = Game.Managers.TeamManager.TeamChangedSignal;
-using TeamManager_TeamMembersChangedSignal = Game.Managers.TeamManager.TeamMembersChangedSignal;
 
 namespace Game.Managers.EntityManager
 {
@@ -87,9 +83,9 @@ namespace Game.Managers.EntityManager
 			_connectionManager.UnlistenMessage(MessageType.RPCEntityTeleported, OnRPCTeleported);
 			_connectionManager.UnlistenMessage(MessageType.RPCSwitchMovementState, OnRPCSwitchMovementState);
 			
-			_signalBus?.TryUnsubscribe<TeamManager_TeamChangedSignal>(OnTeamChanged);
-			_signalBus?.TryUnsubscribe<TeamManager_TeamMembersChangedSignal>(OnTeamMembersChanged);
-			_signalBus?.TryUnsubscribe<ChildManager_ChildCountUpdatedSignal>(OnChildCountUpdated);
+			_signalBus?.TryUnsubscribe<TeamChangedSignal>(OnTeamChanged);
+			_signalBus?.TryUnsubscribe<TeamMembersChangedSignal>(OnTeamMembersChanged);
+			_signalBus?.TryUnsubscribe<ChildCountUpdatedSignal>(OnChildCountUpdated);
 			
 			foreach (var entity in _entities)
 			{
@@ -132,9 +128,9 @@ namespace Game.Managers.EntityManager
 			_connectionManager.ListenMessage(MessageType.RPCEntityTeleported, OnRPCTeleported);
 			_connectionManager.ListenMessage(MessageType.RPCSwitchMovementState, OnRPCSwitchMovementState);
 			
-			_signalBus.Subscribe<TeamManager_TeamChangedSignal>(OnTeamChanged);
-			_signalBus.Subscribe<TeamManager_TeamMembersChangedSignal>(OnTeamMembersChanged);
-			_signalBus.Subscribe<ChildManager_ChildCountUpdatedSignal>(OnChildCountUpdated);
+			_signalBus.Subscribe<TeamChangedSignal>(OnTeamChanged);
+			_signalBus.Subscribe<TeamMembersChangedSignal>(OnTeamMembersChanged);
+			_signalBus.Subscribe<ChildCountUpdatedSignal>(OnChildCountUpdated);
 		}
 
 		private void OnRPCTeleported(NetworkMessage obj)
@@ -485,7 +481,7 @@ namespace Game.Managers.EntityManager
 		/// </summary>
 		public void SetRemoveTimeout(ulong id, float timeout)
 		{
-			_signalBus.Fire(new EntityManager_EntityWillBeRemovedSignal {Id = id});
+			_signalBus.Fire(new EntityWillBeRemovedSignal {Id = id});
 			if (_entities.ContainsKey(id))
 			{
 				_removeTimeout[_entities[id]] = timeout;

@@ -105,8 +105,8 @@ namespace Game.Managers.SceneManager {
                 // The collider is created while the sub-scene is active, so it belongs to that
                 // scene. The previous active scene is restored afterwards.
                 UnitySceneManager.SetActiveScene(scene);
-                GameObject gameObject1 = Resources.Load("SubSceneCollider") as GameObject;
-                var transform = Object.Instantiate(gameObject1).transform;
+                GameObject colliderPrefab = Resources.Load("SubSceneCollider") as GameObject;
+                var transform = Object.Instantiate(colliderPrefab).transform;
                 transform.position += ( Vector3.back * ( index + 1 ) * 100f );
                 UnitySceneManager.SetActiveScene(old);
             }

@@ -188,14 +188,14 @@ namespace Game.Managers.ScreenTrackManager {
                 entityPos = entity.GetTransform().position;
             }
             var cameraPos = (Vector2)_camera.GetView().transform.position;
-            Vector2 result = ( entityPos - cameraPos ).normalized;
-            Vector2 vector2_1 = new Vector2(Screen.width / 2f, Screen.height / 2f);
+            Vector2 direction = ( entityPos - cameraPos ).normalized;
+            Vector2 screenCenter = new Vector2(Screen.width / 2f, Screen.height / 2f);
             AlignRectTransformToScreen(icon.GetRectTransform());
             Vector3 screenPoint = _camera.GetView().WorldToScreenPoint(position);
             // The radius is half the screen height minus 20, plus the stacking offset. For
             // example, on a 1080-pixel-high screen, index 1 sits 520 + 20 = 540 pixels from the
             // centre.
-            Vector2 v = result * ( Screen.height / 2 - 20 + _offset * i ) + vector2_1;
+            Vector2 v = direction * ( Screen.height / 2 - 20 + _offset * i ) + screenCenter;
             
             var transform = _levelDisplay.transform;
             // Keeps the arrow from dropping below the level display panel.
@@ -206,7 +206,7 @@ namespace Game.Managers.ScreenTrackManager {
             icon.GetRectTransform().position = v;
             icon.SetText(name);
             icon.SetTextColor(color);
-            float angle = Mathf.Atan2(result.y, result.x) * 57.29578f;
+            float angle = Mathf.Atan2(direction.y, direction.x) * 57.29578f;
             icon.transform.rotation = Quaternion.Euler(0.0f, 0.0f, angle);
             // C# % keeps the sign, so negative angles are lifted into the range 0 to 360 before
             // the left-half test.

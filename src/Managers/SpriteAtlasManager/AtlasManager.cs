@@ -77,9 +77,9 @@ namespace Game.Managers.SpriteAtlasManager
         /// <summary>
         /// Throws if the name is already present, including a name added by PreloadAtlases.
         /// </summary>
-        public void AddAtlas(string settingsName, SpriteAtlas settingsAtlase) 
+        public void AddAtlas(string atlasName, SpriteAtlas atlas) 
         {
-            _atlases.Add(settingsName, settingsAtlase);
+            _atlases.Add(atlasName, atlas);
         }
 
         public bool ContainsAtlas(string atlasName)

@@ -43,10 +43,10 @@ namespace Game.UI.GlobalCanvas
             }
         }
 
-        private void Show(string msgMessage)
+        private void Show(string message)
         {
             gameObject.SetActive(true);
-            _text.text = msgMessage;
+            _text.text = message;
         }
 
         private void OnConnectionStateChanged(ConnectionStateChangedSignal signal)

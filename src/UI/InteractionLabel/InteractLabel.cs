@@ -66,15 +66,15 @@ namespace Game.UI.InteractionLabel
 			}
 		}
 
-		public void SetMessage(InteractLabelType labelFieldValue)
+		public void SetMessage(InteractLabelType labelType)
 		{
 			// TransportExit shows no text and skips the localization lookup.
-			if (labelFieldValue == InteractLabelType.TransportExit)
+			if (labelType == InteractLabelType.TransportExit)
 			{
 				_text.text = "";
 				return;
 			}
-			_text.text = _localizationSystem._("ui.interactlabelmobile." + labelFieldValue.ToString().ToLower());
+			_text.text = _localizationSystem._("ui.interactlabelmobile." + labelType.ToString().ToLower());
 		}
 	}
 }

@@ -94,9 +94,9 @@ namespace Game.UI.Notify
 			PushNotify(signal.Notify, signal.Color);
 		}
 
-		public void PushNotify(string p1, Color p2)
+		public void PushNotify(string text, Color color)
 		{
-			var item = _itemPool.Spawn(p1, p2);
+			var item = _itemPool.Spawn(text, color);
 			// Inserting at index 0 puts the newest notice in slot 0, and every older notice moves
 			// down one slot.
 			_currentItems.Insert(0, item);

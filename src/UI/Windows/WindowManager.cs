@@ -121,8 +121,8 @@ namespace Game.UI.Windows
 
         public void Hide(IWindow window)
         {
-            foreach (IWindow windowP in _windowList)
-                if (windowP == window)
+            foreach (IWindow registeredWindow in _windowList)
+                if (registeredWindow == window)
                 {
                     window.Hide();
                     break;

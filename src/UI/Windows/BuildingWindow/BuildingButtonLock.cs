@@ -60,10 +60,10 @@ namespace Game.UI.Windows.BuildingWindow
 		{
 			// The limit lock is reached when count is at or above the limit. A limit of 0
 			// therefore always locks.
-			var locked = _buildingDef.Limit <= _childManager.GetChildCount(_buildingDef.EntityType, true);
+			var limitLock = _buildingDef.Limit <= _childManager.GetChildCount(_buildingDef.EntityType, true);
 			var levelLock  = _levelManager.GetCurrentLevel() < _buildingDef.Level;
-			gameObject.SetActive(locked || levelLock);
-			if (locked)
+			gameObject.SetActive(limitLock || levelLock);
+			if (limitLock)
 				_text.text = _localizationSystem._("ui.building.button.lock.limit");
 			else if (levelLock)
 				_text.text = _localizationSystem._("ui.building.button.lock.level", _buildingDef.Level.ToString());

@@ -23,7 +23,7 @@ namespace Game.UI.Windows.BuildingWindow
         /// <summary>
         /// Remembers announced types so each one raises the flag only once per session.
         /// </summary>
-        private readonly HashSet<EntityType> _hashSet = new();
+        private readonly HashSet<EntityType> _flaggedTypes = new();
         private IBuildingCursor _buildingCursor;
 
         [SerializeField] private GameObject _flag;
@@ -54,9 +54,9 @@ namespace Game.UI.Windows.BuildingWindow
         private void OnBuildingAviabilityChanged(BuildingAviabilityChangedSignal signal)
         {
             // Becoming unavailable never clears the flag or forgets a type.
-            if (signal.Aviable && !_hashSet.Contains(signal.EntityType))
+            if (signal.Aviable && !_flaggedTypes.Contains(signal.EntityType))
             {
-                _hashSet.Add(signal.EntityType);
+                _flaggedTypes.Add(signal.EntityType);
                 _flag.gameObject.SetActive(true);
             }
         }

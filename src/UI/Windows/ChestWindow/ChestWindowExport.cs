@@ -88,8 +88,8 @@ namespace Game.UI.Windows.ChestWindow {
             }
         }
 
-        private void OnSlotClick(int i1) {
-            _signalBus.Fire(new ChestClickSignal { Index = i1 });
+        private void OnSlotClick(int index) {
+            _signalBus.Fire(new ChestClickSignal { Index = index });
         }
 
         private void OnTakeAllButtonClick() {
@@ -105,14 +105,14 @@ namespace Game.UI.Windows.ChestWindow {
             TakeAllButton.onClick.RemoveListener(OnTakeAllButtonClick);
         }
 
-        public void Refresh(Game.UI.Windows.InventoryWindow.InventorySlot[] getItems) {
+        public void Refresh(Game.UI.Windows.InventoryWindow.InventorySlot[] slots) {
             for (int i = 0; i < _slotViews.Length; i++) {
                 // Views past the chest's slot count are hidden; an empty slot (count 0) stays
                 // visible but cleared.
-                if (i < getItems.Length) {
+                if (i < slots.Length) {
                     _slotViews[i].gameObject.SetActive(true);
-                    if (getItems[i].Count > 0) {
-                        _slotViews[i].Set(getItems[i].Count, getItems[i].ItemType, getItems[i].Durability, _itemManager.GetDurability(getItems[i].ItemType));
+                    if (slots[i].Count > 0) {
+                        _slotViews[i].Set(slots[i].Count, slots[i].ItemType, slots[i].Durability, _itemManager.GetDurability(slots[i].ItemType));
                     } else {
                         _slotViews[i].Clear();
                     }
@@ -124,7 +124,7 @@ namespace Game.UI.Windows.ChestWindow {
             // Columns are picked so rows come out full: 10 slots gives 5 columns, 8 gives 4, 9
             // gives 3. Counts that fit none of these, such as 7, fall back to 5 columns, and 0
             // gives 5.
-            int count = getItems.Length;
+            int count = slots.Length;
             if (count % 5 == 0) {
                 _grid.constraintCount = 5;
                 return;

@@ -13,7 +13,7 @@ namespace Game.UI.Windows.CraftWindow {
         /// Item types already flagged; each type raises the flag at most once, so an item that
         /// flips unavailable and back does not flag again.
         /// </summary>
-        private readonly System.Collections.Generic.HashSet<ServerDefinitions.ItemType> _hashSet = new System.Collections.Generic.HashSet<ServerDefinitions.ItemType>();
+        private readonly System.Collections.Generic.HashSet<ServerDefinitions.ItemType> _flaggedTypes = new System.Collections.Generic.HashSet<ServerDefinitions.ItemType>();
 
         // Methods
         [Zenject.InjectAttribute]
@@ -39,8 +39,8 @@ namespace Game.UI.Windows.CraftWindow {
         private void OnCraftAviabilityChanged(Game.Managers.CraftManager.Signals.CraftAviabilityChangedSignal signal) {
             // Signals reporting an item as unavailable are ignored and never remove it from the
             // set.
-            if (signal.Aviable && !_hashSet.Contains(signal.ItemType)) {
-                _hashSet.Add(signal.ItemType);
+            if (signal.Aviable && !_flaggedTypes.Contains(signal.ItemType)) {
+                _flaggedTypes.Add(signal.ItemType);
                 _flag.gameObject.SetActive(true);
             }
         }

@@ -114,7 +114,7 @@ namespace Game.UI.Windows.Handlers
 			{
 				// True when any window that takes input is open; most hotkeys are ignored while
 				// this holds, unless they toggle the open window itself.
-				bool isSomething = this._buildingWindow.IsShowing() ||
+				bool isAnyWindowShowing = this._buildingWindow.IsShowing() ||
 				                   this._craftWindow.IsShowing() ||
 				                   this._genericInputWindow.IsShowing() ||
 				                   this._shopWindow.IsShowing() ||
@@ -132,7 +132,7 @@ namespace Game.UI.Windows.Handlers
 					{
 						this._windowManager.Hide<InventoryView>();
 					}
-					else if (!isSomething)
+					else if (!isAnyWindowShowing)
 					{
 						this._windowManager.Show<InventoryView>();
 					}
@@ -142,7 +142,7 @@ namespace Game.UI.Windows.Handlers
 				{
 					// Building, craft and shop form one group: their keys work while any of the
 					// three is open, so the player can switch between them.
-					if (!isSomething || this._buildingWindow.IsShowing() || this._craftWindow.IsShowing() || this._shopWindow.IsShowing())
+					if (!isAnyWindowShowing || this._buildingWindow.IsShowing() || this._craftWindow.IsShowing() || this._shopWindow.IsShowing())
 					{
 						this._buildingWindowButton.Click();
 					}
@@ -150,7 +150,7 @@ namespace Game.UI.Windows.Handlers
 
 				if (this._inputManager.IsOpenTeamWindowButtonPressed())
 				{
-					if (!isSomething || this._teamWindow.IsShowing())
+					if (!isAnyWindowShowing || this._teamWindow.IsShowing())
 					{
 						// The team key is skipped while typing in the team window, so the key can
 						// be typed as text.
@@ -165,7 +165,7 @@ namespace Game.UI.Windows.Handlers
 				{
 					// && binds before ||, so this reads: nothing open, or the map is open with no
 					// generic input window showing.
-					if (!isSomething || this._mapWindow.IsShowing() && !this._genericInputWindow.IsShowing())
+					if (!isAnyWindowShowing || this._mapWindow.IsShowing() && !this._genericInputWindow.IsShowing())
 					{
 						this._mapWindowButton.Click();
 					}
@@ -173,7 +173,7 @@ namespace Game.UI.Windows.Handlers
 
 				if (this._inputManager.IsOpenCraftWindowButtonWasPressed())
 				{
-					if (!isSomething || this._craftWindow.IsShowing() || this._buildingWindow.IsShowing() || this._shopWindow.IsShowing())
+					if (!isAnyWindowShowing || this._craftWindow.IsShowing() || this._buildingWindow.IsShowing() || this._shopWindow.IsShowing())
 					{
 						this._craftWindowButton.Click();
 					}
@@ -181,7 +181,7 @@ namespace Game.UI.Windows.Handlers
 
 				if (this._inputManager.IsOpenShopWindowButtonWasPressed())
 				{
-					if (!isSomething || this._craftWindow.IsShowing() || this._buildingWindow.IsShowing() || this._shopWindow.IsShowing())
+					if (!isAnyWindowShowing || this._craftWindow.IsShowing() || this._buildingWindow.IsShowing() || this._shopWindow.IsShowing())
 					{
 						this._shopWindowButton.Click();
 					}
@@ -191,7 +191,7 @@ namespace Game.UI.Windows.Handlers
 				{
 					// Chat can only open when no other window is open; the chat key never closes
 					// it.
-					if (!isSomething)
+					if (!isAnyWindowShowing)
 					{
 						this._windowManager.Show<UIChatInputWindow>();
 					}

@@ -235,14 +235,14 @@ namespace Game.UI.Windows.LoginWindow
             return NortenoCryptoPlugin.GenerateSpawnCode(_pingManager.GetIntegrity(), userId, nickname);
         }
 
-        string CalculateIntegrity(string trim)
+        string CalculateIntegrity(string text)
         {
             // Non-ASCII characters are stripped before hashing, so the response is built only from
             // 7-bit text. For example, "Ana✓" becomes "Ana".
-            trim = System.Text.RegularExpressions.Regex.Replace(trim, @"[^\u0000-\u007F]+", string.Empty);
+            text = System.Text.RegularExpressions.Regex.Replace(text, @"[^\u0000-\u007F]+", string.Empty);
 
             return NortenoCryptoPlugin.GenerateResponse(
-                _connectionManager.GetCurrentServer().Label + _connectionManager.GetCurrentServer().Region + trim);
+                _connectionManager.GetCurrentServer().Label + _connectionManager.GetCurrentServer().Region + text);
         }
     }
 }

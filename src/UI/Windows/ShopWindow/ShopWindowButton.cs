@@ -17,7 +17,7 @@ namespace Game.UI.Windows.ShopWindow
         /// Each item type raises the flag only once per object lifetime. Types are never removed
         /// from the set.
         /// </summary>
-        private readonly HashSet<ItemType> _hashSet = new HashSet<ItemType>();
+        private readonly HashSet<ItemType> _flaggedTypes = new HashSet<ItemType>();
 
         [SerializeField] private GameObject _flag;
         private SignalBus _signalBus;
@@ -42,9 +42,9 @@ namespace Game.UI.Windows.ShopWindow
 
         private void OnShopAviabilityChanged(ShopAviabilityChangedSignal signal)
         {
-            if (signal.Aviable && !_hashSet.Contains(signal.ItemType))
+            if (signal.Aviable && !_flaggedTypes.Contains(signal.ItemType))
             {
-                _hashSet.Add(signal.ItemType);
+                _flaggedTypes.Add(signal.ItemType);
                 _flag.gameObject.SetActive(true);
             }
         }

@@ -336,14 +336,14 @@ namespace Game.Managers.EntityManager.Entities.Components
         private void OnTransformReplicationHandler(TransformComponentRepl obj)
         {
             // A position without exactly two components counts as no movement.
-            var c = obj.Position.Count == 2 ? new Vector2(obj.Position[0], obj.Position[1]) : _latestPosition;
+            var position = obj.Position.Count == 2 ? new Vector2(obj.Position[0], obj.Position[1]) : _latestPosition;
 
             // Movements under 0.1 units, since the squared distance is compared with 0.01, do not
             // restart the moving cooldown.
-            if ((c - _latestPosition).sqrMagnitude > 0.01f)
+            if ((position - _latestPosition).sqrMagnitude > 0.01f)
             {
                 _isMovingCooldown = _moveCooldown;
-                _latestPosition = c;
+                _latestPosition = position;
             }
         }
 

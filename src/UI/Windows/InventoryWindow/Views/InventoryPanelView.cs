@@ -8,7 +8,7 @@ using Zenject;
 namespace Game.UI.Windows.InventoryWindow.Views
 {
     /// <summary>
-    /// Quick-access bar that mirrors the first _slotPanel inventory slots, which is 6.
+    /// Quick-access bar that mirrors the first _panelSlotCount inventory slots, which is 6.
     /// </summary>
     internal class InventoryPanelView : MonoBehaviour, IWindow
     {
@@ -49,8 +49,8 @@ namespace Game.UI.Windows.InventoryWindow.Views
             _signalBus.Subscribe<InventorySelectionChangedSignal>(OnInventorySelectionChanged);
 
             var viewsList = new List<InventorySlotView>();
-            // _slotPanel is a field initializer, so it is already 6 when injection runs.
-            for (var i = 0; i < _slotPanel; i++)
+            // _panelSlotCount is a field initializer, so it is already 6 when injection runs.
+            for (var i = 0; i < _panelSlotCount; i++)
             {
                 var slotView = _poolPanel.Spawn();
                 viewsList.Add(slotView);
@@ -69,7 +69,7 @@ namespace Game.UI.Windows.InventoryWindow.Views
         /// -1 means no slot has been highlighted yet.
         /// </summary>
         private int _previousSelectedIndex = -1;
-        private int _slotPanel = 6;
+        private int _panelSlotCount = 6;
 
         public void OnSlotClick(int index)
         {

@@ -29,7 +29,7 @@ namespace Game.UI.Windows.InventoryWindow.Views
 		/// Count of inventory indices held by the panel, used to shift between signal index and
 		/// array position.
 		/// </summary>
-		private readonly int _slotPanel = 6;
+		private readonly int _panelSlotCount = 6;
 		private WindowManager _windowManager;
 
 		private InventorySlotView.PoolInventory _poolInventory;
@@ -116,22 +116,22 @@ namespace Game.UI.Windows.InventoryWindow.Views
 		{
 			// Converts the grid position back to an inventory index: grid slot 0 is inventory
 			// index 6.
-			this._signalBus.Fire(new InventoryClickSignal { Index = index + this._slotPanel });
+			this._signalBus.Fire(new InventoryClickSignal { Index = index + this._panelSlotCount });
 		}
 
 		public void OnInventorySlotChanged(InventorySlotChangedSignal signal)
 		{
 			// Indices 0 to 5 belong to the panel and are ignored here.
-			if (signal.Index > this._slotPanel - 1)
+			if (signal.Index > this._panelSlotCount - 1)
 			{
 				if (signal.Count > 0)
 				{
 					// Inventory index 10 maps to grid slot 4.
-					this._slotViews[signal.Index - this._slotPanel].Set(signal.Count, signal.ItemType, signal.Durability, this._itemManager.GetDurability(signal.ItemType));
+					this._slotViews[signal.Index - this._panelSlotCount].Set(signal.Count, signal.ItemType, signal.Durability, this._itemManager.GetDurability(signal.ItemType));
 				}
 				else
 				{
-					this._slotViews[signal.Index - this._slotPanel].Clear();
+					this._slotViews[signal.Index - this._panelSlotCount].Clear();
 				}
 			}
 		}
