@@ -87,14 +87,8 @@ namespace Game.Tests
 
                 // A finger walking the player lets go while the building cursor shows: the player stops.
                 Vector2 right = LeftStick + new Vector2(100, 0);
-                Touch(1, TouchPhase.Began, LeftStick);
-                for (int frame = 0; frame < 30; frame++)
-                {
-                    Touch(1, TouchPhase.Stationary, LeftStick);
-                }
                 float from = _me.transform.position.x;
-                Touch(1, TouchPhase.Moved, right);
-                Input.touches = new[] { new Touch { fingerId = 1, phase = TouchPhase.Stationary, position = right } };
+                Hold(1, LeftStick, right);
                 RunUntil(() => _me.transform.position.x > from + 0.5f);
                 Game.Resolve<BuildingsWindowButton>().GetComponent<Button>().onClick.Invoke();
                 Game.Resolve<BuildingCategoryList>().GetComponentsInChildren<BuildingCategoryButton>()

@@ -82,12 +82,7 @@ namespace Game.Tests
         // kept there until the condition holds, then lifted.
         protected void Drag(int finger, Vector2 from, Vector2 to, Func<bool> until)
         {
-            Touch(finger, TouchPhase.Began, from);
-            for (int frame = 0; frame < 30; frame++)
-            {
-                Touch(finger, TouchPhase.Stationary, from);
-            }
-            Touch(finger, TouchPhase.Moved, to);
+            Hold(finger, from, to);
             RunUntil(() =>
             {
                 Input.touches = new[] { new Touch { fingerId = finger, phase = TouchPhase.Stationary, position = to } };
@@ -95,6 +90,18 @@ namespace Game.Tests
             });
             Touch(finger, TouchPhase.Ended, to);
             Input.touches = new Touch[0];
+        }
+
+        // A finger down at a point, held there past the tap time, then moved to another point (a stick), and kept down.
+        protected void Hold(int finger, Vector2 from, Vector2 to)
+        {
+            Touch(finger, TouchPhase.Began, from);
+            for (int frame = 0; frame < 30; frame++)
+            {
+                Touch(finger, TouchPhase.Stationary, from);
+            }
+            Touch(finger, TouchPhase.Moved, to);
+            Input.touches = new[] { new Touch { fingerId = finger, phase = TouchPhase.Stationary, position = to } };
         }
 
         protected void Touch(int finger, TouchPhase phase, Vector2 position)
